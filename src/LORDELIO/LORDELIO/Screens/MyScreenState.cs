@@ -1,0 +1,9 @@
+namespace AvatarWordWave.Screens
+{
+	class MyScreenState
+	{
+		public MyScreenState()
+		{
+		}
+	}
+}

@@ -1,0 +1,22 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using Indiefreaks.Gap;
+using Indiefreaks.Gap.ScreenManager;
+using Indiefreaks.Xna.Input;
+
+namespace AvatarWordWave.Screens
+{
+    public enum DlgResult { Cancel, No, Yes, Start };
+
+    public enum DialogType { Dialog, Ribbon, Stats ,Tutorial}
+
+    public enum AsyncLoadingState
+    {
+        NotStarted,
+        LoadingScreen,
+        Done
+    }
+
+}
