@@ -10,7 +10,6 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Media;
-using Microsoft.Xna.Framework.Net;
 
 using AvatarWordWave;
 
@@ -30,7 +29,7 @@ namespace LORDELIO
         {
             validWords = new List<Node>();
             words = new Words();
-            using (StreamReader reader = new StreamReader("Content\\dictionary.txt"))
+            using (StreamReader reader = new StreamReader("Content/dictionary.txt"))
             {
                 while (!reader.EndOfStream)
                 {

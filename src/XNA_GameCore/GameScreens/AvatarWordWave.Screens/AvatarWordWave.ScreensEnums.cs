@@ -2,9 +2,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Indiefreaks.Gap;
-using Indiefreaks.Gap.ScreenManager;
-using Indiefreaks.Xna.Input;
 
 namespace AvatarWordWave.Screens
 {
