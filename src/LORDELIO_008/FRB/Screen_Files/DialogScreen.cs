@@ -10,7 +10,6 @@ using FlatRedBall.Input;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using FlatRedBall.Graphics.Model;
-using AvatarCustomAnimations;
 using FlatRedBall.Instructions;
 using FlatRedBall.Math;
 

@@ -1,6 +1,5 @@
 using System;
 #if XNA || WINDOWS_PHONE
-using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.GamerServices;
 #endif
 using System.Collections.Generic;
