@@ -21,31 +21,15 @@ using Microsoft.Xna.Framework.GamerServices;
 
 using Microsoft.Xna.Framework.Net;
 using Highscores2;
-using Indiefreaks.Xna.GameFramework;
 using AvatarCustomAnimation;
 using LORDELIO;
 
 #if USE_SUNBURN
-using SynapseGaming.LightingSystem.Base;
 using SynapseGaming.LightingSystem.Core;
 using SynapseGaming.LightingSystem.Effects;
-using SynapseGaming.LightingSystem.Effects.Passes;
 using SynapseGaming.LightingSystem.Editor;
-using SynapseGaming.LightingSystem.Input;
 using SynapseGaming.LightingSystem.Lights;
-using SynapseGaming.LightingSystem.Physics;
 using SynapseGaming.LightingSystem.Rendering;
-using SynapseGaming.LightingSystem.Shadows;
-using SynapseGaming.LightingSystem.UNITY;
-using SynapseGaming.LightingSystem.Utilities;
-using SynapseGaming.LightingSystem.Editor.Intrinsics;
-using SynapseGaming.LightingSystem.Editor.State;
-using SynapseGaming.LightingSystem.Editor.Summaries;
-using SynapseGaming.LightingSystem.Editor.Gizmos;
-using SynapseGaming.LightingSystem.Editor.Panels;
-using SynapseGaming.LightingSystem.Editor.Culling;
-using SynapseGaming.LightingSystem.Editor.Utilities;
-using SynapseGaming.LightingSystem.Serialization;
 #endif
 
 namespace AvatarWordWave

@@ -27,15 +27,12 @@ using AvatarWrapper;
 using AvatarWordWave;
 using AvatarWordWave.Screens;
 using Indiefreaks.Xna.Core;
-using Indiefreaks.Xna.FileTransferSystem;
 using Microsoft.Xna.Framework.GamerServices;
 using Indiefreaks.Xna.Rendering;
 using SynapseGaming.LightingSystem.Core;
 using SynapseGaming.LightingSystem.Editor;
 using SynapseGaming.LightingSystem.Lights;
 using SynapseGaming.LightingSystem.Rendering;
-using SynapseGaming.LightingSystem.Shadows;
-using SynapseGaming.LightingSystem.SkySystem;
 using WaveRP;
 
 namespace AvatarWordWave

@@ -10,7 +10,6 @@ using AvatarWordWave.Entities;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using FlatRedBall.Graphics.Model;
-using Indiefreaks.Xna.Core.Application.SunBurn;
 using FlatRedBall.Graphics.Animation;
 using Microsoft.Xna.Framework.GamerServices;
 using FlatRedBall;

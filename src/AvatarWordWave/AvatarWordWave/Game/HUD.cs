@@ -13,7 +13,6 @@ using FlatRedBall.Math;
 using FlatRedBall.AI.Pathfinding;
 
 using AvatarWordWave.Entities;
-using Indiefreaks.Core.Framework.AvatarCore;
 
 #endregion
 

@@ -5,14 +5,10 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using SynapseGaming.LightingSystem.Core;
-using SynapseGaming.LightingSystem.Effects.Tools;
 using SynapseGaming.LightingSystem.Rendering;
 using Indiefreaks.Xna;
 using Indiefreaks.Xna.Core;
 using Indiefreaks.Xna.Rendering.Camera;
-using Indiefreaks.Xna.Effects;
-using Indiefreaks.Xna.SunBurnExtensions;
-using Indiefreaks.Xna.UI;
 using FlatRedBall.Graphics;
 using AvatarWordWave;
 
