@@ -183,8 +183,8 @@ namespace LORDELIO
         public readonly static string Player_Setup = "Player Setup";
         public readonly static string Start_Match = "Start Match";
         public readonly static string Editor = "Editor";
-        public readonly static string Settings = "Settings";
-        public readonly static string How = "How";
+        public const string Settings = "Settings";
+        public const string How = "How";
         public readonly static string Credits = "Credits";
         public readonly static string Change_AI = "Change AI";
         public readonly static string Sound = "Sound";
@@ -219,7 +219,41 @@ namespace LORDELIO
         public readonly static string AwardsTrial = "  BUY NOW to save Awards!";
         public readonly static string StorageError = "Save Error! Please restart Avatar Word Wave";
         public readonly static string StorageRefused = "No storage selected! Press <X> to choose";
-        public static readonly string Main = "Main";
+        public const string Main = "Main";
+        public const string Competition = "Competition";
+        public const string Options = "Options";
+        public readonly static string Arial = "Arial";
+
+        public readonly static string Totals = "Totals";
+        public readonly static string Averages = "Averages";
+        public readonly static string Blue = "Blue";
+        public readonly static string Red = "Red";
+        public readonly static string White = "White";
+        public readonly static string EXP = "EXP";
+        public readonly static string Score = "Score";
+        public readonly static string Words = "Words";
+        public readonly static string Letters = "Letters";
+        public readonly static string Length = "Length";
+        public readonly static string Long_Words = "Long Words";
+        public readonly static string Knockouts = "Knockouts";
+        public readonly static string Twirls = "Twirls";
+        public readonly static string Defense = "Defense";
+        public readonly static string Word_Score = "Word Score";
+
+        public readonly static string gamertag = "gamertag";
+        public readonly static string score = "score";
+        public readonly static string exp = "exp";
+        public readonly static string rib = "rib";
+        public readonly static string words = "words";
+        public readonly static string letters = "letters";
+        public readonly static string length = "length";
+        public readonly static string seven = "seven";
+        public readonly static string knockouts = "knockouts";
+        public readonly static string twirls = "twirls";
+        public readonly static string defense = "defense";
+        public readonly static string bestwordscore = "bestwordscore";
+        public readonly static string bestword = "bestword";
+        public readonly static string date = "date";
 
         public readonly static string fS = "[";
         public readonly static string fE = "]";

@@ -2299,7 +2299,7 @@ namespace AvatarWordWave.Screens
                                 {
                                     try
                                     {
-                                        GameSounds.Sounds[(int)Sounds.UIPath].Play();
+                                        GameSounds.Sounds[(int)MenuSounds.MenuAccept].Play();
                                     }
                                     catch { }
                                 }

@@ -5,7 +5,7 @@ using Microsoft.Xna.Framework.Input;
 
 namespace AvatarWordWave.Screens
 {
-    public enum DlgResult { Cancel, No, Yes, Start };
+    public enum DlgResult { Cancel, No, Yes, Start, None };
 
     public enum DialogType { Dialog, Ribbon, Stats ,Tutorial}
 
