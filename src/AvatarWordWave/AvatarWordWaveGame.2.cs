@@ -19,10 +19,7 @@ using FlatRedBall.Instructions;
 using FlatRedBall.Input;
 using Microsoft.Xna.Framework.GamerServices;
 
-using Microsoft.Xna.Framework.Net;
 using Highscores2;
-using Indiefreaks.Xna.GameFramework;
-using AvatarCustomAnimation;
 using LORDELIO;
 
 #if USE_SUNBURN

@@ -27,7 +27,6 @@ using AvatarWrapper;
 using AvatarWordWave;
 using AvatarWordWave.Screens;
 using Indiefreaks.Xna.Core;
-using Indiefreaks.Xna.FileTransferSystem;
 using Microsoft.Xna.Framework.GamerServices;
 using Indiefreaks.Xna.Rendering;
 using SynapseGaming.LightingSystem.Core;
@@ -36,7 +35,6 @@ using SynapseGaming.LightingSystem.Lights;
 using SynapseGaming.LightingSystem.Rendering;
 using SynapseGaming.LightingSystem.Shadows;
 using SynapseGaming.LightingSystem.SkySystem;
-using WaveRP;
 
 namespace AvatarWordWave
 {
@@ -115,7 +113,7 @@ namespace AvatarWordWave
 
             // The Highscore.Storage object must be attached to your main game, but it is likely
             // that you'll want to reference it in your screens next:
-            Storage st = Storage.Attach(this, false);
+            Highscores2.Storage st = Highscores2.Storage.Attach(this, false);
             st.HighscoresChanged += HighscoresChanged;
             st.LoadComplete += new EventHandler(st_LoadComplete);
             st.NewHighscoreFound += new Highscores2.HighscoreEventHandler(st_NewHighscoreFound);

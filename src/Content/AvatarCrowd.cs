@@ -19,7 +19,6 @@ namespace AvatarWrapper
     using FlatRedBall.Gui;
     using FlatRedBall.Math;
     using FlatRedBall.Input;
-    using SkinnedModel;
     #endregion
 
     internal class AvatarCrowd

@@ -161,7 +161,7 @@ namespace AvatarWrapper
             ParentBones = avatarRenderer.ParentBones;
         }
 
-        public void FixBlendTotal(int milliseconds, bool currentAlso)
+        public void FixBlendTotal(int milliseconds, bool currentAlso = false)
         {
             this.blendTotal = TimeSpan.FromMilliseconds(milliseconds);
             if(currentAlso == true)this.blendCurrent = TimeSpan.FromMilliseconds(milliseconds);
@@ -205,7 +205,7 @@ namespace AvatarWrapper
 
             return theDecimal;
         }
-        public double SecondsLeftToPercentage(double percent, bool adjustForSpeedFactor)
+        public double SecondsLeftToPercentage(double percent, bool adjustForSpeedFactor = true)
         {
             double theDecimal = 0;
             switch (this.Type)

@@ -639,7 +639,7 @@ namespace AvatarWordWave.Screens
             * fill out the player count and navigation controls
             * fill out game selection names and steps. set highlighting on the current selection
             */
-            AvatarWordWave.LORDELIO.Menus currentMenu = null;
+            LORDELIO.Menus currentMenu = null;
             if (LORDELIO.GameData.GameMenu.Menu.Count > 0)
             {
                 int i = LORDELIO.GameData.GameMenu.FindMenuNumber(LORDELIO.GameData.CurrentMenu);
@@ -1214,7 +1214,7 @@ namespace AvatarWordWave.Screens
                 if (LORDELIO.GameData.Player[i].playerType == LORDELIO.PlayerType.AI)
                 {
                     LORDELIO.GameData.Player[i].RandomizeAvatar();
-                    LORDELIO.GameData.Player[i].Name = AvatarWordWave.LORDELIO.RandomNames.GetFullNameUnique(LORDELIO.GameData.Player.Count);
+                    LORDELIO.GameData.Player[i].Name = LORDELIO.RandomNames.GetFullNameUnique(LORDELIO.GameData.Player.Count);
                 }
             }
         }
@@ -1308,7 +1308,7 @@ namespace AvatarWordWave.Screens
                             {
                                 LORDELIO.GameData.Player[j].playerType = LORDELIO.PlayerType.AI;
                                 LORDELIO.GameData.Player[j].assignedIndex = false;
-                                LORDELIO.GameData.Player[j].Name = AvatarWordWave.LORDELIO.RandomNames.GetFullNameUnique(LORDELIO.GameData.Player.Count);
+                                LORDELIO.GameData.Player[j].Name = LORDELIO.RandomNames.GetFullNameUnique(LORDELIO.GameData.Player.Count);
                                 gamertag[j].DisplayText = "PRESS START";
                                 if (LORDELIO.ControllerInput.usedControllers.Contains((int)LORDELIO.GameData.Player[j].pIndex))
                                 {

@@ -6,11 +6,9 @@ using FlatRedBall.Math;
 using FlatRedBall.Scene;
 using LORDELIO;
 
-using AvatarWordWave.Entities;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using FlatRedBall.Graphics.Model;
-using Indiefreaks.Xna.Core.Application.SunBurn;
 using FlatRedBall.Graphics.Animation;
 using Microsoft.Xna.Framework.GamerServices;
 using FlatRedBall;

@@ -78,6 +78,10 @@ namespace LORDELIO
                     }
         }
 
+        public static bool IsEquivalentPressed(Keys key, PlayerIndex player)
+        {
+            return IsEquivalentPressed(key, (Controller)player);
+        }
         public static bool IsEquivalentPressed(Keys key, Controller controller)
         {
             switch (key)

@@ -42,7 +42,11 @@ namespace LORDELIO
 
         public static string lastChange = "";
 
-        public static void RunGuideScreen(GuideScreen screen, Controller index, IEnumerable<Gamer> Recipients)
+        public static void RunGuideScreen(GuideScreen screen, PlayerIndex index)
+        {
+            RunGuideScreen(screen, (Controller)index, null);
+        }
+        public static void RunGuideScreen(GuideScreen screen, Controller index, IEnumerable<Gamer> Recipients = null)
         {
             //We want to pause the engine, but not freak out if we're in a non-engine state
             try

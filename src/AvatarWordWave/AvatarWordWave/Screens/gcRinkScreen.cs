@@ -21,8 +21,6 @@ using FlatRedBall.Math.Geometry;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using FlatRedBall.Input;
-using FlatRedBall.Game;
-using Network;
 
 namespace AvatarWordWave.Screens
 {
@@ -128,8 +126,8 @@ namespace AvatarWordWave.Screens
                 GameData.Player[p].avatar.useFRBupdate = true;
                 GameData.Player[p].avatar.AddObjectsToManagers();
                 GameData.Player[p].avatar.RemoveAllMultiAnimationsLoopsNow();
-                GameData.Player[p].avatar.StartAnimation(new MultiCustomAnimation("stand"), true, true);
-                GameData.Player[p].avatar.StartAnimation(new MultiCustomAnimation(MyAnimations.strWalk,MyAnimations.Walk), true, false);
+                GameData.Player[p].avatar.StartAnimation(new MultiCustomAnimation("stand", AvatarAnimationPreset.Stand0, AvatarBone.Root, true), true, true);
+                GameData.Player[p].avatar.StartAnimation(new MultiCustomAnimation(MyAnimations.strWalk,MyAnimations.Walk, AvatarBone.Root, true), true, false);
                 GameData.Player[p].avatar.StartAnimation(new MultiCustomAnimation(MyAnimations.strJump, MyAnimations.Jump, AvatarBone.Root, false, 1, TimeSpan.FromMilliseconds(1)), true, false);
                 GameData.Player[p].avatar.StartAnimation(new MultiCustomAnimation(MyAnimations.strFall, MyAnimations.SwimFreestyle, AvatarBone.Root, false), true, true);
                 GameData.Player[p].avatar.StartAnimation(new MultiCustomAnimation(MyAnimations.strThrow, MyAnimations.Throw, AvatarBone.BackLower, false), true, false);
@@ -194,11 +192,11 @@ namespace AvatarWordWave.Screens
                 GameData.Player[p].avatar.SetCurrentRotation(GameData.Player[p].avatar.targetPosition);
 
                 SpotLight sl = null;
-                AvatarWordWaveGame.instance.ActiveGameState.SunBurn.LightManager.Find<SpotLight>("Player" + p, ref sl);
+                AvatarWordWaveGame.instance.ActiveGameState.SunBurn.LightManager.Find<SpotLight>("Player" + p, out sl);
                 playerLight.Add(sl);
             }
 
-            AvatarWordWaveGame.instance.ActiveGameState.SunBurn.LightManager.Find<PointLight>("CenterLight", ref centerLight);
+            AvatarWordWaveGame.instance.ActiveGameState.SunBurn.LightManager.Find<PointLight>("CenterLight", out centerLight);
 
             GameData.status = GameStatus.LoadingRound;
 

@@ -1,5 +1,4 @@
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Avatar;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
@@ -10,9 +9,6 @@ using SynapseGaming.LightingSystem.Rendering;
 using Indiefreaks.Xna;
 using Indiefreaks.Xna.Core;
 using Indiefreaks.Xna.Rendering.Camera;
-using Indiefreaks.Xna.Effects;
-using Indiefreaks.Xna.SunBurnExtensions;
-using Indiefreaks.Xna.UI;
 using FlatRedBall.Graphics;
 using AvatarWordWave;
 

@@ -5,12 +5,10 @@ using System.Text;
 using Microsoft.Xna.Framework;
 using FlatRedBall;
 using FlatRedBall.Graphics;
-using AvatarWordWave.Performance_Managers;
 using FlatRedBall.Input;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using FlatRedBall.Graphics.Model;
-using AvatarCustomAnimations;
 using FlatRedBall.Instructions;
 using FlatRedBall.Math;
 

@@ -1,6 +1,5 @@
 using System;
 #if XNA || WINDOWS_PHONE
-using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.GamerServices;
 #endif
 using System.Collections.Generic;
@@ -13,7 +12,6 @@ using FlatRedBall.Utilities;
 using FlatRedBall.Instructions;
 using FlatRedBall.Screens;
 using FlatRedBall.Math;
-using LORDELIO.Screens;
 using FlatRedBall.Graphics;
 
 
