@@ -33,7 +33,6 @@ using SynapseGaming.LightingSystem.Core;
 using SynapseGaming.LightingSystem.Editor;
 using SynapseGaming.LightingSystem.Lights;
 using SynapseGaming.LightingSystem.Rendering;
-using WaveRP;
 
 namespace AvatarWordWave
 {
@@ -112,7 +111,7 @@ namespace AvatarWordWave
 
             // The Highscore.Storage object must be attached to your main game, but it is likely
             // that you'll want to reference it in your screens next:
-            Storage st = Storage.Attach(this, false);
+            Highscores2.Storage st = Highscores2.Storage.Attach(this, false);
             st.HighscoresChanged += HighscoresChanged;
             st.LoadComplete += new EventHandler(st_LoadComplete);
             st.NewHighscoreFound += new Highscores2.HighscoreEventHandler(st_NewHighscoreFound);

@@ -6,7 +6,6 @@ using FlatRedBall.Math;
 using FlatRedBall.Scene;
 using LORDELIO;
 
-using AvatarWordWave.Entities;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using FlatRedBall.Graphics.Model;

@@ -12,7 +12,6 @@ using Microsoft.Xna.Framework.Input;
 using FlatRedBall.Math;
 using FlatRedBall.AI.Pathfinding;
 
-using AvatarWordWave.Entities;
 
 #endregion
 

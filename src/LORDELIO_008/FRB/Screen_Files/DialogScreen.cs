@@ -5,7 +5,6 @@ using System.Text;
 using Microsoft.Xna.Framework;
 using FlatRedBall;
 using FlatRedBall.Graphics;
-using AvatarWordWave.Performance_Managers;
 using FlatRedBall.Input;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;

@@ -12,7 +12,6 @@ using FlatRedBall.Utilities;
 using FlatRedBall.Instructions;
 using FlatRedBall.Screens;
 using FlatRedBall.Math;
-using LORDELIO.Screens;
 using FlatRedBall.Graphics;
 
 
