@@ -1,7 +1,6 @@
 using Indiefreaks.Xna.Core;
 using Indiefreaks.Xna.Rendering;
 using FlatRedBall;
-using FlatRedBall.Graphics.Particle;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;

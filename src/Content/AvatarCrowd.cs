@@ -13,10 +13,8 @@ namespace AvatarWrapper
     using FlatRedBall;
     using FlatRedBall.Graphics;
     using FlatRedBall.Graphics.Model;
-    using FlatRedBall.Graphics.Animation;
     using FlatRedBall.Math.Geometry;
     using FlatRedBall.Instructions;
-    using FlatRedBall.Gui;
     using FlatRedBall.Math;
     using FlatRedBall.Input;
     using SkinnedModel;

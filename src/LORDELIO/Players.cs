@@ -1,12 +1,8 @@
 using FlatRedBall;
-using FlatRedBall.Debugging;
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Animation;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
-using FlatRedBall.IO;
 using FlatRedBall.Math.Geometry;
-using FlatRedBall.Screens;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;

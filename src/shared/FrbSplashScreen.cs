@@ -7,7 +7,6 @@ namespace AvatarWordWave.Screens
     
     using FlatRedBall.Math;
     using FlatRedBall.Graphics;
-    using FlatRedBall.Screens;
     using Microsoft.Xna.Framework.Graphics;
     
     internal class FrbSplashScreen : Screen

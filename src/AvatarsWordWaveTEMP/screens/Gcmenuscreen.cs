@@ -8,8 +8,6 @@ using AvatarWordWave;
 using FlatRedBall;
 using FlatRedBall.Graphics;
 using FlatRedBall.Input;
-using FlatRedBall.Utilities;
-using FlatRedBall.GuiManagers;
 using FlatRedBall.Math;
 
 using Microsoft.Xna.Framework;

@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Graphics;
 using FlatRedBall.Graphics;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Input;
-using FlatRedBall.Graphics.Particle;
 using Microsoft.Xna.Framework;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;

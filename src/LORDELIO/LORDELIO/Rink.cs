@@ -4,7 +4,6 @@ using System.Linq;
 using FlatRedBall;
 
 using FlatRedBall.Graphics;
-using FlatRedBall.Graphics.Particle;
 using FlatRedBall.Input;
 using Microsoft.Xna.Framework;
 using FlatRedBall.Math.Geometry;

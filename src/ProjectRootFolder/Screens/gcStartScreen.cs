@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using FlatRedBall.Input;
 using FlatRedBall.Graphics;
 using FlatRedBall.Math;
-using FlatRedBall.Scene;
 using LORDELIO;
 
 using AvatarWordWave.Entities;
@@ -11,7 +10,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using FlatRedBall.Graphics.Model;
 using Indiefreaks.Xna.Core.Application.SunBurn;
-using FlatRedBall.Graphics.Animation;
 using Microsoft.Xna.Framework.GamerServices;
 using FlatRedBall;
 

@@ -10,7 +10,6 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 
 using FlatRedBall.Math;
-using FlatRedBall.AI.Pathfinding;
 
 using AvatarWordWave.Entities;
 using Indiefreaks.Core.Framework.AvatarCore;

@@ -14,7 +14,6 @@ using SynapseGaming.LightingSystem.Rendering;
 
 using FlatRedBall.Graphics;
 
-using FlatRedBall.Graphics.Animation;
 using FlatRedBall.Instructions;
 
 namespace AvatarWordWave.Screens

@@ -21,7 +21,6 @@ using FlatRedBall.Math.Geometry;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using FlatRedBall.Input;
-using FlatRedBall.Game;
 using Network;
 
 namespace AvatarWordWave.Screens

@@ -10,7 +10,6 @@ using FlatRedBall.Math.Splines;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using FlatRedBall.Graphics.Animation;
 using FlatRedBall.Math.Geometry;
 using Microsoft.Xna.Framework.Audio;
 

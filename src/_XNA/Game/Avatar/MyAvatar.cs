@@ -3,7 +3,6 @@ using FlatRedBall;
 using FlatRedBall.Input;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework;
-using FlatRedBall.Graphics.Animation;
 using FlatRedBall.Math.Geometry;
 using LORDELIO;
 using FlatRedBall.Graphics;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using System.Diagnostics;
 using FlatRedBall;
-using FlatRedBall.IO;
 using FlatRedBall.Math;
 using System.IO;
 
