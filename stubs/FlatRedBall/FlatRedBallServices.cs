@@ -60,7 +60,7 @@ namespace FlatRedBall
             foreach (PositionedObject o in managed) o.ForceUpdateDependencies();
         }
 
-        // per camera that draws to the screen: its world (free texts and the SpriteManager layers) and its own layers
+        // per camera that draws to the screen: its world (free texts, then the SpriteManager layers), then its own layers
         public static void Draw()
         {
             GraphicsDevice device = GraphicsDevice;
@@ -72,16 +72,15 @@ namespace FlatRedBall
             {
                 if (!camera.DrawsToScreen || camera.RightDestination <= camera.LeftDestination || camera.BottomDestination <= camera.TopDestination) continue;
                 device.Viewport = camera.GetViewport();
-                if (camera.BackgroundColor.A > 0) device.Clear(camera.BackgroundColor);
-                List<Text> texts = new List<Text>();
+                if (camera.BackgroundColor.A > 0) TextRenderer.Fill(device, camera.BackgroundColor);
+                // each layer over the ones before it
                 if (camera.DrawsWorld)
                 {
-                    texts.AddRange(world);
-                    foreach (Layer layer in SpriteManager.Layers) texts.AddRange(layer.Texts);
+                    TextRenderer.Draw(device, camera, world);
+                    foreach (Layer layer in SpriteManager.Layers) TextRenderer.Draw(device, camera, layer.Texts);
                 }
                 if (camera.DrawsCameraLayer)
-                    foreach (Layer layer in camera.Layers) texts.AddRange(layer.Texts);
-                TextRenderer.Draw(device, camera, texts);
+                    foreach (Layer layer in camera.Layers) TextRenderer.Draw(device, camera, layer.Texts);
             }
             device.Viewport = screen;
         }

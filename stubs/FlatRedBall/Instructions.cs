@@ -7,8 +7,8 @@ namespace FlatRedBall.Instructions
 {
     public abstract class Instruction
     {
-        public double TimeToExecute;
-        public abstract void Execute();
+        internal double TimeToExecute;
+        internal abstract void Execute();
     }
 
     public class Instruction<T, V> : Instruction
@@ -25,7 +25,7 @@ namespace FlatRedBall.Instructions
             TimeToExecute = timeToExecute;
         }
 
-        public override void Execute()
+        internal override void Execute()
         {
             const BindingFlags flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
             PropertyInfo property = target.GetType().GetProperty(member, flags);

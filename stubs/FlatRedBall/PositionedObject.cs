@@ -13,7 +13,8 @@ namespace FlatRedBall
     {
         public string Name;
         public Vector3 Position, Velocity, Acceleration;
-        public Vector3 RelativePosition, RelativeVelocity, RelativeAcceleration;
+        public Vector3 RelativePosition, RelativeVelocity;
+        Vector3 relativeAcceleration;
         public float Drag;
         public float RotationXVelocity, RotationYVelocity, RotationZVelocity;
         public float RelativeRotationXVelocity, RelativeRotationYVelocity, RelativeRotationZVelocity;
@@ -40,9 +41,9 @@ namespace FlatRedBall
         public float RelativeXVelocity { get { return RelativeVelocity.X; } set { RelativeVelocity.X = value; } }
         public float RelativeYVelocity { get { return RelativeVelocity.Y; } set { RelativeVelocity.Y = value; } }
         public float RelativeZVelocity { get { return RelativeVelocity.Z; } set { RelativeVelocity.Z = value; } }
-        public float RelativeXAcceleration { get { return RelativeAcceleration.X; } set { RelativeAcceleration.X = value; } }
-        public float RelativeYAcceleration { get { return RelativeAcceleration.Y; } set { RelativeAcceleration.Y = value; } }
-        public float RelativeZAcceleration { get { return RelativeAcceleration.Z; } set { RelativeAcceleration.Z = value; } }
+        public float RelativeXAcceleration { get { return relativeAcceleration.X; } set { relativeAcceleration.X = value; } }
+        public float RelativeYAcceleration { get { return relativeAcceleration.Y; } set { relativeAcceleration.Y = value; } }
+        public float RelativeZAcceleration { get { return relativeAcceleration.Z; } set { relativeAcceleration.Z = value; } }
 
         // rotations are kept in [0, 2pi)
         public float RotationX { get { return rotationX; } set { rotationX = MathFunctions.RegulateAngle(value); } }
@@ -125,8 +126,8 @@ namespace FlatRedBall
             }
             else
             {
-                RelativePosition += RelativeVelocity * dt + RelativeAcceleration * half;
-                RelativeVelocity += RelativeAcceleration * dt;
+                RelativePosition += RelativeVelocity * dt + relativeAcceleration * half;
+                RelativeVelocity += relativeAcceleration * dt;
                 if (RelativeRotationXVelocity != 0) RelativeRotationX += RelativeRotationXVelocity * dt;
                 if (RelativeRotationYVelocity != 0) RelativeRotationY += RelativeRotationYVelocity * dt;
                 if (RelativeRotationZVelocity != 0) RelativeRotationZ += RelativeRotationZVelocity * dt;

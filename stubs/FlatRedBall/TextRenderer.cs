@@ -15,6 +15,7 @@ namespace FlatRedBall.Graphics
         const int MeasureSize = 64;
         static FontSystem fontSystem;
         static SpriteBatch spriteBatch;
+        static Texture2D white;
 
         static FontSystem Fonts
         {
@@ -36,6 +37,25 @@ namespace FlatRedBall.Graphics
             return Fonts.GetFont(MeasureSize).MeasureString(line).X * 2 * spacing / MeasureSize;
         }
 
+        // GraphicsDevice.Clear would clear the whole screen, not only the camera's viewport
+        internal static void Fill(GraphicsDevice device, Color color)
+        {
+            Begin(device, BlendState.Opaque);
+            spriteBatch.Draw(white, new Rectangle(0, 0, device.Viewport.Width, device.Viewport.Height), color);
+            spriteBatch.End();
+        }
+
+        static void Begin(GraphicsDevice device, BlendState blend)
+        {
+            if (spriteBatch == null)
+            {
+                spriteBatch = new SpriteBatch(device);
+                white = new Texture2D(device, 1, 1);
+                white.SetData(new[] { Color.White });
+            }
+            spriteBatch.Begin(SpriteSortMode.Deferred, blend, SamplerState.LinearClamp, DepthStencilState.None, RasterizerState.CullNone);
+        }
+
         internal static void Draw(GraphicsDevice device, Camera camera, IEnumerable<Text> texts)
         {
             Viewport viewport = camera.GetViewport();
@@ -47,8 +67,7 @@ namespace FlatRedBall.Graphics
             if (visible.Count == 0) return;
             // farthest first
             visible.Sort((a, b) => Vector3.Transform(a.Position, view).Z.CompareTo(Vector3.Transform(b.Position, view).Z));
-            if (spriteBatch == null) spriteBatch = new SpriteBatch(device);
-            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend, SamplerState.LinearClamp, DepthStencilState.None, RasterizerState.CullNone);
+            Begin(device, BlendState.AlphaBlend);
             foreach (Text text in visible) DrawText(text, local, view, projection);
             spriteBatch.End();
         }
