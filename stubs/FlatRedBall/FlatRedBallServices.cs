@@ -67,7 +67,7 @@ namespace FlatRedBall
             Viewport screen = device.Viewport;
             HashSet<Text> layered = new HashSet<Text>();
             foreach (Layer layer in SpriteManager.AllLayers()) layered.UnionWith(layer.Texts);
-            List<Text> world = TextManager.Texts.FindAll(t => !layered.Contains(t));
+            List<Text> world = TextManager.Texts.FindAll(t => t.Layer == null && !layered.Contains(t));
             foreach (Camera camera in SpriteManager.Cameras.ToArray())
             {
                 if (!camera.DrawsToScreen || camera.RightDestination <= camera.LeftDestination || camera.BottomDestination <= camera.TopDestination) continue;

@@ -59,6 +59,8 @@ namespace FlatRedBall.Graphics
         public bool Visible = true;
         public HorizontalAlignment HorizontalAlignment = HorizontalAlignment.Left;
         public VerticalAlignment VerticalAlignment = VerticalAlignment.Center;
+        // the layer TextManager put it on: it stays off the world even when that layer's camera is gone
+        internal Layer Layer;
 
         public Text() { }
         public Text(BitmapFont font) { Font = font; }
@@ -108,7 +110,12 @@ namespace FlatRedBall.Graphics
             DisplayText = result.ToString();
         }
 
-        public Text Clone() { return Clone<Text>(); }
+        public Text Clone()
+        {
+            Text clone = Clone<Text>();
+            clone.Layer = null;
+            return clone;
+        }
     }
 
     public static class TextManager
@@ -133,12 +140,14 @@ namespace FlatRedBall.Graphics
             foreach (Layer other in SpriteManager.AllLayers())
                 if (other != layer) other.Texts.Remove(text);
             if (layer != null && !layer.Texts.Contains(text)) layer.Texts.Add(text);
+            text.Layer = layer;
         }
 
         public static void RemoveText(Text text)
         {
             if (text == null) return;
             Texts.Remove(text);
+            text.Layer = null;
             text.RemoveSelfFromListsBelongingTo();
         }
     }
