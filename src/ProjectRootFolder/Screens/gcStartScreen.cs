@@ -3,13 +3,11 @@ using System.Collections.Generic;
 using FlatRedBall.Input;
 using FlatRedBall.Graphics;
 using FlatRedBall.Math;
-using FlatRedBall.Scene;
 using LORDELIO;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using FlatRedBall.Graphics.Model;
-using FlatRedBall.Graphics.Animation;
 using Microsoft.Xna.Framework.GamerServices;
 using FlatRedBall;
 

@@ -8,9 +8,7 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using FlatRedBall;
 using FlatRedBall.Input;
-using FlatRedBall.Utilities;
 using FlatRedBall.Instructions;
-using FlatRedBall.Screens;
 using FlatRedBall.Math;
 using FlatRedBall.Graphics;
 
