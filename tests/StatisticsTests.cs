@@ -4,15 +4,20 @@ using Xunit;
 
 namespace AvatarWordWave.Tests
 {
-    public class StatisticsTests
+    public class StatisticsTests : System.IDisposable
     {
-        // the Highscores2 replacement, attached and loaded as the game does at start
-        static Highscores2.Storage ReadyStorage()
+        // the game's own Highscores2 storage, attached at start and loaded as the start screen loads it
+        static void ReadyStorage()
         {
-            Highscores2.Storage st = Highscores2.Storage.Instance ?? Highscores2.Storage.Attach(null, false);
-            st.StartLoading();
-            Assert.True(st.SafeToLoadOrSave);
-            return st;
+            TestGame.Instance.Step();
+            if (!Highscores2.Storage.Instance.SafeToLoadOrSave)
+                Highscores2.Storage.Instance.StartLoading();
+            Assert.True(Highscores2.Storage.Instance.SafeToLoadOrSave);
+        }
+
+        public void Dispose()
+        {
+            Guide.SimulateTrialMode = true;
         }
 
         static void AllCategories(Ribbons r, int points)

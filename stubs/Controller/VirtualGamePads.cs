@@ -36,12 +36,15 @@ namespace Stubs
                 padTwo = AttachOne();
         }
 
+        /// <summary>Where the keys come from: the keyboard, or a test's own keys.</summary>
+        public static Func<KeyboardState> ReadKeyboard = Keyboard.GetState;
+
         /// <summary>Every frame, before the game reads the pads: sets the virtual pads from the keyboard.</summary>
         public static void Update()
         {
             if (padOne == IntPtr.Zero && padTwo == IntPtr.Zero)
                 return;
-            KeyboardState k = Keyboard.GetState();
+            KeyboardState k = ReadKeyboard();
             if (padOne != IntPtr.Zero)
             {
                 SetAxis(padOne, Axis.LeftX, k, Keys.Left, Keys.Right);

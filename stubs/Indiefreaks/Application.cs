@@ -103,6 +103,7 @@ namespace Indiefreaks.Xna.Core
             Stubs.VirtualGamePads.Update();
             base.Update(gameTime);
             fadeElapsed += (float)gameTime.ElapsedGameTime.TotalSeconds;
+            SplashScreen.Shown(gameTime.ElapsedGameTime.TotalSeconds);
             if (next != null)
                 StepLoading(gameTime.ElapsedGameTime.TotalSeconds);
             GameState running = loading ?? active;

@@ -2,7 +2,6 @@
 // splash screen). It keeps the scene's objects, lights and avatars in lists; it renders nothing.
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using Microsoft.Xna.Framework.Content;
 using SynapseGaming.LightingSystem.Editor;
 using SynapseGaming.LightingSystem.Lights;
@@ -83,13 +82,16 @@ namespace SynapseGaming.LightingSystem.Core
     public static class SplashScreen
     {
         const double DisplaySeconds = 2.5;
-        static Stopwatch shown;
+        static double shown = -1;
 
-        internal static void Begin() { shown = Stopwatch.StartNew(); }
+        internal static void Begin() { shown = 0; }
+
+        /// <summary>The display counts the game's clock (the application tells it each update).</summary>
+        internal static void Shown(double seconds) { if (shown >= 0) shown += seconds; }
 
         public static bool DisplayComplete
         {
-            get { return shown != null && shown.Elapsed.TotalSeconds >= DisplaySeconds; }
+            get { return shown >= DisplaySeconds; }
         }
     }
 }

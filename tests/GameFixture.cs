@@ -1,0 +1,96 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using AvatarWordWave.Layers;
+using AvatarWordWave.Screens;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace AvatarWordWave.Tests
+{
+    /// <summary>The game itself, started once for all the tests that need it (under a display, e.g. xvfb-run),
+    /// stepped frame by frame with the keys a test holds.</summary>
+    public class TestGame : AvatarWordWaveGame
+    {
+        public const double Frame = 1 / 30.0;
+        static TestGame game;
+        static readonly HashSet<Keys> held = new HashSet<Keys>();
+        TimeSpan total;
+
+        public static TestGame Instance
+        {
+            get
+            {
+                if (game == null)
+                {
+                    Highscores2.Storage.FilePath = Path.Combine(Path.GetTempPath(), "AvatarWordWaveTests", Guid.NewGuid() + ".xml");
+                    Stubs.VirtualGamePads.ReadKeyboard = () => new KeyboardState(new List<Keys>(held).ToArray());
+                    game = new TestGame();
+                    game.RunOneFrame();
+                    // the window has the focus (no event loop runs to say so)
+                    const System.Reflection.BindingFlags any = System.Reflection.BindingFlags.Instance
+                        | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+                    object platform = typeof(Game).GetField("Platform", any).GetValue(game);
+                    platform.GetType().GetProperty("IsActive", any).SetValue(platform, true);
+                }
+                return game;
+            }
+        }
+
+        public void Step(int frames = 1)
+        {
+            for (int i = 0; i < frames; i++)
+            {
+                TimeSpan elapsed = TimeSpan.FromSeconds(Frame);
+                total += elapsed;
+                GameTime time = new GameTime(total, elapsed);
+                Update(time);
+                Draw(time);
+            }
+        }
+
+        public void Seconds(double seconds)
+        {
+            Step((int)Math.Ceiling(seconds / Frame));
+        }
+
+        /// <summary>Holds the key for a frame, then lets it go for a frame.</summary>
+        public void Press(Keys key)
+        {
+            held.Add(key);
+            Step();
+            held.Remove(key);
+            Step();
+        }
+
+        /// <summary>Steps until the condition holds; fails after the given seconds of game time.</summary>
+        public void Until(Func<bool> condition, double seconds = 60)
+        {
+            for (double t = 0; !condition(); t += Frame)
+            {
+                Assert.True(t < seconds, "timed out on " + ScreenManager.CurrentScreen + " at " + FlatRedBall.TimeManager.CurrentTime + " paused " + pauseGame + " state " + ActiveGameState + " splash " + SynapseGaming.LightingSystem.Core.SplashScreen.DisplayComplete);
+                Step();
+            }
+        }
+
+        public static bool On<T>() where T : Screen
+        {
+            return ScreenManager.CurrentScreen is T;
+        }
+
+        /// <summary>From wherever the game is, on to the main menu with the players set up.</summary>
+        public void ToMenu()
+        {
+            Until(() => On<gcStartScreen>() || On<gcMenuScreen>());
+            if (On<gcStartScreen>())
+            {
+                Until(() => ArenaSceneGameState.ArenaLoaded);
+                Until(() => { Press(Keys.Enter); return On<gcMenuScreen>(); });
+            }
+            Seconds(3);
+        }
+    }
+}
