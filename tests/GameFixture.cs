@@ -92,5 +92,19 @@ namespace AvatarWordWave.Tests
             }
             Seconds(3);
         }
+
+        /// <summary>From the main menu back to the start screen: B with the selector on Start Match.</summary>
+        public void MenuToStartScreen()
+        {
+            FlatRedBall.Graphics.Layer menu = FlatRedBall.SpriteManager.Cameras[1].Layer;
+            float first = menu.Texts.FindByName("StartMatch").Y;
+            for (int i = 0; i < 10 && menu.Sprites.FindByName("selector").Y != first; i++)
+            {
+                Press(Keys.Down);
+                Seconds(0.2);
+            }
+            Press(Keys.Escape);
+            Until(() => On<gcStartScreen>());
+        }
     }
 }

@@ -14,6 +14,8 @@ namespace AvatarWordWave.Tests
         public void TheSplashesAndTheArenaLeadToTheStartScreenSpellingPressStart()
         {
             TestGame game = TestGame.Instance;
+            if (TestGame.On<gcMenuScreen>())
+                game.MenuToStartScreen();
             game.Until(() => TestGame.On<gcStartScreen>() && ArenaSceneGameState.ArenaLoaded);
             game.Seconds(1);
 
