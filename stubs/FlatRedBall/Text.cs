@@ -47,7 +47,7 @@ namespace FlatRedBall.Graphics
         }
     }
 
-    // Scale is half the letter height and Spacing the letter advance scale, both in world units
+    // Scale is the letter (em) height and Spacing the letter advance scale, both in world units
     public class Text : PositionedObject
     {
         float alpha = 1;
@@ -66,16 +66,16 @@ namespace FlatRedBall.Graphics
         public Text(BitmapFont font) { Font = font; }
 
         public float Alpha { get { return alpha; } set { alpha = MathHelper.Clamp(value, 0, 1); } }
-        // until set, Spacing follows Scale and NewLineDistance is 2.8 * Scale
+        // until set, Spacing follows Scale and NewLineDistance is 1.4 * Scale
         public float Spacing { get { return spacing ?? Scale; } set { spacing = value; } }
-        public float NewLineDistance { get { return newLineDistance ?? Scale * 2.8f; } set { newLineDistance = value; } }
+        public float NewLineDistance { get { return newLineDistance ?? Scale * 1.4f; } set { newLineDistance = value; } }
 
         // half the width of the widest line, and half the height of the block of lines
         public float ScaleX
         {
             get { float w = 0; foreach (string line in Lines) w = System.Math.Max(w, TextRenderer.Width(line, Spacing)); return w / 2; }
         }
-        public float ScaleY { get { return (2 * Scale + (Lines.Length - 1) * NewLineDistance) / 2; } }
+        public float ScaleY { get { return (Scale + (Lines.Length - 1) * NewLineDistance) / 2; } }
 
         internal string[] Lines { get { return (DisplayText ?? "").Replace("\r", "").Split('\n'); } }
 
@@ -94,11 +94,11 @@ namespace FlatRedBall.Graphics
             foreach (string line in Lines)
             {
                 if (result.Length > 0) result.Append('\n');
-                string current = "";
+                string current = null; // null until the line has its first word, so leading spaces stay
                 foreach (string word in line.Split(' '))
                 {
-                    string candidate = current.Length == 0 ? word : current + " " + word;
-                    if (current.Length > 0 && TextRenderer.Width(candidate, Spacing) > maxWidth)
+                    string candidate = current == null ? word : current + " " + word;
+                    if (!string.IsNullOrWhiteSpace(current) && TextRenderer.Width(candidate, Spacing) > maxWidth)
                     {
                         result.Append(current).Append('\n');
                         current = word;

@@ -1,5 +1,5 @@
 // Stand-in for FlatRedBall (the 2D/3D engine the game was written on): how a Text is measured and drawn -
-// DejaVu Sans through FontStashSharp, projected through a camera. The em of the font is 2 * Scale world units
+// DejaVu Sans through FontStashSharp, projected through a camera. The em of the font is Scale world units
 // high, and Spacing / Scale stretches it sideways.
 using System.Collections.Generic;
 using System.IO;
@@ -34,7 +34,7 @@ namespace FlatRedBall.Graphics
         internal static float Width(string line, float spacing)
         {
             if (string.IsNullOrEmpty(line)) return 0;
-            return Fonts.GetFont(MeasureSize).MeasureString(line).X * 2 * spacing / MeasureSize;
+            return Fonts.GetFont(MeasureSize).MeasureString(line).X * spacing / MeasureSize;
         }
 
         // GraphicsDevice.Clear would clear the whole screen, not only the camera's viewport
@@ -81,15 +81,15 @@ namespace FlatRedBall.Graphics
             Vector2 screenRight = Flat(viewport.Project(text.Position + right, projection, view, Matrix.Identity)) - Flat(origin);
             Vector2 screenDown = Flat(origin) - Flat(viewport.Project(text.Position + up, projection, view, Matrix.Identity));
             float pixelsPerUnit = screenDown.Length();
-            int size = (int)MathHelper.Clamp(2 * text.Scale * pixelsPerUnit, 4, 256);
+            int size = (int)MathHelper.Clamp(text.Scale * pixelsPerUnit, 4, 256);
             SpriteFontBase font = Fonts.GetFont(size);
-            Vector2 scale = new Vector2(2 * text.Spacing * screenRight.Length() / size, 2 * text.Scale * pixelsPerUnit / size);
+            Vector2 scale = new Vector2(text.Spacing * screenRight.Length() / size, text.Scale * pixelsPerUnit / size);
             float angle = (float)System.Math.Atan2(screenRight.Y, screenRight.X);
             Color color = new Color(text.Red, text.Green, text.Blue) * text.Alpha;
 
             string[] lines = text.Lines;
             float lineDistance = text.NewLineDistance;
-            float height = 2 * text.Scale + (lines.Length - 1) * lineDistance;
+            float height = text.Scale + (lines.Length - 1) * lineDistance;
             float top = text.VerticalAlignment == VerticalAlignment.Top ? 0
                 : text.VerticalAlignment == VerticalAlignment.Center ? height / 2 : height;
             for (int i = 0; i < lines.Length; i++)
