@@ -92,5 +92,40 @@ namespace AvatarWordWave.Tests
             }
             Seconds(3);
         }
+
+        /// <summary>From wherever the game is, into a match after GO: Start Match, the intro card taken away, the tutorial skipped.</summary>
+        public void ToMatch()
+        {
+            if (On<RinkScreen>()) QuitMatch();
+            ToMenu();
+            System.Reflection.FieldInfo highlighted = typeof(gcMenuScreen).GetField("curText",
+                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            Func<bool> onStartMatch = () =>
+            {
+                FlatRedBall.Graphics.Text item = (FlatRedBall.Graphics.Text)highlighted.GetValue(ScreenManager.CurrentScreen);
+                return item != null && item.DisplayText == "Start Match";
+            };
+            Until(() => { if (!onStartMatch()) Press(Keys.Up); return onStartMatch(); }, 10);
+            Press(Keys.Enter);
+            Until(() => On<RinkScreen>());
+            Until(() =>
+            {
+                if (DialogScreen.isUp && DialogScreen.dlgType == DialogType.Tutorial) Press(Keys.Escape);
+                else if (!LORDELIO.Race.startedRace) Press(Keys.Enter);
+                return LORDELIO.Race.startedRace && !DialogScreen.isUp;
+            }, 30);
+        }
+
+        /// <summary>Quits the running match through the Stats dialog (P, then B on "Quit Match"), back to the menu.</summary>
+        public void QuitMatch()
+        {
+            Until(() =>
+            {
+                if (DialogScreen.isUp) Press(Keys.Escape);
+                else if (On<RinkScreen>() && !LORDELIO.Race.raceFinished) Press(Keys.P);
+                else Step();
+                return On<gcMenuScreen>();
+            }, 30);
+        }
     }
 }

@@ -14,7 +14,8 @@ namespace AvatarWordWave.Tests
         public void TheSplashesAndTheArenaLeadToTheStartScreenSpellingPressStart()
         {
             TestGame game = TestGame.Instance;
-            game.Until(() => TestGame.On<gcStartScreen>() && ArenaSceneGameState.ArenaLoaded);
+            // other tests may have gone on to the menu: B there goes back to the start screen
+            game.Until(() => { if (TestGame.On<gcMenuScreen>()) { game.Press(Keys.Up); game.Press(Keys.Escape); } return TestGame.On<gcStartScreen>() && ArenaSceneGameState.ArenaLoaded; });
             game.Seconds(1);
 
             string cubes = new string(LetterPool.Letters.Take(10).Select(l => (char)l.LetterNum).ToArray());
