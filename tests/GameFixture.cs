@@ -84,6 +84,8 @@ namespace AvatarWordWave.Tests
         /// <summary>From wherever the game is, on to the main menu with the players set up.</summary>
         public void ToMenu()
         {
+            if (On<RinkScreen>())
+                QuitMatch();
             Until(() => On<gcStartScreen>() || On<gcMenuScreen>());
             if (On<gcStartScreen>())
             {
@@ -93,18 +95,39 @@ namespace AvatarWordWave.Tests
             Seconds(3);
         }
 
-        /// <summary>From the main menu back to the start screen: B with the selector on Start Match.</summary>
-        public void MenuToStartScreen()
+        /// <summary>From wherever the game is, into a match after GO: Start Match, the intro card taken away, the tutorial skipped.</summary>
+        public void ToMatch()
         {
-            FlatRedBall.Graphics.Layer menu = FlatRedBall.SpriteManager.Cameras[1].Layer;
-            float first = menu.Texts.FindByName("StartMatch").Y;
-            for (int i = 0; i < 10 && menu.Sprites.FindByName("selector").Y != first; i++)
+            if (On<RinkScreen>()) QuitMatch();
+            ToMenu();
+            System.Reflection.FieldInfo highlighted = typeof(gcMenuScreen).GetField("curText",
+                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            Func<bool> onStartMatch = () =>
             {
-                Press(Keys.Down);
-                Seconds(0.2);
-            }
-            Press(Keys.Escape);
-            Until(() => On<gcStartScreen>());
+                FlatRedBall.Graphics.Text item = (FlatRedBall.Graphics.Text)highlighted.GetValue(ScreenManager.CurrentScreen);
+                return item != null && item.DisplayText == "Start Match";
+            };
+            Until(() => { if (!onStartMatch()) Press(Keys.Up); return onStartMatch(); }, 10);
+            Press(Keys.Enter);
+            Until(() => On<RinkScreen>());
+            Until(() =>
+            {
+                if (DialogScreen.isUp && DialogScreen.dlgType == DialogType.Tutorial) Press(Keys.Escape);
+                else if (!LORDELIO.Race.startedRace) Press(Keys.Enter);
+                return LORDELIO.Race.startedRace && !DialogScreen.isUp;
+            }, 30);
+        }
+
+        /// <summary>Quits the running match through the Stats dialog (P, then B on "Quit Match"), back to the menu.</summary>
+        public void QuitMatch()
+        {
+            Until(() =>
+            {
+                if (DialogScreen.isUp) Press(Keys.Escape);
+                else if (On<RinkScreen>() && !LORDELIO.Race.raceFinished) Press(Keys.P);
+                else Step();
+                return On<gcMenuScreen>();
+            }, 30);
         }
     }
 }
