@@ -27,6 +27,7 @@ namespace AvatarWordWave.Tests
                 if (game == null)
                 {
                     Highscores2.Storage.FilePath = Path.Combine(Path.GetTempPath(), "AvatarWordWaveTests", Guid.NewGuid() + ".xml");
+                    FlatRedBall.FlatRedBallServices.Random = new Random(7);   // the same game every run
                     Stubs.VirtualGamePads.ReadKeyboard = () => new KeyboardState(new List<Keys>(held).ToArray());
                     game = new TestGame();
                     game.RunOneFrame();
