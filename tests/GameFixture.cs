@@ -92,5 +92,35 @@ namespace AvatarWordWave.Tests
             }
             Seconds(3);
         }
+
+        /// <summary>From wherever the game is, into a period of a match (Start Match on the menu), past the intro
+        /// card and the tutorial (skipped with B), up to GO.</summary>
+        public void StartMatch()
+        {
+            if (!On<RinkScreen>())
+            {
+                ToMenu();
+                const System.Reflection.BindingFlags any = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+                Screen menu = ScreenManager.CurrentScreen;
+                FlatRedBall.Sprite selector = ((FlatRedBall.SpriteList)typeof(Screen).GetField("mSprites", any).GetValue(menu)).FindByName(LORDELIO.Strings.selector);
+                Until(() =>
+                {
+                    string item = (string)typeof(gcMenuScreen).GetMethod("GetMenuItemAtY", any).Invoke(menu, new object[] { selector.Y });
+                    if (item.Contains(LORDELIO.Strings.Start_Match)) return true;
+                    Press(Keys.Up);
+                    Seconds(0.1);
+                    return false;
+                }, 10);
+                Until(() => { Press(Keys.Enter); return On<RinkScreen>(); }, 10);
+            }
+            Until(() =>
+            {
+                if (DialogScreen.isUp)
+                    Press(DialogScreen.dlgType == DialogType.Tutorial ? Keys.Escape : Keys.Enter);
+                else if (AvatarWordWaveGame.howToPlay.Visible && AvatarWordWaveGame.howToPlay.AlphaRate == 0)
+                    Press(Keys.Enter);
+                return LORDELIO.Race.startedRace && !DialogScreen.isUp;
+            }, 30);
+        }
     }
 }

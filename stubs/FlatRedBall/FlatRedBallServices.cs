@@ -176,6 +176,12 @@ namespace FlatRedBall
         {
             SecondDifference = (float)gameTime.ElapsedGameTime.TotalSeconds;
             CurrentTime += SecondDifference;
+            UpdateSystemTime(gameTime);
+        }
+
+        // each frame of the game (Indiefreaks' Application), also when the engine is not updated (a dialog is up)
+        internal static void UpdateSystemTime(GameTime gameTime)
+        {
             SystemCurrentTime = gameTime.TotalGameTime.TotalSeconds;
         }
     }

@@ -51,10 +51,10 @@ namespace FlatRedBall.Graphics
     public class Text : PositionedObject
     {
         float alpha = 1;
-        float? newLineDistance, spacing;
+        float? newLineDistance;
         public string DisplayText = "";
         public BitmapFont Font;
-        public float Scale = 1, ScaleVelocity, SpacingVelocity;
+        public float Scale = 1, Spacing = 1, ScaleVelocity, SpacingVelocity;
         public float Red = 1, Green = 1, Blue = 1, AlphaRate;
         public bool Visible = true;
         public HorizontalAlignment HorizontalAlignment = HorizontalAlignment.Left;
@@ -66,16 +66,19 @@ namespace FlatRedBall.Graphics
         public Text(BitmapFont font) { Font = font; }
 
         public float Alpha { get { return alpha; } set { alpha = MathHelper.Clamp(value, 0, 1); } }
-        // until set, Spacing follows Scale and NewLineDistance is 2.8 * Scale
-        public float Spacing { get { return spacing ?? Scale; } set { spacing = value; } }
+        // Scale and Spacing start at 1 each (the game multiplies both); until set, NewLineDistance is 2.8 * Scale
         public float NewLineDistance { get { return newLineDistance ?? Scale * 2.8f; } set { newLineDistance = value; } }
+
+        // letters are drawn no taller than a line: the game sets NewLineDistance to the height of its lines
+        // (28 for Scale 24 in the dialogs), so a smaller NewLineDistance shrinks the letters to fit
+        internal float Fit { get { return Scale > 0 ? System.Math.Min(1, NewLineDistance / (2 * Scale * TextRenderer.LineHeight)) : 1; } }
 
         // half the width of the widest line, and half the height of the block of lines
         public float ScaleX
         {
-            get { float w = 0; foreach (string line in Lines) w = System.Math.Max(w, TextRenderer.Width(line, Spacing)); return w / 2; }
+            get { float w = 0; foreach (string line in Lines) w = System.Math.Max(w, TextRenderer.Width(line, Spacing * Fit)); return w / 2; }
         }
-        public float ScaleY { get { return (2 * Scale + (Lines.Length - 1) * NewLineDistance) / 2; } }
+        public float ScaleY { get { return (2 * Scale * Fit + (Lines.Length - 1) * NewLineDistance) / 2; } }
 
         internal string[] Lines { get { return (DisplayText ?? "").Replace("\r", "").Split('\n'); } }
 
@@ -98,7 +101,7 @@ namespace FlatRedBall.Graphics
                 foreach (string word in line.Split(' '))
                 {
                     string candidate = current.Length == 0 ? word : current + " " + word;
-                    if (current.Length > 0 && TextRenderer.Width(candidate, Spacing) > maxWidth)
+                    if (current.Length > 0 && TextRenderer.Width(candidate, Spacing * Fit) > maxWidth)
                     {
                         result.Append(current).Append('\n');
                         current = word;

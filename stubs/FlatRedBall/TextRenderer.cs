@@ -1,6 +1,6 @@
 // Stand-in for FlatRedBall (the 2D/3D engine the game was written on): how a Text is measured and drawn -
-// DejaVu Sans through FontStashSharp, projected through a camera. The em of the font is 2 * Scale world units
-// high, and Spacing / Scale stretches it sideways.
+// DejaVu Sans through FontStashSharp, projected through a camera. The em of the font is 2 * Scale world units (less when
+// NewLineDistance is smaller than such a line: Text.Fit) high, and Spacing / Scale stretches it sideways.
 using System.Collections.Generic;
 using System.IO;
 using FontStashSharp;
@@ -13,6 +13,8 @@ namespace FlatRedBall.Graphics
     {
         const string FontFile = "/usr/share/fonts/truetype/dejavu/DejaVuSans.ttf";
         const int MeasureSize = 64;
+        // DejaVu Sans: the height of a line over the em
+        internal const float LineHeight = 1.17f;
         static FontSystem fontSystem;
         static SpriteBatch spriteBatch;
         static Texture2D white;
@@ -81,20 +83,21 @@ namespace FlatRedBall.Graphics
             Vector2 screenRight = Flat(viewport.Project(text.Position + right, projection, view, Matrix.Identity)) - Flat(origin);
             Vector2 screenDown = Flat(origin) - Flat(viewport.Project(text.Position + up, projection, view, Matrix.Identity));
             float pixelsPerUnit = screenDown.Length();
-            int size = (int)MathHelper.Clamp(2 * text.Scale * pixelsPerUnit, 4, 256);
+            float fit = text.Fit;
+            int size = (int)MathHelper.Clamp(2 * text.Scale * fit * pixelsPerUnit, 4, 256);
             SpriteFontBase font = Fonts.GetFont(size);
-            Vector2 scale = new Vector2(2 * text.Spacing * screenRight.Length() / size, 2 * text.Scale * pixelsPerUnit / size);
+            Vector2 scale = new Vector2(2 * text.Spacing * fit * screenRight.Length() / size, 2 * text.Scale * fit * pixelsPerUnit / size);
             float angle = (float)System.Math.Atan2(screenRight.Y, screenRight.X);
             Color color = new Color(text.Red, text.Green, text.Blue) * text.Alpha;
 
             string[] lines = text.Lines;
             float lineDistance = text.NewLineDistance;
-            float height = 2 * text.Scale + (lines.Length - 1) * lineDistance;
+            float height = 2 * text.Scale * fit + (lines.Length - 1) * lineDistance;
             float top = text.VerticalAlignment == VerticalAlignment.Top ? 0
                 : text.VerticalAlignment == VerticalAlignment.Center ? height / 2 : height;
             for (int i = 0; i < lines.Length; i++)
             {
-                float width = Width(lines[i], text.Spacing);
+                float width = Width(lines[i], text.Spacing * fit);
                 float left = text.HorizontalAlignment == HorizontalAlignment.Left ? 0
                     : text.HorizontalAlignment == HorizontalAlignment.Center ? -width / 2 : -width;
                 Vector3 corner = text.Position + right * left + up * (top - i * lineDistance);

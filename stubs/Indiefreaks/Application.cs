@@ -101,6 +101,7 @@ namespace Indiefreaks.Xna.Core
         protected override void Update(GameTime gameTime)
         {
             Stubs.VirtualGamePads.Update();
+            FlatRedBall.TimeManager.UpdateSystemTime(gameTime);
             base.Update(gameTime);
             fadeElapsed += (float)gameTime.ElapsedGameTime.TotalSeconds;
             SplashScreen.Shown(gameTime.ElapsedGameTime.TotalSeconds);
