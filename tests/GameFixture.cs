@@ -1,13 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using AvatarWordWave.Layers;
 using AvatarWordWave.Screens;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
+using Xunit.Abstractions;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+[assembly: TestCollectionOrderer("AvatarWordWave.Tests.StartTestsFirst", "AvatarWordWave.Tests")]
 
 namespace AvatarWordWave.Tests
 {
@@ -15,7 +18,7 @@ namespace AvatarWordWave.Tests
     /// stepped frame by frame with the keys a test holds.</summary>
     public class TestGame : AvatarWordWaveGame
     {
-        public const double Frame = 1 / 30.0;
+        public static double Frame = 1 / 30.0;
         static TestGame game;
         static readonly HashSet<Keys> held = new HashSet<Keys>();
         TimeSpan total;
@@ -121,6 +124,15 @@ namespace AvatarWordWave.Tests
                     Press(Keys.Enter);
                 return LORDELIO.Race.startedRace && !DialogScreen.isUp;
             }, 30);
+        }
+    }
+
+    /// <summary>The start screen is seen only once, at the start of the run: its tests come first.</summary>
+    public class StartTestsFirst : ITestCollectionOrderer
+    {
+        public IEnumerable<ITestCollection> OrderTestCollections(IEnumerable<ITestCollection> collections)
+        {
+            return collections.OrderBy(c => c.DisplayName.EndsWith(".StartTests") ? 0 : 1);
         }
     }
 }

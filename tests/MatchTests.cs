@@ -73,17 +73,22 @@ namespace AvatarWordWave.Tests
             game.Press(Keys.L);
             game.Press(Keys.Z);
             int ribbonDialogs = 0, aiWords = 0;
-            game.Until(() =>
+            TestGame.Frame = 0.1;
+            try
             {
-                if (DialogScreen.isUp && DialogScreen.dlgType == DialogType.Ribbon)
+                game.Until(() =>
                 {
-                    ribbonDialogs++;
-                    aiWords += Enumerable.Range(1, 3).Sum(p => Period(p).Words);
-                    game.Press(Keys.Enter);
-                    game.Until(() => !DialogScreen.isUp, 5);
-                }
-                return TestGame.On<gcMenuScreen>();
-            }, 3 * 60);
+                    if (DialogScreen.isUp && DialogScreen.dlgType == DialogType.Ribbon)
+                    {
+                        ribbonDialogs++;
+                        aiWords += Enumerable.Range(1, 3).Sum(p => Period(p).Words);
+                        game.Press(Keys.Enter);
+                        game.Until(() => !DialogScreen.isUp, 5);
+                    }
+                    return TestGame.On<gcMenuScreen>();
+                }, 3 * 60);
+            }
+            finally { TestGame.Frame = 1 / 30.0; }
 
             Assert.Equal(3, ribbonDialogs);
             Assert.True(aiWords > 0);
