@@ -37,13 +37,14 @@ namespace AvatarWordWave.Tests
             return new string(Enumerable.Range(0, 7).Where(i => shown[i].Visible).Select(i => (char)codes[i]).ToArray());
         }
 
-        // the human skates over letter cubes showing these letters
+        // with an empty rack, the human skates over letter cubes showing these letters, one a frame
         void PickUp(string letters)
         {
             MyAvatar me = GameData.Player[0].avatar;
+            game.Until(() => LetterPool.Letters.Count(l => l.Enabled) >= letters.Length, 10);
+            HUD.individual[0].LoseLetter(true);
             foreach (char c in letters)
             {
-                game.Until(() => LetterPool.Letters.Any(l => l.Enabled), 10);
                 Letter cube = LetterPool.Letters.First(l => l.Enabled);
                 cube.UpdateTexture(c);
                 cube.Center = me.boundingSphere.Center;
@@ -67,7 +68,6 @@ namespace AvatarWordWave.Tests
             int games = Statistics.GetCareer(human).TotalGames, words = Statistics.GetCareer(human).Totals.Words;
 
             game.StartMatch();
-            HUD.individual[0].LoseLetter(true);
             PickUp("cat");
             game.Press(Keys.L);
             game.Press(Keys.L);
@@ -103,7 +103,6 @@ namespace AvatarWordWave.Tests
         public void LettersPickedUpGoIntoTheRackAndAWordSubmittedWithLTScoresAndLaunchesTheWave()
         {
             game.StartMatch();
-            HUD.individual[0].LoseLetter(true);
             PickUp("cat");
             Assert.Equal("cat", Rack());
             int score = Period(0).Score;
@@ -121,7 +120,6 @@ namespace AvatarWordWave.Tests
         public void AWrongWordCostsTheHighlightedLetterAndScoresNothing()
         {
             game.StartMatch();
-            HUD.individual[0].LoseLetter(true);
             PickUp("xqz");
             int score = Period(0).Score;
 

@@ -47,8 +47,7 @@ namespace Stubs
             KeyboardState k = ReadKeyboard();
             if (padOne != IntPtr.Zero)
             {
-                SetAxis(padOne, Axis.LeftX, k, Keys.Left, Keys.Right);
-                SetAxis(padOne, Axis.LeftY, k, Keys.Up, Keys.Down);
+                SetLeftStick(padOne, k);
                 SetAxis(padOne, Axis.RightX, k, Keys.J, Keys.L);
                 SetAxis(padOne, Axis.RightY, k, Keys.I, Keys.K);
                 SetTrigger(padOne, Axis.TriggerLeft, k, Keys.Z);
@@ -83,6 +82,25 @@ namespace Stubs
         {
             int value = (k.IsKeyDown(positive) ? short.MaxValue : 0) - (k.IsKeyDown(negative) ? short.MaxValue : 0);
             SDL_JoystickSetVirtualAxis(pad, (int)axis, (short)value);
+        }
+
+        // the left stick rolls round from one arrow direction to the next, as a thumbstick does, at most 15 degrees
+        // a frame (the game counts a jump's twirls from the stick's turn between frames); let go, it springs back
+        static double leftAngle;
+        static bool leftHeld;
+
+        static void SetLeftStick(IntPtr pad, KeyboardState k)
+        {
+            int x = (k.IsKeyDown(Keys.Right) ? 1 : 0) - (k.IsKeyDown(Keys.Left) ? 1 : 0);
+            int y = (k.IsKeyDown(Keys.Down) ? 1 : 0) - (k.IsKeyDown(Keys.Up) ? 1 : 0);
+            double target = Math.Atan2(y, x), turn = Math.PI / 12;
+            if (leftHeld)
+                leftAngle += Math.Clamp(Math.IEEERemainder(target - leftAngle, 2 * Math.PI), -turn, turn);
+            else
+                leftAngle = target;
+            leftHeld = x != 0 || y != 0;
+            SDL_JoystickSetVirtualAxis(pad, (int)Axis.LeftX, (short)(leftHeld ? short.MaxValue * Math.Cos(leftAngle) : 0));
+            SDL_JoystickSetVirtualAxis(pad, (int)Axis.LeftY, (short)(leftHeld ? short.MaxValue * Math.Sin(leftAngle) : 0));
         }
 
         // a trigger's joystick axis runs from released (minimum) to pressed (maximum)
