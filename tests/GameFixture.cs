@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using AvatarWordWave.Layers;
 using AvatarWordWave.Screens;
 using Microsoft.Xna.Framework;
@@ -15,7 +16,7 @@ namespace AvatarWordWave.Tests
     /// stepped frame by frame with the keys a test holds.</summary>
     public class TestGame : AvatarWordWaveGame
     {
-        public const double Frame = 1 / 30.0;
+        public static double Frame = 1 / 30.0;
         static TestGame game;
         static readonly HashSet<Keys> held = new HashSet<Keys>();
         TimeSpan total;
@@ -101,19 +102,21 @@ namespace AvatarWordWave.Tests
         {
             if (On<RinkScreen>()) QuitMatch();
             ToMenu();
-            System.Reflection.FieldInfo highlighted = typeof(gcMenuScreen).GetField("curText",
-                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-            Func<bool> onStartMatch = () =>
-            {
-                FlatRedBall.Graphics.Text item = (FlatRedBall.Graphics.Text)highlighted.GetValue(ScreenManager.CurrentScreen);
-                return item != null && item.DisplayText == "Start Match";
-            };
-            Until(() => { if (!onStartMatch()) Press(Keys.Up); return onStartMatch(); }, 10);
-            Press(Keys.Enter);
-            Until(() => On<RinkScreen>());
+            const System.Reflection.BindingFlags any = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            Screen menu = ScreenManager.CurrentScreen;
+            FlatRedBall.Sprite selector = ((FlatRedBall.SpriteList)typeof(Screen).GetField("mSprites", any).GetValue(menu)).FindByName(LORDELIO.Strings.selector);
             Until(() =>
             {
-                if (DialogScreen.isUp && DialogScreen.dlgType == DialogType.Tutorial) Press(Keys.Escape);
+                string item = (string)typeof(gcMenuScreen).GetMethod("GetMenuItemAtY", any).Invoke(menu, new object[] { selector.Y });
+                if (item != null && item.Contains(LORDELIO.Strings.Start_Match)) return true;
+                Press(Keys.Up);
+                Seconds(0.1);
+                return false;
+            }, 10);
+            Until(() => { Press(Keys.Enter); return On<RinkScreen>(); }, 10);
+            Until(() =>
+            {
+                if (DialogScreen.isUp) Press(DialogScreen.dlgType == DialogType.Tutorial ? Keys.Escape : Keys.Enter);
                 else if (!LORDELIO.Race.startedRace) Press(Keys.Enter);
                 return LORDELIO.Race.startedRace && !DialogScreen.isUp;
             }, 30);

@@ -51,10 +51,10 @@ namespace FlatRedBall.Graphics
     public class Text : PositionedObject
     {
         float alpha = 1;
-        float? newLineDistance, spacing;
+        float? newLineDistance;
         public string DisplayText = "";
         public BitmapFont Font;
-        public float Scale = 1, ScaleVelocity, SpacingVelocity;
+        public float Scale = 1, Spacing = 1, ScaleVelocity, SpacingVelocity;
         public float Red = 1, Green = 1, Blue = 1, AlphaRate;
         public bool Visible = true;
         public HorizontalAlignment HorizontalAlignment = HorizontalAlignment.Left;
@@ -66,8 +66,7 @@ namespace FlatRedBall.Graphics
         public Text(BitmapFont font) { Font = font; }
 
         public float Alpha { get { return alpha; } set { alpha = MathHelper.Clamp(value, 0, 1); } }
-        // until set, Spacing follows Scale and NewLineDistance is 1.4 * Scale
-        public float Spacing { get { return spacing ?? Scale; } set { spacing = value; } }
+        // Scale and Spacing start at 1 each (the game multiplies both); until set, NewLineDistance is 1.4 * Scale
         public float NewLineDistance { get { return newLineDistance ?? Scale * 1.4f; } set { newLineDistance = value; } }
 
         // half the width of the widest line, and half the height of the block of lines
