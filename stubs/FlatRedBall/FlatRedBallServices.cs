@@ -42,7 +42,6 @@ namespace FlatRedBall
         {
             List<PositionedObject> all = new List<PositionedObject>(SpriteManager.Cameras);
             all.AddRange(SpriteManager.AutomaticSprites);
-            all.AddRange(SpriteManager.PositionedObjects);
             all.AddRange(TextManager.Texts);
             all.AddRange(ShapeManager.Spheres);
             return all;

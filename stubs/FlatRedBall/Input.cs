@@ -15,12 +15,9 @@ namespace FlatRedBall.Input
             new Xbox360GamePad(PlayerIndex.Three), new Xbox360GamePad(PlayerIndex.Four)
         };
         public static Keyboard Keyboard { get; } = new Keyboard();
-        // while true (for the rest of the frame it is set in), pads and keyboard answer "nothing pressed"
-        public static bool CurrentFrameInputSuspended;
 
         internal static void Update()
         {
-            CurrentFrameInputSuspended = false;
             Keyboard.Update();
             foreach (Xbox360GamePad pad in Xbox360GamePads) pad.Update();
         }
@@ -69,9 +66,9 @@ namespace FlatRedBall.Input
             }
         }
 
-        public bool ButtonDown(Button button) { return !InputManager.CurrentFrameInputSuspended && Down(current, button); }
+        public bool ButtonDown(Button button) { return Down(current, button); }
         public bool ButtonPushed(Button button) { return ButtonDown(button) && !Down(last, button); }
-        public bool ButtonReleased(Button button) { return !InputManager.CurrentFrameInputSuspended && !Down(current, button) && Down(last, button); }
+        public bool ButtonReleased(Button button) { return !Down(current, button) && Down(last, button); }
     }
 
     public class AnalogStick
@@ -80,7 +77,7 @@ namespace FlatRedBall.Input
         Vector2 position, lastPosition;
         readonly double[] pushedTime = new double[4], lastRepeat = new double[4];
 
-        public Vector2 Position { get { return InputManager.CurrentFrameInputSuspended ? Vector2.Zero : position; } }
+        public Vector2 Position { get { return position; } }
         public float Magnitude { get { return Position.Length(); } }
         // radians counterclockwise from the right, in [0, 2pi)
         public float Angle { get { return Math.MathFunctions.RegulateAngle((float)System.Math.Atan2(Position.Y, Position.X)); } }
@@ -107,7 +104,7 @@ namespace FlatRedBall.Input
 
         public bool AsDPadDown(Xbox360GamePad.DPadDirection direction)
         {
-            return !InputManager.CurrentFrameInputSuspended && Toward(position, direction);
+            return Toward(position, direction);
         }
 
         public bool AsDPadPushed(Xbox360GamePad.DPadDirection direction)
@@ -150,10 +147,10 @@ namespace FlatRedBall.Input
             }
         }
 
-        public bool KeyDown(Keys key) { return !InputManager.CurrentFrameInputSuspended && current.IsKeyDown(key); }
+        public bool KeyDown(Keys key) { return current.IsKeyDown(key); }
         public bool KeyPushed(Keys key) { return KeyDown(key) && !last.IsKeyDown(key); }
 
         // the characters typed this frame
-        public string GetStringTyped() { return InputManager.CurrentFrameInputSuspended ? "" : typed.ToString(); }
+        public string GetStringTyped() { return typed.ToString(); }
     }
 }

@@ -65,7 +65,6 @@ namespace FlatRedBall
         internal static readonly List<Layer> Layers = new List<Layer>();
         internal static readonly List<Sprite> AutomaticSprites = new List<Sprite>();
         internal static readonly List<Sprite> ManualSprites = new List<Sprite>();
-        internal static readonly List<PositionedObject> PositionedObjects = new List<PositionedObject>();
 
         public static Sprite AddSprite(string texture) { return AddSprite(texture, FlatRedBallServices.GlobalContentManager); }
         public static Sprite AddSprite(string texture, string contentManagerName) { return AddSprite(FlatRedBallServices.Load<Texture2D>(texture, contentManagerName)); }
@@ -115,14 +114,8 @@ namespace FlatRedBall
                 if (i < list.Count) RemoveSprite(list[i]);
         }
 
-        public static void AddPositionedObject(PositionedObject positionedObject)
-        {
-            if (!PositionedObjects.Contains(positionedObject)) PositionedObjects.Add(positionedObject);
-        }
-
         public static void RemovePositionedObject(PositionedObject positionedObject)
         {
-            PositionedObjects.Remove(positionedObject);
             positionedObject.RemoveSelfFromListsBelongingTo();
         }
 

@@ -35,17 +35,8 @@ namespace Microsoft.Xna.Framework.GamerServices
         HeadTop, BackSpecial, NeckSpecial
     }
 
-    public enum AvatarEye { Neutral }
-    public enum AvatarEyebrow { Neutral }
-    public enum AvatarMouth { Neutral }
-
     public struct AvatarExpression
     {
-        public AvatarEye LeftEye;
-        public AvatarEye RightEye;
-        public AvatarEyebrow LeftEyebrow;
-        public AvatarEyebrow RightEyebrow;
-        public AvatarMouth Mouth;
     }
 
     public interface IAvatarAnimation
