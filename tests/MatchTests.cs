@@ -147,5 +147,85 @@ namespace AvatarWordWave.Tests
             Assert.False(DialogScreen.isUp);
             Assert.True(Race.curRaceTime < left);
         }
+
+        [Fact]
+        public void AQuestionCubeOfCodeTwoGivesAnX3ThatTheNextWordSpendsForPlusTwo()
+        {
+            game.ToMatch();
+            MyAvatar me = GameData.Player[0].avatar;
+            PickUp("cat");
+            int letters = Period(0).Letters, score = Period(0).Score;
+            Letter cube = LetterPool.Letters.First(l => l.Enabled);
+            cube.UpdateTexture(2);
+            cube.Center = me.boundingSphere.Center;
+            game.Step();
+
+            Assert.False(cube.Enabled);
+            Assert.Equal(1, me.secondaryAmmo);
+            Assert.Equal(letters + 1, Period(0).Letters);
+            Assert.Equal("cat", Rack());
+
+            game.Press(Keys.L);
+            game.Press(Keys.L);
+            game.Press(Keys.Z);
+            Assert.Equal(score + 4 * 3, Period(0).Score);   // c+a+t with c's bonus is 4; x1, +2 for the x3
+            Assert.Equal(0, me.secondaryAmmo);
+        }
+
+        [Fact]
+        public void AWordWithin5SecondsOfTheLastScoresX5AndWithin10SecondsX3()
+        {
+            game.ToMatch();
+            PickUp("cat");
+            game.Press(Keys.L);
+            game.Press(Keys.L);
+            game.Press(Keys.Z);
+
+            int score = Period(0).Score;
+            PickUp("dog");
+            game.Press(Keys.L);
+            game.Press(Keys.L);
+            game.Press(Keys.Z);
+            Assert.Equal(score + 6 * 5, Period(0).Score);   // d+o+g with the bonuses of d and g is 6
+
+            game.Seconds(6);
+            score = Period(0).Score;
+            PickUp("cat");
+            game.Press(Keys.L);
+            game.Press(Keys.L);
+            game.Press(Keys.Z);
+            Assert.Equal(score + 4 * 3, Period(0).Score);
+        }
+
+        [Fact]
+        public void AJumpTurnedOnceRoundWithTheStickLandsGradedAndCountsATwirl()
+        {
+            game.ToMatch();
+            MyAvatar me = GameData.Player[0].avatar;
+            int twirls = Period(0).Twirls;
+            var held = (System.Collections.Generic.HashSet<Keys>)typeof(TestGame).GetField("held", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            Keys[] round = { Keys.Right, Keys.Down, Keys.Left, Keys.Up };
+            try
+            {
+                held.Add(Keys.Right);   // along the rink, to speed: the spin the stick builds in the air grows with it
+                game.Seconds(3);
+                held.Add(Keys.Enter);   // A holds the hang up (Jump + Endurance seconds); let go before landing, or fall
+                int release = (int)((me.Jump + me.Endurance - 0.2) / TestGame.Frame), start = (release - 6) % 24;
+                for (int f = 0; f == 0 || !me.jumpRecorded; f++)
+                {
+                    Assert.True(f < 120);
+                    // the stick rolls round, a quarter in 6 frames, and is back right, the way the skater took off, for the landing
+                    held.ExceptWith(round);
+                    held.Add(f < start || f >= release - 6 ? Keys.Right : round[(f - start) / 6 % 4]);
+                    if (f == release) held.Remove(Keys.Enter);
+                    game.Step();
+                }
+            }
+            finally { held.Clear(); }
+
+            Assert.Equal(twirls + 1, Period(0).Twirls);
+            Assert.True(me.text.Visible);
+            Assert.Contains(me.text.DisplayText, new[] { Strings.perfect, Strings.great, Strings.good });
+        }
     }
 }
