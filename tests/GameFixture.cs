@@ -7,8 +7,10 @@ using AvatarWordWave.Screens;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
+using Xunit.Abstractions;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+[assembly: TestCollectionOrderer("AvatarWordWave.Tests.StartTestsFirst", "AvatarWordWave.Tests")]
 
 namespace AvatarWordWave.Tests
 {
@@ -18,7 +20,8 @@ namespace AvatarWordWave.Tests
     {
         public static double Frame = 1 / 30.0;
         static TestGame game;
-        static readonly HashSet<Keys> held = new HashSet<Keys>();
+        // the keys a test holds down
+        internal static readonly HashSet<Keys> held = new HashSet<Keys>();
         TimeSpan total;
 
         public static TestGame Instance
@@ -132,6 +135,16 @@ namespace AvatarWordWave.Tests
                 else Step();
                 return On<gcMenuScreen>();
             }, 30);
+        }
+    }
+
+    /// <summary>The tests share one game: they run in one fixed order (the start screen's first), so every run
+    /// plays the same game.</summary>
+    public class StartTestsFirst : ITestCollectionOrderer
+    {
+        public IEnumerable<ITestCollection> OrderTestCollections(IEnumerable<ITestCollection> collections)
+        {
+            return collections.OrderBy(c => c.DisplayName.EndsWith(".StartTests") ? 0 : 1).ThenBy(c => c.DisplayName, StringComparer.Ordinal);
         }
     }
 }

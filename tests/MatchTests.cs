@@ -203,7 +203,7 @@ namespace AvatarWordWave.Tests
             game.ToMatch();
             MyAvatar me = GameData.Player[0].avatar;
             int twirls = Period(0).Twirls;
-            var held = (System.Collections.Generic.HashSet<Keys>)typeof(TestGame).GetField("held", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            var held = TestGame.held;
             Keys[] round = { Keys.Right, Keys.Down, Keys.Left, Keys.Up };
             try
             {

@@ -50,7 +50,6 @@ namespace Microsoft.Xna.Framework.GamerServices
 
     public class AvatarDescription
     {
-        static readonly Random random = new Random();
 
         AvatarDescription(AvatarBodyType bodyType) { BodyType = bodyType; }
 
@@ -59,7 +58,7 @@ namespace Microsoft.Xna.Framework.GamerServices
 
         public static AvatarDescription CreateRandom()
         {
-            return CreateRandom(random.Next(2) == 0 ? AvatarBodyType.Female : AvatarBodyType.Male);
+            return CreateRandom(FlatRedBall.FlatRedBallServices.Random.Next(2) == 0 ? AvatarBodyType.Female : AvatarBodyType.Male);
         }
 
         public static AvatarDescription CreateRandom(AvatarBodyType bodyType)
