@@ -36,6 +36,17 @@ namespace Stubs
                 padTwo = AttachOne();
         }
 
+        static readonly Keys[] padOneKeys = { Keys.Left, Keys.Right, Keys.Up, Keys.Down, Keys.J, Keys.L, Keys.I, Keys.K,
+            Keys.Z, Keys.C, Keys.Enter, Keys.Escape, Keys.X, Keys.Y, Keys.P, Keys.Back, Keys.Q, Keys.E };
+        static readonly Keys[] padTwoKeys = { Keys.D1, Keys.D2, Keys.D3, Keys.D4 };
+
+        /// <summary>Whether the key is a virtual pad's: such a key is that pad's and no longer the keyboard's.</summary>
+        public static bool Feeds(Keys key)
+        {
+            return (padOne != IntPtr.Zero && Array.IndexOf(padOneKeys, key) >= 0)
+                || (padTwo != IntPtr.Zero && Array.IndexOf(padTwoKeys, key) >= 0);
+        }
+
         /// <summary>Where the keys come from: the keyboard, or a test's own keys.</summary>
         public static Func<KeyboardState> ReadKeyboard = Keyboard.GetState;
 

@@ -1,5 +1,6 @@
 // Stand-in for FlatRedBall (the 2D/3D engine the game was written on): FlatRedBall.Input - InputManager with the
 // four Xbox 360 pads (over MonoGame's GamePad) and the keyboard, read once per engine update.
+using System;
 using System.Text;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
@@ -135,7 +136,8 @@ namespace FlatRedBall.Input
         internal void Update()
         {
             last = current;
-            current = XnaKeyboard.GetState();
+            // a key that feeds a virtual pad is that pad's, as on the console, where the game reads only the pads
+            current = new KeyboardState(Array.FindAll(XnaKeyboard.GetState().GetPressedKeys(), k => !Stubs.VirtualGamePads.Feeds(k)));
             typed.Clear();
             bool shift = current.IsKeyDown(Keys.LeftShift) || current.IsKeyDown(Keys.RightShift);
             foreach (Keys key in current.GetPressedKeys())
