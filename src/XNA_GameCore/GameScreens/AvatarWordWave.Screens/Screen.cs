@@ -58,22 +58,11 @@ namespace AvatarWordWave.Screens
             Scene scene = FlatRedBallServices.Load<Scene>(file, mContentManagerName);
             mLastSceneSprites = mSprites.Count;
             mLastSceneTexts = mTexts.Count;
+            scene.AddToManagers(layer);
             for (int i = 0; i < scene.Sprites.Count; i++)
-            {
-                if (layer == null)
-                    SpriteManager.AddSprite(scene.Sprites[i]);
-                else
-                    SpriteManager.AddToLayer(scene.Sprites[i], layer);
                 mSprites.Add(scene.Sprites[i]);
-            }
             for (int i = 0; i < scene.Texts.Count; i++)
-            {
-                if (layer == null)
-                    TextManager.AddText(scene.Texts[i]);
-                else
-                    TextManager.AddToLayer(scene.Texts[i], layer);
                 mTexts.Add(scene.Texts[i]);
-            }
             return scene;
         }
 
