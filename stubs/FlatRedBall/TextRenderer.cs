@@ -13,8 +13,6 @@ namespace FlatRedBall.Graphics
     {
         const string FontFile = "/usr/share/fonts/truetype/dejavu/DejaVuSans.ttf";
         const int MeasureSize = 64;
-        // DejaVu Sans: the height of a line over the em
-        internal const float LineHeight = 1.17f;
         static FontSystem fontSystem;
         static SpriteBatch spriteBatch;
         static Texture2D white;
