@@ -89,6 +89,13 @@ namespace AvatarWordWave.Tests
                 Assert.Equal(0f, victim.health);
                 Assert.False(victim.lastWaveAvoided[1]);
                 Assert.Equal(knockouts + 1, stats.Period[period].Knockouts);
+
+                // a wave whose time is up is over, however long it is updated
+                game.Until(() => !owner.aim.Visible, 3);
+                owner.wave.StartWave(owner.Torso.Center, 3.5f, 0.5f);
+                game.Seconds(2.5);
+                owner.wave.Update(1);
+                Assert.False(owner.wave.Active);
             }
             finally
             {

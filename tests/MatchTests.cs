@@ -149,6 +149,27 @@ namespace AvatarWordWave.Tests
         }
 
         [Fact]
+        public void TheDrawGivesEveryKindOfCube()
+        {
+            Random played = FlatRedBall.FlatRedBallServices.Random;
+            FlatRedBall.FlatRedBallServices.Random = new Random(1);
+            try
+            {
+                var drawn = new System.Collections.Generic.HashSet<char>();
+                for (int i = 0; i < 20000; i++)
+                    drawn.Add(Letter.GetFromFrequency());
+                for (char c = 'a'; c <= 'z'; c++)
+                    Assert.Contains(c, drawn);
+                for (char code = '\0'; code <= '\u0004'; code++)
+                    Assert.Contains(code, drawn);
+            }
+            finally
+            {
+                FlatRedBall.FlatRedBallServices.Random = played;
+            }
+        }
+
+        [Fact]
         public void AQuestionCubeOfCodeTwoGivesAnX3ThatTheNextWordSpendsForPlusTwo()
         {
             game.ToMatch();

@@ -78,6 +78,8 @@ namespace LORDELIO
                 }
             }
             lastRadius = radius;
+            if (TimeManager.CurrentTime >= endTime) // the front has spread as far as it goes
+                Active = false;
         }
 
         // will the front reach a sphere moving at velocity (per second) within threshold seconds?

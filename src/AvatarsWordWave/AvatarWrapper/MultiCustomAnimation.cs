@@ -68,7 +68,7 @@ namespace AvatarWrapper
             enabled = enable;
             endBlend = false;
             alreadyStartedEndNow = false;
-            speedFactor = 1;
+            speedFactor = _speedFactor;
             blendCurrent = TimeSpan.Zero;
             InfluencedBones = FindInfluencedBones(TopBone, ParentBones);
             topBone = TopBone;
@@ -81,7 +81,7 @@ namespace AvatarWrapper
             enabled = enable;
             endBlend = false;
             alreadyStartedEndNow = false;
-            speedFactor = 1;
+            speedFactor = _speedFactor;
             blendCurrent = TimeSpan.Zero;
             isLoopAnimation = LoopAnimation;
             blendTotal = BlendTotal;

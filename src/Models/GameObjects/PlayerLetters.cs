@@ -62,6 +62,9 @@ namespace LORDELIO
                 Letters[i].Visible = false;
                 Selected[i] = false;
             }
+            highlighter = SpriteManager.AddSprite(HUD.letterOutline, layer);
+            highlighter.AttachTo(this, true);
+            highlighter.Visible = false;
 
             AttachTo(attachTo, true);
         }
@@ -262,7 +265,7 @@ namespace LORDELIO
             needsTargetCheck = true;
 
             #region reorganize used letters
-            for (int i = 0; i < 6; ++i)
+            for (int i = 0; i <= 6; ++i)
             {
                 if (!Letters[i].Visible)//needs to be reorg
                 {
