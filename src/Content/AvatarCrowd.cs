@@ -420,7 +420,7 @@ namespace AvatarWrapper
         {
             if (FlatRedBallServices.Random.Next(1, 100) > 96)
             {
-                if (location < 3)
+                if (location < 2)
                 {
                     visual.Position.X += FlatRedBallServices.Random.Next(-300, 300) * 0.001f * TimeManager.SecondDifference;
                     if (visual.Position.X > orgPosition.X + (visual.ScaleX * 0.5f))

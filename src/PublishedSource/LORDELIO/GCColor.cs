@@ -82,7 +82,7 @@ namespace LORDELIO
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return (r << 16) | (g << 8) | b;
         }
     }
 }

@@ -39,7 +39,7 @@ namespace LORDELIO
             get
             {
                 _nextLetter++;
-                if (_nextLetter >= 50)
+                if (_nextLetter >= LetterOrder.Count)
                 {
                     _nextLetter = 0;
                 }

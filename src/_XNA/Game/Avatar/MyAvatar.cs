@@ -477,8 +477,8 @@ namespace AvatarWrapper
 
                     AvailableAttributes = level + (int)difficulty * 7;
 
-                    IncrementallyUpdateAbility();
                     OriginallyAvailableAttributes = AvailableAttributes;
+                    IncrementallyUpdateAbility();
 
                     OriginalAttributes = TotalAttributes();
                 }
@@ -528,7 +528,7 @@ namespace AvatarWrapper
             else
                 if (scores > 0)
             {
-                float avg = (float)(scores / avgPlayers) / (float)score;
+                float avg = ((float)scores / avgPlayers) / (float)score;
 
                 Throw = MIN_THROW - .1f + (diff * avg);
             }
@@ -954,6 +954,7 @@ namespace AvatarWrapper
                                 snowball.Acceleration = Vector3.Zero;
                                 snowball.Velocity = Vector3.Zero;
                                 snowball.Visible = false;
+                                break;
                             }
                         }
                     }//end players for loop
