@@ -58,6 +58,26 @@ namespace AvatarWordWave.Tests
         }
 
         [Fact]
+        public void ACareerCreatedBetweenAnUpdateAndTheSaveLeavesTheUpdatedCareerSaved()
+        {
+            Guide.SimulateTrialMode = false;
+            ReadyStorage();
+            Career career = Statistics.GetCareer("Zoe");
+            GameStats game = new GameStats();
+            game.gamertag = "Zoe";
+            game.Period[0].Score = 90; game.Period[0].Experience = 30;
+
+            Statistics.UpdateStatistics("Zoe", 2, game.Experience, game, new Awards(), false);
+            Statistics.GetCareer("Adam");   // a new player, sorted in before Zoe
+            Assert.True(Statistics.SaveStatistics(false));
+            string careerSV = career.ToSV();
+
+            Statistics.Careers.Clear();
+            Statistics.LoadStatistics();
+            Assert.Equal(careerSV, Statistics.GetCareer("Zoe").ToSV());
+        }
+
+        [Fact]
         public void RibbonsInEveryCategoryGrantBlueRibbonProAndRibbonCollectorOnce()
         {
             Guide.SimulateTrialMode = false;

@@ -15,7 +15,7 @@ namespace LORDELIO
 		public static List<UnsavedStats> UnsavedToAdd = new List<UnsavedStats>();
 
 		private static bool _HighscoresIsDirty = false;
-		private static List<int> careerToSave = new List<int>();
+		private static List<Career> careerToSave = new List<Career>();
 		private static List<int> highscoreToSave = new List<int>();
 
 		private static bool _gotFromStorage = false;
@@ -220,7 +220,7 @@ namespace LORDELIO
 				if(Careers[i].gamertag == gamertag)
 				{
 					career = Careers[i];
-					careerToSave.Add(i);
+					careerToSave.Add(career);
 
 					break;
 				}
@@ -329,7 +329,7 @@ namespace LORDELIO
 				careerToSave.Clear();
 				for(int i=0; i < Careers.Count; i++)
 				{
-					careerToSave.Add(i);
+					careerToSave.Add(Careers[i]);
 				}
 			}
 
@@ -337,20 +337,20 @@ namespace LORDELIO
 			{
 				try
 				{
-					string sv = Careers[careerToSave[i]].ToSV();
+					string sv = careerToSave[i].ToSV();
 
 					if(!Highscores2.Storage.Instance.UpdateHighscores(
-						Careers[careerToSave[i]].gamertag,
+						careerToSave[i].gamertag,
 						"Career",
-						Careers[careerToSave[i]].Totals.Experience,
-						Careers[careerToSave[i]].Level,
+						careerToSave[i].Totals.Experience,
+						careerToSave[i].Level,
 						sv
 						))
 					{
 						saved = false;
 					}
 				}
-				catch{}
+				catch{ saved = false; }
 			}
 
 			careerToSave.Clear();
@@ -376,7 +376,7 @@ namespace LORDELIO
 						saved = false;
 					}
 				}
-				catch{}
+				catch{ saved = false; }
 			}
 
 			highscoreToSave.Clear();
