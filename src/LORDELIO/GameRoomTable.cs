@@ -9,6 +9,7 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Audio;
 
 using System.IO.Compression;
+using System.Net;
 
 namespace LORDELIO
 {
@@ -106,7 +107,7 @@ namespace LORDELIO
         public string ToPhpString()
         {
 
-            return "&roomID=" + roomID + "&gameName=" + gameName + "&gameMode=" + gameMode + "&gameTitle=" + gameTitle + "&gamePass=" + gamePass + "&players=" + players + "&player_names=" + player_names + "&observers=" + observers + "&observer_names=" + observer_names + "&gameInProgress=" + gameInProgress + "&parameters=" + parameters;
+            return "&roomID=" + roomID + "&gameName=" + WebUtility.UrlEncode(gameName) + "&gameMode=" + WebUtility.UrlEncode(gameMode) + "&gameTitle=" + WebUtility.UrlEncode(gameTitle) + "&gamePass=" + WebUtility.UrlEncode(gamePass) + "&players=" + players + "&player_names=" + WebUtility.UrlEncode(player_names) + "&observers=" + observers + "&observer_names=" + WebUtility.UrlEncode(observer_names) + "&gameInProgress=" + gameInProgress + "&parameters=" + WebUtility.UrlEncode(parameters);
 
         }
 

@@ -49,6 +49,8 @@ namespace LORDELIO
             string re = UTF8ByteArrayToString(memoryStream.ToArray());
             if (replaceXmlBrackets)
             {
+                // the text's own parentheses as character references, so that only the brackets turn back into < and >
+                re = re.Replace("(", "&#40;").Replace(")", "&#41;");
                 re = re.Replace("<", "(");
                 re = re.Replace(">", ")");
             }

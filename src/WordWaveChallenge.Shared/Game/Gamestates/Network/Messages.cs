@@ -29,7 +29,7 @@ namespace LORDELIO
         }
         public string ToPhpString()
         {
-            return "&sender=" + sender + "&message=" + Uri.EscapeDataString(message);
+            return "&sender=" + Uri.EscapeDataString(sender) + "&message=" + Uri.EscapeDataString(message);
         }
     }
     public class JoinRequest

@@ -5,6 +5,7 @@ using System.Diagnostics;
 using FlatRedBall;
 using FlatRedBall.Math;
 using System.IO;
+using System.Net;
 
 // Xml includes
 using System.Xml.Serialization;
@@ -144,7 +145,7 @@ namespace LORDELIO
         {
             string url = GameUrlBase + "gameroom.php?";
             url += "gameName=" + GameName + "&action=" + action + "&gameType=" + gametype;
-            url += "&user=" + curUserName + "&roomID=" + _ServerRoomID;
+            url += "&user=" + WebUtility.UrlEncode(curUserName) + "&roomID=" + _ServerRoomID;
             networkStatus = _networkStatus;
             if (!action.Contains("leaveRoomID"))
                 DownloadStringInBackground2(url);
@@ -167,15 +168,15 @@ namespace LORDELIO
                 url += "&newGame=1";
             else
                 url += "&newGame=0";
-            url += "&user=" + curUserName + gameRoomTable.gameRoom[grtRecord].ToPhpString();
+            url += "&user=" + WebUtility.UrlEncode(curUserName) + gameRoomTable.gameRoom[grtRecord].ToPhpString();
             DownloadStringInBackground2(url);
         }
         public static void JoinGameRoom(int record)
         {
             string url = GameUrlBase + "gameroom.php?";
             url += "&action=joinRoomID&gameType=" + GameData.GetGameType();
-            url += "&user=" + curUserName + "&roomID=" + gameRoomTable.gameRoom[grtRecord].roomID;
-            url += "&gamePass=" + GameData.gamePass;
+            url += "&user=" + WebUtility.UrlEncode(curUserName) + "&roomID=" + gameRoomTable.gameRoom[grtRecord].roomID;
+            url += "&gamePass=" + WebUtility.UrlEncode(GameData.gamePass);
             DownloadStringInBackground2(url);
         }
         public static void GetUserName()
@@ -281,6 +282,10 @@ namespace LORDELIO
             if (!SendNow)
             {
                 sendMessages.Add(message);
+            }
+            else
+            {
+                DownloadStringInBackground2(message);
             }
         }
         public static bool SendMessageInQue()
@@ -552,6 +557,7 @@ namespace LORDELIO
             catch { }
 
             _ServerRoomID = -1;
+            ServerRoomID = "";
             _grtRecord = -1;
             DownloadComplete = NetworkDownload.idle;
             DownloadResult = "";
