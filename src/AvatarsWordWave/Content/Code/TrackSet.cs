@@ -22,16 +22,16 @@ namespace LORDELIO
 
             if (customList == null || reload)
             {
-                System.IO.StreamReader stream = new System.IO.StreamReader(filename);
+                using System.IO.StreamReader stream = new System.IO.StreamReader(filename);
                 customList = (List<CustomTrack>)XmlFunctions.XmlDeserialize(typeof(List<CustomTrack>), stream);
             }
         }
 
         public static void InitializeFromSplineList(string filename)
         {
-            customList = new List<CustomTrack>();
             if (splineList == null)
             {
+                customList = new List<CustomTrack>();
                 splineList = FlatRedBallServices.Load<List<Spline>>(filename);
                 foreach (Spline spline in splineList)
                 {

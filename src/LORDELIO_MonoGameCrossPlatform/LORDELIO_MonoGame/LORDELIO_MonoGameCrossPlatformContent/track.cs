@@ -401,7 +401,7 @@ namespace LORDELIO
                     east = position.X;
                     corners[2] = position + Vector3.Right * offset;
                 }
-                else if (position.X < west)
+                if (position.X < west)
                 {
                     west = position.X;
                     corners[3] = position + Vector3.Left * offset;
@@ -413,7 +413,7 @@ namespace LORDELIO
                         north = position.Z;
                         corners[0] = position + Vector3.Backward * offset;
                     }
-                    else if (position.Z < south)
+                    if (position.Z < south)
                     {
                         south = position.Z;
                         corners[1] = position + Vector3.Forward * offset;
@@ -426,7 +426,7 @@ namespace LORDELIO
                         north = position.Y;
                         corners[0] = position + Vector3.Up * offset;
                     }
-                    else if (position.Y < south)
+                    if (position.Y < south)
                     {
                         south = position.Y;
                         corners[1] = position + Vector3.Down * offset;
@@ -701,7 +701,7 @@ namespace LORDELIO
                     east = position.X;
                     corners[2] = position + Vector3.Right * offset;
                 }
-                else if (position.X < west)
+                if (position.X < west)
                 {
                     west = position.X;
                     corners[3] = position + Vector3.Left * offset;
@@ -714,7 +714,7 @@ namespace LORDELIO
                         north = position.Z;
                         corners[0] = position + Vector3.Backward * offset;
                     }
-                    else if (position.Z < south)
+                    if (position.Z < south)
                     {
                         south = position.Z;
                         corners[1] = position + Vector3.Forward * offset;
@@ -727,7 +727,7 @@ namespace LORDELIO
                         north = position.Y;
                         corners[0] = position + Vector3.Up * offset;
                     }
-                    else if (position.Y < south)
+                    if (position.Y < south)
                     {
                         south = position.Y;
                         corners[1] = position + Vector3.Down * offset;
@@ -793,7 +793,7 @@ namespace LORDELIO
         {
 
             float sizeOfObjects = template[0].ScaleX * 4f * (0.25f);
-            int step = (int)(4f / (GetTotalDistance() / trackCenterPoint.Count));
+            int step = Math.Max(1, (int)(4f / (GetTotalDistance() / trackCenterPoint.Count)));
             for (int i = 0; i < trackCenterPoint.Count; i += step)
             {
                 if (Vector3.Distance(GetInnerPoint(GetStartNumber), GetInnerPoint(i)) > sizeOfObjects && Vector3.Distance(GetOuterPoint(GetStartNumber), GetOuterPoint(i)) > sizeOfObjects)
@@ -953,7 +953,7 @@ namespace LORDELIO
                 {
                     east = collideSphere[i].Center.X;
                 }
-                else if (collideSphere[i].Center.X < west)
+                if (collideSphere[i].Center.X < west)
                 {
                     west = collideSphere[i].Center.X;
                 }
@@ -963,7 +963,7 @@ namespace LORDELIO
                     {
                         north = collideSphere[i].Center.Z;
                     }
-                    else if (collideSphere[i].Center.Z < south)
+                    if (collideSphere[i].Center.Z < south)
                     {
                         south = collideSphere[i].Center.Z;
                     }
@@ -975,7 +975,7 @@ namespace LORDELIO
                     {
                         north = collideSphere[i].Center.Y;
                     }
-                    else if (collideSphere[i].Center.Y < south)
+                    if (collideSphere[i].Center.Y < south)
                     {
                         south = collideSphere[i].Center.Y;
                     }
@@ -1200,13 +1200,6 @@ namespace LORDELIO
             Finish = trackCenterPoint[magnifiedFinish];
             StartNum = magnifiedFinish;
             FinishNum = magnifiedFinish;
-            BoundingSphere check = new BoundingSphere(Start, (collideSphere[magnifiedFinish].Radius) * 2);
-            check.Center.Z += check.Radius*.99f;
-            beforeStart = BoundingBox.CreateFromSphere(check);
-
-            check.Center = Start;
-            check.Center.Z -= check.Radius * .99f;
-            afterStart = BoundingBox.CreateFromSphere(check);
 
 
             return magnifiedFinish;
@@ -1249,6 +1242,13 @@ namespace LORDELIO
             Finish = trackCenterPoint[start];
             StartNum = start;
             FinishNum = start;
+            BoundingSphere check = new BoundingSphere(Start, (collideSphere[start].Radius) * 2);
+            check.Center.Z += check.Radius*.99f;
+            beforeStart = BoundingBox.CreateFromSphere(check);
+
+            check.Center = Start;
+            check.Center.Z -= check.Radius * .99f;
+            afterStart = BoundingBox.CreateFromSphere(check);
         }
 
         public float GetTotalDistance()
@@ -1705,6 +1705,8 @@ namespace LORDELIO
                     diff = Vector3.Normalize(trackOuterPoint[pointNum] - trackCenterPoint[pointNum]);
                     
                 }
+                ChangeVertex(trackOuterPoint[pointNum], trackCenterPoint[pointNum] + diff * newRadius);
+                ChangeVertex(trackInnerPoint[pointNum], trackCenterPoint[pointNum] - diff * newRadius);
                 trackOuterPoint[pointNum] = trackCenterPoint[pointNum] + diff * newRadius;
                 trackInnerPoint[pointNum] = trackCenterPoint[pointNum] - diff * newRadius;
             }
@@ -1738,7 +1740,7 @@ namespace LORDELIO
             if (apply)
             {
                 float rad = Vector3.Distance(trackInnerPoint[pointNum], trackOuterPoint[pointNum]);
-                collideSphere[pointNum] = new BoundingSphere(trackCenterPoint[pointNum], rad);
+                collideSphere[pointNum] = new BoundingSphere(trackCenterPoint[pointNum], rad / 2f);
                 TrackSet.customList[number].ExtendedPoints[pointNum].Position = trackCenterPoint[pointNum];
                 TrackSet.customList[number].ExtendedPoints[pointNum].Inner = trackInnerPoint[pointNum];
                 TrackSet.customList[number].ExtendedPoints[pointNum].Outer = trackOuterPoint[pointNum];
@@ -1756,14 +1758,13 @@ namespace LORDELIO
             }
         }
 
-        void IDrawableBatch.Destroy() { }
+        void IDrawableBatch.Destroy() { basicEffect.Dispose(); }
 
         void IDrawableBatch.Draw(Camera camera)
         {
-            CullMode prv = FlatRedBallServices.GraphicsDevice.RasterizerState.CullMode;
-            bool ent = FlatRedBallServices.GraphicsDevice.DepthStencilState.DepthBufferEnable;
-            bool wr = FlatRedBallServices.GraphicsDevice.DepthStencilState.DepthBufferWriteEnable;
-            FlatRedBallServices.GraphicsDevice.RasterizerState.CullMode = CullMode.None;
+            RasterizerState prv = FlatRedBallServices.GraphicsDevice.RasterizerState;
+            DepthStencilState ent = FlatRedBallServices.GraphicsDevice.DepthStencilState;
+            FlatRedBallServices.GraphicsDevice.RasterizerState = RasterizerState.CullNone;
             FlatRedBallServices.GraphicsDevice.DepthStencilState = DepthStencilState.Default;
 
             // render the track
@@ -1781,9 +1782,8 @@ namespace LORDELIO
             }
 
 
-            FlatRedBallServices.GraphicsDevice.RasterizerState.CullMode = prv;
-            FlatRedBallServices.GraphicsDevice.DepthStencilState.DepthBufferEnable = ent;
-            FlatRedBallServices.GraphicsDevice.DepthStencilState.DepthBufferWriteEnable = wr;
+            FlatRedBallServices.GraphicsDevice.RasterizerState = prv;
+            FlatRedBallServices.GraphicsDevice.DepthStencilState = ent;
         }
 
         void IDrawableBatch.Update() { }
