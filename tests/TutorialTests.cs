@@ -53,6 +53,9 @@ namespace AvatarWordWave.Tests
                 game.Until(() => { if (!DialogScreen.isUp) game.Press(Keys.Enter); return DialogScreen.isUp; }, 20);
                 Assert.Equal(DialogType.Tutorial, DialogScreen.dlgType);
                 Assert.StartsWith(Tutorial.title[0] + "\n" + Tutorial.triggerText[0], DialogScreen.Text);
+                game.Press(Keys.X);   // X turns only a Ribbon or Stats dialog into the other
+                Assert.Equal(DialogType.Tutorial, DialogScreen.dlgType);
+                Assert.StartsWith(Tutorial.title[0] + "\n" + Tutorial.triggerText[0], DialogScreen.Text);
                 game.Until(() => { if (DialogScreen.isUp) game.Press(Keys.Enter); return !DialogScreen.isUp; }, 5);
                 Assert.True(Tutorial.IsTutorial);
 

@@ -1029,7 +1029,7 @@ namespace AvatarWordWave.Screens
                             panelTab--;
                             if (panelTab < 0)
                             {
-                                panelTab = LORDELIO.Tutorial.title.Count - 1;
+                                panelTab = LORDELIO.Tutorial.title.Count;
                             }
                             panelTabChanged = true;
                         }

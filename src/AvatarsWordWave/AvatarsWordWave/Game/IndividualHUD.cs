@@ -127,7 +127,8 @@ namespace LORDELIO
             {
                 try
                 {
-                    gamerPic.Texture = Microsoft.Xna.Framework.Graphics.Texture2D.FromStream(FlatRedBallServices.GraphicsDevice, player.gamer.GetProfile().GetGamerPicture());
+                    using (System.IO.Stream picture = player.gamer.GetProfile().GetGamerPicture())
+                        gamerPic.Texture = Microsoft.Xna.Framework.Graphics.Texture2D.FromStream(FlatRedBallServices.GraphicsDevice, picture);
                 }
                 catch
                 {

@@ -813,7 +813,7 @@ namespace AvatarWordWave.Screens
             }
             if (isXdown && wasXdown == false)
             {
-                if( DialogScreen.dlgType != DialogType.Dialog)
+                if( DialogScreen.dlgType == DialogType.Ribbon || DialogScreen.dlgType == DialogType.Stats)
                 {
                     this.UnloadScene();
                     if(DialogScreen.dlgType == DialogType.Ribbon)
