@@ -1,14 +1,4 @@
-using Microsoft.Xna.Framework.GamerServices;
-using System;
 using System.Collections.Generic;
-using System.Xml.Serialization;
-using System.Xml.Schema;
-using FlatRedBall;
-using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Audio;
-
-using System.IO.Compression;
 using System.Net;
 
 namespace LORDELIO

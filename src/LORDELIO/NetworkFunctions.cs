@@ -1,15 +1,8 @@
 using System;
 using System.Collections.Generic;
-using Microsoft.Xna.Framework;
-using System.Diagnostics;
 using FlatRedBall;
-using FlatRedBall.Math;
 using System.IO;
 using System.Net;
-
-// Xml includes
-using System.Xml.Serialization;
-using System.Xml;
 
 namespace LORDELIO
 {

@@ -1,10 +1,4 @@
 using System.Collections.Generic;
-using FlatRedBall.Math;
-using FlatRedBall.Graphics;
-using Microsoft.Xna.Framework;
-using FlatRedBall;
-using FlatRedBall.Input;
-using Microsoft.Xna.Framework.Input;
 
 namespace LORDELIO
 {

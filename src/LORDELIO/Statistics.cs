@@ -1,9 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
-
-using System.Xml.Serialization;
-
 
 namespace LORDELIO
 {

@@ -1,7 +1,5 @@
 using System;
-using FlatRedBall;
 using System.IO;
-using System.Text;
 using System.Xml.Serialization;
 
 namespace LORDELIO
