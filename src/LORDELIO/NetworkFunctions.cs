@@ -141,7 +141,7 @@ namespace LORDELIO
             url += "&user=" + WebUtility.UrlEncode(curUserName) + "&roomID=" + _ServerRoomID;
             networkStatus = _networkStatus;
             if (!action.Contains("leaveRoomID"))
-                DownloadStringInBackground2(url);
+                DownloadStringInBackground(url);
         }
         public static string SetInfo()
         {
@@ -162,7 +162,7 @@ namespace LORDELIO
             else
                 url += "&newGame=0";
             url += "&user=" + WebUtility.UrlEncode(curUserName) + gameRoomTable.gameRoom[grtRecord].ToPhpString();
-            DownloadStringInBackground2(url);
+            DownloadStringInBackground(url);
         }
         public static void JoinGameRoom(int record)
         {
@@ -170,12 +170,12 @@ namespace LORDELIO
             url += "&action=joinRoomID&gameType=" + GameData.GetGameType();
             url += "&user=" + WebUtility.UrlEncode(curUserName) + "&roomID=" + gameRoomTable.gameRoom[grtRecord].roomID;
             url += "&gamePass=" + WebUtility.UrlEncode(GameData.gamePass);
-            DownloadStringInBackground2(url);
+            DownloadStringInBackground(url);
         }
         public static void GetUserName()
         {
             string url = GameUrlBase + "getLogin.php?app=FSB";
-            DownloadStringInBackground2(url);
+            DownloadStringInBackground(url);
         }
 
         public static string GetRandomUsername(string startWith, int randomChar)
@@ -254,7 +254,7 @@ namespace LORDELIO
             string url = GameUrlBase + "sendMessage.php?";
             url += "&roomID=" + _ServerRoomID;
             url += record.ToPhpString();
-            DownloadStringInBackground2(url);
+            DownloadStringInBackground(url);
         }
         public static string GetSendMessageString(string message)
         {
@@ -278,7 +278,7 @@ namespace LORDELIO
             }
             else
             {
-                DownloadStringInBackground2(message);
+                DownloadStringInBackground(message);
             }
         }
         public static bool SendMessageInQue()
@@ -287,7 +287,7 @@ namespace LORDELIO
             {
                 if (sendMessages.Count > 0)
                 {
-                    DownloadStringInBackground2(sendMessages[0]);
+                    DownloadStringInBackground(sendMessages[0]);
                     sendMessages.RemoveAt(0);
                     return true;
                 }
@@ -300,10 +300,10 @@ namespace LORDELIO
 
             string url = GameUrlBase + "getMessage.php?";
             url += "&roomID=" + _ServerRoomID + "&last=" + last_message;
-            DownloadStringInBackground2(url);
+            DownloadStringInBackground(url);
         }
 
-        public static void DownloadStringInBackground2(string address)
+        public static void DownloadStringInBackground(string address)
         {
             
         }
