@@ -1145,11 +1145,11 @@ namespace LORDELIO
 
 		public void AddToExperienceForAward(int lvl, int exp, int round)
 		{
-			int nl = (int)Math.Floor(Math.Sqrt((exp+Experience)/7));
-			int oe = (nl*nl) * 7;
-			int ne = ((nl+1)*(nl+1)) * 7;
+			int level = (int)Math.Floor(Math.Sqrt((exp+Experience)/7));
+			int levelExperience = (level*level) * 7;
+			int nextLevelExperience = ((level+1)*(level+1)) * 7;
 
-			Period[round].Experience += (ne - oe);
+			Period[round].Experience += (nextLevelExperience - levelExperience);
 		}
 
 		static readonly char[] sep = { '(' };
