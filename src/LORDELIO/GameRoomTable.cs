@@ -21,8 +21,7 @@ namespace LORDELIO
             gameRoom = new List<GameRoom>(numRooms);
             for(int i = 0; i < numRooms; i++)
             {
-                GameRoom room = new GameRoom();
-                gameRoom.Add(room);
+                gameRoom.Add(new GameRoom());
             }
         }
 
@@ -90,8 +89,7 @@ namespace LORDELIO
             observers = 0;
             observer_names = "";
             gameStarted = System.DateTime.Now.ToString();
-            GameDataSave gameDat = new GameDataSave(true);
-            parameters = XmlFunctions.base64Encode(XmlFunctions.XmlSerialize(gameDat, null, true));
+            parameters = XmlFunctions.base64Encode(XmlFunctions.XmlSerialize(new GameDataSave(true), null, true));
         }
 
         public string ToPhpString()

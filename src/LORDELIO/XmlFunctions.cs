@@ -61,8 +61,7 @@ namespace LORDELIO
             {
                 byte[] encData_byte = new byte[data.Length];
                 encData_byte = System.Text.Encoding.UTF8.GetBytes(data);
-                string encodedData = Convert.ToBase64String(encData_byte);
-                return encodedData;
+                return Convert.ToBase64String(encData_byte);
             }
             catch (Exception ex)
             {
@@ -82,8 +81,7 @@ namespace LORDELIO
                 int charCount = utf8Decode.GetCharCount(todecode_byte, 0, todecode_byte.Length);
                 char[] decoded_char = new char[charCount];
                 utf8Decode.GetChars(todecode_byte, 0, todecode_byte.Length, decoded_char, 0);
-                string result = new String(decoded_char);
-                return result;
+                return new String(decoded_char);
             }
             catch (Exception ex)
             {
@@ -96,16 +94,13 @@ namespace LORDELIO
         private static String UTF8ByteArrayToString(Byte[] characters)
         {
             System.Text.UTF8Encoding encoding = new System.Text.UTF8Encoding();
-            String constructedString = encoding.GetString(characters, 0, characters.Length);
-
-            return (constructedString);
+            return encoding.GetString(characters, 0, characters.Length);
         }
 
         private static Byte[] StringToUTF8ByteArray(String pXmlString)
         {
             System.Text.UTF8Encoding encoding = new System.Text.UTF8Encoding();
-            Byte[] byteArray = encoding.GetBytes(pXmlString);
-            return byteArray;
+            return encoding.GetBytes(pXmlString);
         }
 
 
