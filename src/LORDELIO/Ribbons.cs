@@ -48,9 +48,9 @@ namespace LORDELIO
 		}
 
 		public int Total { get { int returnInt = 0; for(int i=0; i < values.Length; i++) returnInt += values[i]; return returnInt; } }
-		public int BlueTotal { get { return Count(3); } }
-		public int RedTotal { get { return Count(2); } }
-		public int WhiteTotal { get { return Count(1); } }
+		public int BlueTotal { get { return Count((int)Ribbon.Blue); } }
+		public int RedTotal { get { return Count((int)Ribbon.Red); } }
+		public int WhiteTotal { get { return Count((int)Ribbon.White); } }
 
 		private int Count(int points)
 		{
@@ -69,7 +69,7 @@ namespace LORDELIO
 			List<int> blues = new List<int>();
 			for(int i=0; i < values.Length; i++)
 			{
-				if(values[i] == 3)
+				if(values[i] == (int)Ribbon.Blue)
 					blues.Add(i);
 			}
 			return blues;

@@ -948,33 +948,33 @@ namespace LORDELIO
 		public int GetBlue(RibbonName name)
 		{
 			int returnInt = 0;
-			if(Period[0].RibbonsEarned.GetRibbonPoints(name) == 3)
+			if(Period[0].RibbonsEarned.GetRibbonPoints(name) == (int)Ribbon.Blue)
 				returnInt++;
-			if(Period[1].RibbonsEarned.GetRibbonPoints(name) == 3)
+			if(Period[1].RibbonsEarned.GetRibbonPoints(name) == (int)Ribbon.Blue)
 				returnInt++;
-			if(Period[2].RibbonsEarned.GetRibbonPoints(name) == 3)
+			if(Period[2].RibbonsEarned.GetRibbonPoints(name) == (int)Ribbon.Blue)
 				returnInt++;
 			return returnInt;
 		}
 		public int GetRed(RibbonName name)
 		{
 			int returnInt = 0;
-			if(Period[0].RibbonsEarned.GetRibbonPoints(name) == 2)
+			if(Period[0].RibbonsEarned.GetRibbonPoints(name) == (int)Ribbon.Red)
 				returnInt++;
-			if(Period[1].RibbonsEarned.GetRibbonPoints(name) == 2)
+			if(Period[1].RibbonsEarned.GetRibbonPoints(name) == (int)Ribbon.Red)
 				returnInt++;
-			if(Period[2].RibbonsEarned.GetRibbonPoints(name) == 2)
+			if(Period[2].RibbonsEarned.GetRibbonPoints(name) == (int)Ribbon.Red)
 				returnInt++;
 			return returnInt;
 		}
 		public int GetWhite(RibbonName name)
 		{
 			int returnInt = 0;
-			if(Period[0].RibbonsEarned.GetRibbonPoints(name) == 1)
+			if(Period[0].RibbonsEarned.GetRibbonPoints(name) == (int)Ribbon.White)
 				returnInt++;
-			if(Period[1].RibbonsEarned.GetRibbonPoints(name) == 1)
+			if(Period[1].RibbonsEarned.GetRibbonPoints(name) == (int)Ribbon.White)
 				returnInt++;
-			if(Period[2].RibbonsEarned.GetRibbonPoints(name) == 1)
+			if(Period[2].RibbonsEarned.GetRibbonPoints(name) == (int)Ribbon.White)
 				returnInt++;
 			return returnInt;
 		}
