@@ -91,8 +91,7 @@ namespace LORDELIO
             // Remove all character up to leading "<".
             newXmlString = newXmlString.Substring(newXmlString.IndexOf("<"));
             // Parse the xml string to get data.
-            GameDataSave data = new GameDataSave();
-            data = (GameDataSave)XmlFunctions.XmlDeserialize(typeof(GameDataSave), new StringReader(newXmlString));
+            GameDataSave data = (GameDataSave)XmlFunctions.XmlDeserialize(typeof(GameDataSave), new StringReader(newXmlString));
             // Update game data
             data.UpdateGameDataFromSave();
         }
@@ -119,8 +118,7 @@ namespace LORDELIO
             // Remove all character up to leading "<".
             newXmlString = newXmlString.Substring(newXmlString.IndexOf("<"));
             // Parse the xml string to get data.
-            GameDataSave data = new GameDataSave();
-            data = (GameDataSave)XmlFunctions.XmlDeserialize(typeof(GameDataSave), new StringReader(newXmlString));
+            GameDataSave data = (GameDataSave)XmlFunctions.XmlDeserialize(typeof(GameDataSave), new StringReader(newXmlString));
             // Update game data
             data.UpdateGameDataFromSave();
             //host in first player in list

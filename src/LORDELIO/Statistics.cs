@@ -251,8 +251,7 @@ namespace LORDELIO
 				career.UpdateRibbons(current);
 
 				                bool blueAward = false;
-                List<int> missingRibbons = null;
-                missingRibbons = career.Blue.MissingRibbons();
+                List<int> missingRibbons = career.Blue.MissingRibbons();
                 if (missingRibbons == null)
                 {
                     blueAward = true;
