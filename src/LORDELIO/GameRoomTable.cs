@@ -1,14 +1,4 @@
-using Microsoft.Xna.Framework.GamerServices;
-using System;
 using System.Collections.Generic;
-using System.Xml.Serialization;
-using System.Xml.Schema;
-using FlatRedBall;
-using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Audio;
-
-using System.IO.Compression;
 using System.Net;
 
 namespace LORDELIO
@@ -31,8 +21,7 @@ namespace LORDELIO
             gameRoom = new List<GameRoom>(numRooms);
             for(int i = 0; i < numRooms; i++)
             {
-                GameRoom room = new GameRoom();
-                gameRoom.Add(room);
+                gameRoom.Add(new GameRoom());
             }
         }
 
@@ -100,8 +89,7 @@ namespace LORDELIO
             observers = 0;
             observer_names = "";
             gameStarted = System.DateTime.Now.ToString();
-            GameDataSave gameDat = new GameDataSave(true);
-            parameters = XmlFunctions.base64Encode(XmlFunctions.XmlSerialize(gameDat, null, true));
+            parameters = XmlFunctions.base64Encode(XmlFunctions.XmlSerialize(new GameDataSave(true), null, true));
         }
 
         public string ToPhpString()

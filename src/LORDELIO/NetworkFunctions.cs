@@ -1,15 +1,8 @@
 using System;
 using System.Collections.Generic;
-using Microsoft.Xna.Framework;
-using System.Diagnostics;
 using FlatRedBall;
-using FlatRedBall.Math;
 using System.IO;
 using System.Net;
-
-// Xml includes
-using System.Xml.Serialization;
-using System.Xml;
 
 namespace LORDELIO
 {
@@ -98,8 +91,7 @@ namespace LORDELIO
             // Remove all character up to leading "<".
             newXmlString = newXmlString.Substring(newXmlString.IndexOf("<"));
             // Parse the xml string to get data.
-            GameDataSave data = new GameDataSave();
-            data = (GameDataSave)XmlFunctions.XmlDeserialize(typeof(GameDataSave), new StringReader(newXmlString));
+            GameDataSave data = (GameDataSave)XmlFunctions.XmlDeserialize(typeof(GameDataSave), new StringReader(newXmlString));
             // Update game data
             data.UpdateGameDataFromSave();
         }
@@ -126,8 +118,7 @@ namespace LORDELIO
             // Remove all character up to leading "<".
             newXmlString = newXmlString.Substring(newXmlString.IndexOf("<"));
             // Parse the xml string to get data.
-            GameDataSave data = new GameDataSave();
-            data = (GameDataSave)XmlFunctions.XmlDeserialize(typeof(GameDataSave), new StringReader(newXmlString));
+            GameDataSave data = (GameDataSave)XmlFunctions.XmlDeserialize(typeof(GameDataSave), new StringReader(newXmlString));
             // Update game data
             data.UpdateGameDataFromSave();
             //host in first player in list
@@ -148,7 +139,7 @@ namespace LORDELIO
             url += "&user=" + WebUtility.UrlEncode(curUserName) + "&roomID=" + _ServerRoomID;
             networkStatus = _networkStatus;
             if (!action.Contains("leaveRoomID"))
-                DownloadStringInBackground2(url);
+                DownloadStringInBackground(url);
         }
         public static string SetInfo()
         {
@@ -169,7 +160,7 @@ namespace LORDELIO
             else
                 url += "&newGame=0";
             url += "&user=" + WebUtility.UrlEncode(curUserName) + gameRoomTable.gameRoom[grtRecord].ToPhpString();
-            DownloadStringInBackground2(url);
+            DownloadStringInBackground(url);
         }
         public static void JoinGameRoom(int record)
         {
@@ -177,12 +168,12 @@ namespace LORDELIO
             url += "&action=joinRoomID&gameType=" + GameData.GetGameType();
             url += "&user=" + WebUtility.UrlEncode(curUserName) + "&roomID=" + gameRoomTable.gameRoom[grtRecord].roomID;
             url += "&gamePass=" + WebUtility.UrlEncode(GameData.gamePass);
-            DownloadStringInBackground2(url);
+            DownloadStringInBackground(url);
         }
         public static void GetUserName()
         {
             string url = GameUrlBase + "getLogin.php?app=FSB";
-            DownloadStringInBackground2(url);
+            DownloadStringInBackground(url);
         }
 
         public static string GetRandomUsername(string startWith, int randomChar)
@@ -261,7 +252,7 @@ namespace LORDELIO
             string url = GameUrlBase + "sendMessage.php?";
             url += "&roomID=" + _ServerRoomID;
             url += record.ToPhpString();
-            DownloadStringInBackground2(url);
+            DownloadStringInBackground(url);
         }
         public static string GetSendMessageString(string message)
         {
@@ -285,7 +276,7 @@ namespace LORDELIO
             }
             else
             {
-                DownloadStringInBackground2(message);
+                DownloadStringInBackground(message);
             }
         }
         public static bool SendMessageInQue()
@@ -294,7 +285,7 @@ namespace LORDELIO
             {
                 if (sendMessages.Count > 0)
                 {
-                    DownloadStringInBackground2(sendMessages[0]);
+                    DownloadStringInBackground(sendMessages[0]);
                     sendMessages.RemoveAt(0);
                     return true;
                 }
@@ -307,10 +298,10 @@ namespace LORDELIO
 
             string url = GameUrlBase + "getMessage.php?";
             url += "&roomID=" + _ServerRoomID + "&last=" + last_message;
-            DownloadStringInBackground2(url);
+            DownloadStringInBackground(url);
         }
 
-        public static void DownloadStringInBackground2(string address)
+        public static void DownloadStringInBackground(string address)
         {
             
         }

@@ -1,9 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
-
-using System.Xml.Serialization;
-
 
 namespace LORDELIO
 {
@@ -255,8 +251,7 @@ namespace LORDELIO
 				career.UpdateRibbons(current);
 
 				                bool blueAward = false;
-                List<int> missingRibbons = null;
-                missingRibbons = career.Blue.MissingRibbons();
+                List<int> missingRibbons = career.Blue.MissingRibbons();
                 if (missingRibbons == null)
                 {
                     blueAward = true;
@@ -952,33 +947,33 @@ namespace LORDELIO
 		public int GetBlue(RibbonName name)
 		{
 			int returnInt = 0;
-			if(Period[0].RibbonsEarned.GetRibbonPoints(name) == 3)
+			if(Period[0].RibbonsEarned.GetRibbonPoints(name) == (int)Ribbon.Blue)
 				returnInt++;
-			if(Period[1].RibbonsEarned.GetRibbonPoints(name) == 3)
+			if(Period[1].RibbonsEarned.GetRibbonPoints(name) == (int)Ribbon.Blue)
 				returnInt++;
-			if(Period[2].RibbonsEarned.GetRibbonPoints(name) == 3)
+			if(Period[2].RibbonsEarned.GetRibbonPoints(name) == (int)Ribbon.Blue)
 				returnInt++;
 			return returnInt;
 		}
 		public int GetRed(RibbonName name)
 		{
 			int returnInt = 0;
-			if(Period[0].RibbonsEarned.GetRibbonPoints(name) == 2)
+			if(Period[0].RibbonsEarned.GetRibbonPoints(name) == (int)Ribbon.Red)
 				returnInt++;
-			if(Period[1].RibbonsEarned.GetRibbonPoints(name) == 2)
+			if(Period[1].RibbonsEarned.GetRibbonPoints(name) == (int)Ribbon.Red)
 				returnInt++;
-			if(Period[2].RibbonsEarned.GetRibbonPoints(name) == 2)
+			if(Period[2].RibbonsEarned.GetRibbonPoints(name) == (int)Ribbon.Red)
 				returnInt++;
 			return returnInt;
 		}
 		public int GetWhite(RibbonName name)
 		{
 			int returnInt = 0;
-			if(Period[0].RibbonsEarned.GetRibbonPoints(name) == 1)
+			if(Period[0].RibbonsEarned.GetRibbonPoints(name) == (int)Ribbon.White)
 				returnInt++;
-			if(Period[1].RibbonsEarned.GetRibbonPoints(name) == 1)
+			if(Period[1].RibbonsEarned.GetRibbonPoints(name) == (int)Ribbon.White)
 				returnInt++;
-			if(Period[2].RibbonsEarned.GetRibbonPoints(name) == 1)
+			if(Period[2].RibbonsEarned.GetRibbonPoints(name) == (int)Ribbon.White)
 				returnInt++;
 			return returnInt;
 		}
@@ -1149,11 +1144,11 @@ namespace LORDELIO
 
 		public void AddToExperienceForAward(int lvl, int exp, int round)
 		{
-			int nl = (int)Math.Floor(Math.Sqrt((exp+Experience)/7));
-			int oe = (nl*nl) * 7;
-			int ne = ((nl+1)*(nl+1)) * 7;
+			int level = (int)Math.Floor(Math.Sqrt((exp+Experience)/7));
+			int levelExperience = (level*level) * 7;
+			int nextLevelExperience = ((level+1)*(level+1)) * 7;
 
-			Period[round].Experience += (ne - oe);
+			Period[round].Experience += (nextLevelExperience - levelExperience);
 		}
 
 		static readonly char[] sep = { '(' };
