@@ -1,5 +1,3 @@
-using System;
-
 namespace LORDELIO
 {
     public class Algebra

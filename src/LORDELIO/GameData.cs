@@ -1,19 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
-using Microsoft.Xna.Framework.Input;
-using Indiefreaks.Xna.Core;
-using FlatRedBall.Graphics;
-using FlatRedBall.Instructions;
-using FlatRedBall.Math.Geometry;
-using FlatRedBall.Input;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Audio;
-using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.Media;
-using GameStatus = LORDELIO.GameStatus;
-using LORDELIO;
 
 namespace LORDELIO
 {

@@ -1,4 +1,3 @@
-using Microsoft.Xna.Framework;
 namespace LORDELIO
 {
     public enum Award

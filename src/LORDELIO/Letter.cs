@@ -1,17 +1,9 @@
-using System;
-using System.Collections.Generic;
-using System.Linq;
-using System.Xml.Serialization;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Graphics;
-using SynapseGaming.LightingSystem.Editor;
 using SynapseGaming.LightingSystem.Effects;
 using SynapseGaming.LightingSystem.Rendering;
-using SynapseGaming.LightingSystem.Core;
 using FlatRedBall;
 using FlatRedBall.Graphics;
 using FlatRedBall.Graphics.Model;
-using FlatRedBall.Math;
 
 namespace LORDELIO
 {

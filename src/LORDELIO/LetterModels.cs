@@ -1,7 +1,5 @@
-using System.Text;
 using FlatRedBall;
 
-using FlatRedBall.Graphics;
 using Microsoft.Xna.Framework.Graphics;
 
 

@@ -1,20 +1,10 @@
-using System;
 using System.Collections.Generic;
-using System.Linq;
 
 using FlatRedBall;
-using FlatRedBall.Graphics;
-using FlatRedBall.Input;
-using FlatRedBall.Math;
-using FlatRedBall.Math.Splines;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Input;
 using FlatRedBall.Math.Geometry;
-using Microsoft.Xna.Framework.Audio;
 
 using SynapseGaming.LightingSystem.Rendering;
-using SynapseGaming.LightingSystem.Core;
 
 using AvatarWordWave;
 

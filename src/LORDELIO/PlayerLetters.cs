@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using FlatRedBall;
 using FlatRedBall.Graphics;
-using FlatRedBall.Math.Geometry;
 
 namespace LORDELIO
 {

@@ -1,20 +1,7 @@
 using FlatRedBall;
-using FlatRedBall.Graphics;
-using FlatRedBall.Input;
-using FlatRedBall.Instructions;
-using FlatRedBall.Math.Geometry;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Audio;
-using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
-using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Input;
 using System;
-using System.Collections.Generic;
-using System.Xml.Serialization;
-using Indiefreaks.Xna.Core;
-using SynapseGaming.LightingSystem.Core;
-using SynapseGaming.LightingSystem.Rendering;
 using AvatarWordWave;
 
 namespace LORDELIO

@@ -1,24 +1,5 @@
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Graphics;
-using System;
 using System.Collections.Generic;
-using System.Xml.Serialization;
-using System.Xml.Schema;
-using System.Linq;
-using FlatRedBall;
-using SynapseGaming.LightingSystem.Core;
-using Microsoft.Xna.Framework.Audio;
-using Microsoft.Xna.Framework.Content;
-using System.Xml.Serialization;
-using SynapseGaming.LightingSystem.Rendering;
-using SynapseGaming.LightingSystem.Effects;
-#if USE_SUNBURN
-using SynapseGaming.LightingSystem.Core;
-using SynapseGaming.LightingSystem.Effects;
-using SynapseGaming.LightingSystem.Editor;
-using SynapseGaming.LightingSystem.Lights;
-using SynapseGaming.LightingSystem.Rendering;
-#endif
 
 namespace LORDELIO
 {

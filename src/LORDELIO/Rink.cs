@@ -1,14 +1,10 @@
 using System;
-using System.Linq;
 
 using FlatRedBall;
 
-using FlatRedBall.Graphics;
-using FlatRedBall.Input;
 using Microsoft.Xna.Framework;
 using FlatRedBall.Math.Geometry;
 using FlatRedBall.Graphics.Model;
-using Microsoft.Xna.Framework.Input;
 
 using AvatarWordWave;
 
