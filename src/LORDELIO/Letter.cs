@@ -150,7 +150,7 @@ namespace LORDELIO
         /// <summary>
         /// Alters the current collectible's texture
         /// </summary>
-        /// <param name="number">the image to set the letter to</param>
+        /// <param name="LetterNum">the image to set the letter to</param>
         public void UpdateTexture(int LetterNum)
         {
             charNum = LetterNum;
@@ -226,57 +226,57 @@ namespace LORDELIO
 
             var num = FlatRedBallServices.Random.Next(FROM_FREQUENCY);
             if (num < 1202)
-                return (char)('e');
+                return 'e';
             else if (num < 1202 + 910)
-                return (char)('t');
+                return 't';
             else if (num < 1202 + 910 + 812)
-                return (char)('a');
+                return 'a';
             else if (num < 1202 + 910 + 812 + 768)
-                return (char)('o');
+                return 'o';
             else if (num < 1202 + 910 + 812 + 768 + 731)
-                return (char)('i');
+                return 'i';
             else if (num < 1202 + 910 + 812 + 768 + 731 + 695)
-                return (char)('n');
+                return 'n';
             else if (num < 1202 + 910 + 812 + 768 + 731 + 695 + 628)
-                return (char)('s');
+                return 's';
             else if (num < 1202 + 910 + 812 + 768 + 731 + 695 + 628 + 602)
-                return (char)('r');
+                return 'r';
             else if (num < 1202 + 910 + 812 + 768 + 731 + 695 + 628 + 602 + 592)
-                return (char)('h');
+                return 'h';
             else if (num < 1202 + 910 + 812 + 768 + 731 + 695 + 628 + 602 + 592 + 432)
-                return (char)('d');
+                return 'd';
             else if (num < 1202 + 910 + 812 + 768 + 731 + 695 + 628 + 602 + 592 + 432 + 398)
-                return (char)('l');
+                return 'l';
             else if (num < 1202 + 910 + 812 + 768 + 731 + 695 + 628 + 602 + 592 + 432 + 398 + 288)
-                return (char)('u');
+                return 'u';
             else if (num < 1202 + 910 + 812 + 768 + 731 + 695 + 628 + 602 + 592 + 432 + 398 + 288 + 271)
-                return (char)('c');
+                return 'c';
             else if (num < 1202 + 910 + 812 + 768 + 731 + 695 + 628 + 602 + 592 + 432 + 398 + 288 + 271 + 261)
-                return (char)('m');
+                return 'm';
             else if (num < 1202 + 910 + 812 + 768 + 731 + 695 + 628 + 602 + 592 + 432 + 398 + 288 + 271 + 261 + 230)
-                return (char)('f');
+                return 'f';
             else if (num < 1202 + 910 + 812 + 768 + 731 + 695 + 628 + 602 + 592 + 432 + 398 + 288 + 271 + 261 + 230 + 211)
-                return (char)('y');
+                return 'y';
             else if (num < 1202 + 910 + 812 + 768 + 731 + 695 + 628 + 602 + 592 + 432 + 398 + 288 + 271 + 261 + 230 + 211 + 209)
-                return (char)('w');
+                return 'w';
             else if (num < 1202 + 910 + 812 + 768 + 731 + 695 + 628 + 602 + 592 + 432 + 398 + 288 + 271 + 261 + 230 + 211 + 209 + 203)
-                return (char)('g');
+                return 'g';
             else if (num < 1202 + 910 + 812 + 768 + 731 + 695 + 628 + 602 + 592 + 432 + 398 + 288 + 271 + 261 + 230 + 211 + 209 + 203 + 182)
-                return (char)('p');
+                return 'p';
             else if (num < 1202 + 910 + 812 + 768 + 731 + 695 + 628 + 602 + 592 + 432 + 398 + 288 + 271 + 261 + 230 + 211 + 209 + 203 + 182 + 149)
-                return (char)('b');
+                return 'b';
             else if (num < 1202 + 910 + 812 + 768 + 731 + 695 + 628 + 602 + 592 + 432 + 398 + 288 + 271 + 261 + 230 + 211 + 209 + 203 + 182 + 149 + 111)
-                return (char)('v');
+                return 'v';
             else if (num < 1202 + 910 + 812 + 768 + 731 + 695 + 628 + 602 + 592 + 432 + 398 + 288 + 271 + 261 + 230 + 211 + 209 + 203 + 182 + 149 + 111 + 69)
-                return (char)('k');
+                return 'k';
             else if (num < 1202 + 910 + 812 + 768 + 731 + 695 + 628 + 602 + 592 + 432 + 398 + 288 + 271 + 261 + 230 + 211 + 209 + 203 + 182 + 149 + 111 + 69 + 17)
-                return (char)('x');
+                return 'x';
             else if (num < 1202 + 910 + 812 + 768 + 731 + 695 + 628 + 602 + 592 + 432 + 398 + 288 + 271 + 261 + 230 + 211 + 209 + 203 + 182 + 149 + 111 + 69 + 17 + 11)
-                return (char)('q');
+                return 'q';
             else if (num < 1202 + 910 + 812 + 768 + 731 + 695 + 628 + 602 + 592 + 432 + 398 + 288 + 271 + 261 + 230 + 211 + 209 + 203 + 182 + 149 + 111 + 69 + 17 + 11 + 10)
-                return (char)('j');
+                return 'j';
             else if (num < 1202 + 910 + 812 + 768 + 731 + 695 + 628 + 602 + 592 + 432 + 398 + 288 + 271 + 261 + 230 + 211 + 209 + 203 + 182 + 149 + 111 + 69 + 17 + 11 + 10 + 8)
-                return (char)('z');
+                return 'z';
             else if (num < 1202 + 910 + 812 + 768 + 731 + 695 + 628 + 602 + 592 + 432 + 398 + 288 + 271 + 261 + 230 + 211 + 209 + 203 + 182 + 149 + 111 + 69 + 17 + 11 + 10 + 8 + 200)
                 return '\0';
             else if (num < 1202 + 910 + 812 + 768 + 731 + 695 + 628 + 602 + 592 + 432 + 398 + 288 + 271 + 261 + 230 + 211 + 209 + 203 + 182 + 149 + 111 + 69 + 17 + 11 + 10 + 8 + 200 + 200)
