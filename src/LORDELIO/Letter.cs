@@ -217,14 +217,14 @@ namespace LORDELIO
                 Remove(visualSB);
         }
 
-        const int FROM_FREQUENCY = 10899;//0 -> 10899;
+        const int FREQUENCY_TOTAL = 10899;//0 -> 10899;
         public static char GetFromFrequency()
         {
             //e:1202, t:910, a:812, o:768, i: 731, n:695, s:628, r:602, h:592, d:432, l:398, u:288,
             //c:271, m:261, f:230, y:211, w:209, g:203, p:182, b:149, v:111, k:69, x:17, q:11, j:10,
             //z:8, 200 blanks, 200 a, 400 e, 400 i, 400 n, 400 o, 400 r
 
-            var num = FlatRedBallServices.Random.Next(FROM_FREQUENCY);
+            var num = FlatRedBallServices.Random.Next(FREQUENCY_TOTAL);
             if (num < 1202)
                 return 'e';
             else if (num < 1202 + 910)
