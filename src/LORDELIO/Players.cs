@@ -184,10 +184,10 @@ namespace LORDELIO
                     {
                         var asyncResult = AvatarDescription.BeginGetFromGamer(gamer, null, null);
                         asyncResult.AsyncWaitHandle.WaitOne();
-                        AvatarDescription avDese = AvatarDescription.EndGetFromGamer(asyncResult);
-                        if (avDese.IsValid)
+                        AvatarDescription avDesc = AvatarDescription.EndGetFromGamer(asyncResult);
+                        if (avDesc.IsValid)
                         {
-                            avatar = new AvatarWrapper.MyAvatar(avDese, pNum);
+                            avatar = new AvatarWrapper.MyAvatar(avDesc, pNum);
                         }
                         else
                         {
@@ -212,10 +212,10 @@ namespace LORDELIO
                     {
                         var asyncResult = AvatarDescription.BeginGetFromGamer(gamer, null, null);
                         asyncResult.AsyncWaitHandle.WaitOne();
-                        AvatarDescription avDese = AvatarDescription.EndGetFromGamer(asyncResult);
-                        if (avDese.IsValid)
+                        AvatarDescription avDesc = AvatarDescription.EndGetFromGamer(asyncResult);
+                        if (avDesc.IsValid)
                         {
-                            avatar.Description = avDese;
+                            avatar.Description = avDesc;
                         }
                         else
                         {
@@ -265,10 +265,10 @@ namespace LORDELIO
                 {
                     var asyncResult = AvatarDescription.BeginGetFromGamer(gamer, null, null);
                     asyncResult.AsyncWaitHandle.WaitOne();
-                    AvatarDescription avDese = AvatarDescription.EndGetFromGamer(asyncResult);
-                    if (avDese.IsValid)
+                    AvatarDescription avDesc = AvatarDescription.EndGetFromGamer(asyncResult);
+                    if (avDesc.IsValid)
                     {
-                        avatar.Description = avDese;
+                        avatar.Description = avDesc;
                     }
                     else
                     {
@@ -310,15 +310,15 @@ namespace LORDELIO
             {
                 var asyncResult = AvatarDescription.BeginGetFromGamer(gamer, null, null);
                 asyncResult.AsyncWaitHandle.WaitOne();
-                AvatarDescription avDese = AvatarDescription.EndGetFromGamer(asyncResult);
-                if (avDese.IsValid)
+                AvatarDescription avDesc = AvatarDescription.EndGetFromGamer(asyncResult);
+                if (avDesc.IsValid)
                 {
-                    if (avatar.Description == avDese) {
+                    if (avatar.Description == avDesc) {
                         avatar.Description = AvatarDescription.CreateRandom(AvatarWrapper.MyAvatar.BodyType(.75f));
                     } else if (FlatRedBallServices.Random.Next(100) > 40) {
                         avatar.Description = AvatarDescription.CreateRandom(AvatarWrapper.MyAvatar.BodyType(.75f));
                     } else {
-                        avatar.Description = avDese;
+                        avatar.Description = avDesc;
                     }
                 }
                 else
