@@ -467,8 +467,7 @@ namespace LORDELIO
         }
         public static GameMode GetGameMode(string gamemode)
         {
-            object GameModeObject = Enum.Parse(typeof(GameMode), gamemode.Replace(" ", "_"), true);
-            return (GameMode)GameModeObject;
+            return (GameMode)Enum.Parse(typeof(GameMode), gamemode.Replace(" ", "_"), true);
 
         }
         public static void UpdateUnitCurPos()
@@ -661,7 +660,7 @@ namespace LORDELIO
         public static GameDataSave GetFromCSV(string csv)
         {
             string[] info=csv.Split(",".ToCharArray());
-            GameDataSave result = new GameDataSave()
+            return new GameDataSave()
             {
                 curNumPlayers = int.Parse(info[0]),
         curPlayerTurn = int.Parse(info[1]),
@@ -688,7 +687,6 @@ namespace LORDELIO
         terrainSize = int.Parse(info[22]),
         volley = int.Parse(info[23]),
     };
-            return result;
         }
         public override string ToString()
         {

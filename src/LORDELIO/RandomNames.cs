@@ -348,8 +348,7 @@ namespace LORDELIO
                     break;
             }
 
-            string letters = name[0] + name.Substring(name.LastIndexOf(" "));
-            return letters;
+            return name[0] + name.Substring(name.LastIndexOf(" "));
         }
     }
 }
