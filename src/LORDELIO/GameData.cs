@@ -182,7 +182,7 @@ namespace LORDELIO
                         {
                             int numColor = (i % 16) - 1;
                             if (numColor < 0) numColor += 16;
-                            Players curPlayer = new Players(GameColors[numColor]); ;
+                            Players curPlayer = new Players(GameColors[numColor]);
                             if (i == 1) curPlayer.Name = "Player1";
                             else curPlayer.Name = RandomNames.GetFullNameUnique(Player.Count);
                             if (i != 1)
@@ -202,7 +202,7 @@ namespace LORDELIO
                         {
                             int numColor = (i % 16) - 1;
                             if (numColor < 0) numColor += 16;
-                            Players curPlayer = new Players(GameColors[numColor]); ;
+                            Players curPlayer = new Players(GameColors[numColor]);
 
                             if (i == 1) curPlayer.Name = "Player1";
                             else curPlayer.Name = RandomNames.GetFullNameUnique(Player.Count);
@@ -230,7 +230,7 @@ namespace LORDELIO
                         {
                             int numColor = (i % 16) - 1;
                             if (numColor < 0) numColor += 16;
-                            Players curPlayer = new Players(GameColors[numColor]); ;
+                            Players curPlayer = new Players(GameColors[numColor]);
                             if (i == 1) curPlayer.Name = "Player1";
                             else curPlayer.Name = RandomNames.GetFullNameUnique(Player.Count);
                             curPlayer.playerType = LORDELIO.PlayerType.AI;
@@ -253,7 +253,7 @@ namespace LORDELIO
 
                             int numColor = (i % 16) - 1;
                             if (numColor < 0) numColor += 16;
-                            Players curPlayer = new Players(GameColors[numColor]); ;
+                            Players curPlayer = new Players(GameColors[numColor]);
                             if (i == 1) curPlayer.Name = "Player1";
                             else curPlayer.Name = RandomNames.GetFullNameUnique(Player.Count);
                             curPlayer.playerType = LORDELIO.PlayerType.AI;
