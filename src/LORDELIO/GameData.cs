@@ -1,19 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
-using Microsoft.Xna.Framework.Input;
-using Indiefreaks.Xna.Core;
-using FlatRedBall.Graphics;
-using FlatRedBall.Instructions;
-using FlatRedBall.Math.Geometry;
-using FlatRedBall.Input;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Audio;
-using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.Media;
-using GameStatus = LORDELIO.GameStatus;
-using LORDELIO;
 
 namespace LORDELIO
 {
@@ -195,7 +182,7 @@ namespace LORDELIO
                         {
                             int numColor = (i % 16) - 1;
                             if (numColor < 0) numColor += 16;
-                            Players curPlayer = new Players(GameColors[numColor]); ;
+                            Players curPlayer = new Players(GameColors[numColor]);
                             if (i == 1) curPlayer.Name = "Player1";
                             else curPlayer.Name = RandomNames.GetFullNameUnique(Player.Count);
                             if (i != 1)
@@ -215,7 +202,7 @@ namespace LORDELIO
                         {
                             int numColor = (i % 16) - 1;
                             if (numColor < 0) numColor += 16;
-                            Players curPlayer = new Players(GameColors[numColor]); ;
+                            Players curPlayer = new Players(GameColors[numColor]);
 
                             if (i == 1) curPlayer.Name = "Player1";
                             else curPlayer.Name = RandomNames.GetFullNameUnique(Player.Count);
@@ -243,7 +230,7 @@ namespace LORDELIO
                         {
                             int numColor = (i % 16) - 1;
                             if (numColor < 0) numColor += 16;
-                            Players curPlayer = new Players(GameColors[numColor]); ;
+                            Players curPlayer = new Players(GameColors[numColor]);
                             if (i == 1) curPlayer.Name = "Player1";
                             else curPlayer.Name = RandomNames.GetFullNameUnique(Player.Count);
                             curPlayer.playerType = LORDELIO.PlayerType.AI;
@@ -266,7 +253,7 @@ namespace LORDELIO
 
                             int numColor = (i % 16) - 1;
                             if (numColor < 0) numColor += 16;
-                            Players curPlayer = new Players(GameColors[numColor]); ;
+                            Players curPlayer = new Players(GameColors[numColor]);
                             if (i == 1) curPlayer.Name = "Player1";
                             else curPlayer.Name = RandomNames.GetFullNameUnique(Player.Count);
                             curPlayer.playerType = LORDELIO.PlayerType.AI;
@@ -480,8 +467,7 @@ namespace LORDELIO
         }
         public static GameMode GetGameMode(string gamemode)
         {
-            object GameModeObject = Enum.Parse(typeof(GameMode), gamemode.Replace(" ", "_"), true);
-            return (GameMode)GameModeObject;
+            return (GameMode)Enum.Parse(typeof(GameMode), gamemode.Replace(" ", "_"), true);
 
         }
         public static void UpdateUnitCurPos()
@@ -674,7 +660,7 @@ namespace LORDELIO
         public static GameDataSave GetFromCSV(string csv)
         {
             string[] info=csv.Split(",".ToCharArray());
-            GameDataSave result = new GameDataSave()
+            return new GameDataSave()
             {
                 curNumPlayers = int.Parse(info[0]),
         curPlayerTurn = int.Parse(info[1]),
@@ -701,7 +687,6 @@ namespace LORDELIO
         terrainSize = int.Parse(info[22]),
         volley = int.Parse(info[23]),
     };
-            return result;
         }
         public override string ToString()
         {

@@ -1,20 +1,7 @@
 using FlatRedBall;
-using FlatRedBall.Graphics;
-using FlatRedBall.Input;
-using FlatRedBall.Instructions;
-using FlatRedBall.Math.Geometry;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Audio;
-using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
-using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Input;
 using System;
-using System.Collections.Generic;
-using System.Xml.Serialization;
-using Indiefreaks.Xna.Core;
-using SynapseGaming.LightingSystem.Core;
-using SynapseGaming.LightingSystem.Rendering;
 using AvatarWordWave;
 
 namespace LORDELIO
@@ -197,10 +184,10 @@ namespace LORDELIO
                     {
                         var asyncResult = AvatarDescription.BeginGetFromGamer(gamer, null, null);
                         asyncResult.AsyncWaitHandle.WaitOne();
-                        AvatarDescription avDese = AvatarDescription.EndGetFromGamer(asyncResult);
-                        if (avDese.IsValid)
+                        AvatarDescription avDesc = AvatarDescription.EndGetFromGamer(asyncResult);
+                        if (avDesc.IsValid)
                         {
-                            avatar = new AvatarWrapper.MyAvatar(avDese, pNum);
+                            avatar = new AvatarWrapper.MyAvatar(avDesc, pNum);
                         }
                         else
                         {
@@ -225,10 +212,10 @@ namespace LORDELIO
                     {
                         var asyncResult = AvatarDescription.BeginGetFromGamer(gamer, null, null);
                         asyncResult.AsyncWaitHandle.WaitOne();
-                        AvatarDescription avDese = AvatarDescription.EndGetFromGamer(asyncResult);
-                        if (avDese.IsValid)
+                        AvatarDescription avDesc = AvatarDescription.EndGetFromGamer(asyncResult);
+                        if (avDesc.IsValid)
                         {
-                            avatar.Description = avDese;
+                            avatar.Description = avDesc;
                         }
                         else
                         {
@@ -278,10 +265,10 @@ namespace LORDELIO
                 {
                     var asyncResult = AvatarDescription.BeginGetFromGamer(gamer, null, null);
                     asyncResult.AsyncWaitHandle.WaitOne();
-                    AvatarDescription avDese = AvatarDescription.EndGetFromGamer(asyncResult);
-                    if (avDese.IsValid)
+                    AvatarDescription avDesc = AvatarDescription.EndGetFromGamer(asyncResult);
+                    if (avDesc.IsValid)
                     {
-                        avatar.Description = avDese;
+                        avatar.Description = avDesc;
                     }
                     else
                     {
@@ -323,15 +310,15 @@ namespace LORDELIO
             {
                 var asyncResult = AvatarDescription.BeginGetFromGamer(gamer, null, null);
                 asyncResult.AsyncWaitHandle.WaitOne();
-                AvatarDescription avDese = AvatarDescription.EndGetFromGamer(asyncResult);
-                if (avDese.IsValid)
+                AvatarDescription avDesc = AvatarDescription.EndGetFromGamer(asyncResult);
+                if (avDesc.IsValid)
                 {
-                    if (avatar.Description == avDese) {
+                    if (avatar.Description == avDesc) {
                         avatar.Description = AvatarDescription.CreateRandom(AvatarWrapper.MyAvatar.BodyType(.75f));
                     } else if (FlatRedBallServices.Random.Next(100) > 40) {
                         avatar.Description = AvatarDescription.CreateRandom(AvatarWrapper.MyAvatar.BodyType(.75f));
                     } else {
-                        avatar.Description = avDese;
+                        avatar.Description = avDesc;
                     }
                 }
                 else
