@@ -6,10 +6,7 @@ using AvatarWordWave;
 using FlatRedBall.Graphics;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.GamerServices;
-using Microsoft.Xna.Framework.Input;
 
-using FlatRedBall.Math;
 
 
 #endregion

@@ -1,16 +1,8 @@
-using System;
 using System.Collections.Generic;
-using System.Linq;
-using System.Text;
 using Microsoft.Xna.Framework;
 using FlatRedBall;
 using FlatRedBall.Graphics;
-using FlatRedBall.Input;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
-using FlatRedBall.Graphics.Model;
-using FlatRedBall.Instructions;
-using FlatRedBall.Math;
 
 
 namespace AvatarWordWave.Screens
