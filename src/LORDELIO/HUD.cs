@@ -251,26 +251,26 @@ namespace LORDELIO
                     titles.DisplayText = Strings.ready;
                     titles.Red = 1; titles.Green = 0; titles.Blue = 0;
                     if (GameData.SoundVolume > 0)
-                        GameSounds.Sounds[8].Play();
+                        GameSounds.Sounds[(int)MenuSounds.Three].Play();
                     break;
                 case -2:
                     titles.DisplayText = Strings.getSet;
                     titles.Red = 1; titles.Green = 0; titles.Blue = 0;
 
                     if (GameData.SoundVolume > 0)
-                        GameSounds.Sounds[9].Play();
+                        GameSounds.Sounds[(int)MenuSounds.Two].Play();
                     break;
                 case -1:
                     titles.DisplayText = Strings.and;
                     titles.Red = 1; titles.Green = 1; titles.Blue = 0;
                     if (GameData.SoundVolume > 0)
-                        GameSounds.Sounds[10].Play();
+                        GameSounds.Sounds[(int)MenuSounds.One].Play();
                     break;
                 case 0:
                     titles.DisplayText = Strings.go;
                     titles.Red = 0; titles.Green = 1; titles.Blue = 0;
                     if (GameData.SoundVolume > 0)
-                        GameSounds.Sounds[7].Play();
+                        GameSounds.Sounds[(int)MenuSounds.Start].Play();
                     break;
                 default:
                     break;

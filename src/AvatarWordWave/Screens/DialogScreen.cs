@@ -113,16 +113,16 @@ namespace AvatarWordWave.Screens
                     }
                     break;
                 case DialogType.Ribbon:
-                    if(LORDELIO.Tutorial.IsTutorial && LORDELIO.Tutorial.shown[15] == false)
+                    if(LORDELIO.Tutorial.IsTutorial && LORDELIO.Tutorial.shown[(int)LORDELIO.TutorialPage.RibbonScreen] == false)
                     {
-                        LORDELIO.Tutorial.shown[15] = true;
+                        LORDELIO.Tutorial.shown[(int)LORDELIO.TutorialPage.RibbonScreen] = true;
                         ShowRibbonTutorial = true;
                         orgYes = DialogScreen.Yes;
                         DialogScreen.Yes = "Continue";
                         orgNo = DialogScreen.No;
                         DialogScreen.No = "Skip Tutorial";
                         DialogScreen.dlgType = DialogType.Tutorial;
-                        DialogScreen.Text = LORDELIO.Tutorial.title[15] + "\n" + LORDELIO.Tutorial.triggerText[15] + "\n" + LORDELIO.Tutorial.text[15];
+                        DialogScreen.Text = LORDELIO.Tutorial.title[(int)LORDELIO.TutorialPage.RibbonScreen] + "\n" + LORDELIO.Tutorial.triggerText[(int)LORDELIO.TutorialPage.RibbonScreen] + "\n" + LORDELIO.Tutorial.text[(int)LORDELIO.TutorialPage.RibbonScreen];
                         LoadScene("Content\\DialogScreen.scnx", popupLayer);
                     }
                     else
@@ -131,16 +131,16 @@ namespace AvatarWordWave.Screens
                     }
                     break;
                 case DialogType.Stats:
-                    if(LORDELIO.Tutorial.IsTutorial && LORDELIO.Tutorial.shown[16] == false)
+                    if(LORDELIO.Tutorial.IsTutorial && LORDELIO.Tutorial.shown[(int)LORDELIO.TutorialPage.StatsScreen] == false)
                     {
-                        LORDELIO.Tutorial.shown[16] = true;
+                        LORDELIO.Tutorial.shown[(int)LORDELIO.TutorialPage.StatsScreen] = true;
                         ShowStatsTutorial = true;
                         orgYes = DialogScreen.Yes;
                         DialogScreen.Yes = "Continue";
                         orgNo = DialogScreen.No;
                         DialogScreen.No = "Skip Tutorial";
                         DialogScreen.dlgType = DialogType.Tutorial;
-                        DialogScreen.Text = LORDELIO.Tutorial.title[16] + "\n" +LORDELIO.Tutorial.triggerText[16]+ "\n" +LORDELIO.Tutorial.text[16];
+                        DialogScreen.Text = LORDELIO.Tutorial.title[(int)LORDELIO.TutorialPage.StatsScreen] + "\n" +LORDELIO.Tutorial.triggerText[(int)LORDELIO.TutorialPage.StatsScreen]+ "\n" +LORDELIO.Tutorial.text[(int)LORDELIO.TutorialPage.StatsScreen];
                         LoadScene("Content\\DialogScreen.scnx", popupLayer);
                     }
                     else
