@@ -1306,7 +1306,6 @@ namespace AvatarWordWave.Screens
             trackPos.Y = 0;
             int trackLast = GameData.Player[p].avatar.lastTrackPos;
             int trackChange = 0;
-            int trackPos2 = Race.trackNumber;
 
             if (inBounds == 0)
                 GameData.Player[p].avatar.inBounds = false;
@@ -2253,8 +2252,7 @@ namespace AvatarWordWave.Screens
                                     GameData.Player[p].avatar.AutoMove = true;
                                     GameData.Player[p].avatar.lastInBounds = GameData.Player[p].avatar.Position;
                                     GameData.Player[p].avatar.RotationY = 0f;
-                                    Vector3 temp = Vector3.One;
-                                    GameData.Player[p].avatar.SetCurrentRotation(temp);
+                                    GameData.Player[p].avatar.SetCurrentRotation(Vector3.One);
                                     GameData.Player[p].avatar.health = 100f;
                                     HUD.individual[p].LoseLetter(true);
                                 }
