@@ -434,26 +434,26 @@ namespace AvatarWordWave.Screens
                 if (Race.startedRace)
                     Rink.OrbitCamera(false);
 
-                Boolean outOfCamInnerFrust = true; //Using cameraInnerFrust to move faster
-                Boolean outOfCamFrust = true;
+                Boolean inCamInnerFrust = true; //Using cameraInnerFrust to move faster
+                Boolean inCamFrust = true;
                 for (int p = 0; p < GameData.Player.Count; p++)
                 {
                     boundTest.Center = GameData.Player[p].avatar.boundingSphere.Center;
                     boundTest.Radius = (GameData.Player[p].avatar.boundingSphere.Radius * 1.5f) + (GameData.Player[p].avatar.curSpeed * 5) * TimeManager.SecondDifference;
                     if (FlatRedBall.SpriteManager.Camera.BoundingFrustum.Contains(boundTest) != ContainmentType.Contains)
                     {
-                        outOfCamInnerFrust = false;
+                        inCamInnerFrust = false;
                         break;
                     }
 
                     boundTest.Radius *= 2;
                     if (FlatRedBall.SpriteManager.Camera.BoundingFrustum.Contains(boundTest) != ContainmentType.Contains)
                     {
-                        outOfCamFrust = false;
+                        inCamFrust = false;
                         break;
                     }
                 }
-                if (!outOfCamInnerFrust)
+                if (!inCamInnerFrust)
                 {
                     camAcc.X = 0;
                     camAcc.Y = 30f;
@@ -473,7 +473,7 @@ namespace AvatarWordWave.Screens
                     camAcc = Vector3.Zero;
                     camVel = Vector3.Zero;
                 }
-                else if (outOfCamFrust)
+                else if (inCamFrust)
                 {
                     camAcc.X = 0;
                     camAcc.Y = -5f;
@@ -1462,12 +1462,12 @@ namespace AvatarWordWave.Screens
                 bool sprint = false, enduranceRun = false;
                 bool accel = true;
                 bool jump = false, falling = false;
-                float prevRotY = -9999, rotY = GameData.Player[p].avatar.targetRot.Y;
+                float rotY = -9999, prevRotY = GameData.Player[p].avatar.targetRot.Y;
 
                 CheckPlayerSprint(p, ref sprint, ref enduranceRun);
                 float LeftStickMagnitude = CheckLeftStickMagnitude(p);
                 accel = CheckPlayerBraking(p, ref sprint, ref enduranceRun, LeftStickMagnitude);
-                CheckLeftStickRotation(p,  ref prevRotY);
+                CheckLeftStickRotation(p,  ref rotY);
                 if (CheckPlayerJumping(p, ref jump, ref falling))
                 {
                     sprint = false;
@@ -1476,7 +1476,7 @@ namespace AvatarWordWave.Screens
 
                 Vector3 posChange = GetPlayerPositionChange(p, ref changeFromCollide);
                 UpdatePlayerPosition(p, posChange, ref LeftStickMagnitude, ref sprint, ref enduranceRun, ref accel, ref jump);
-                UpdatePlayerRotation(p, ref falling, ref rotY, ref LeftStickMagnitude);
+                UpdatePlayerRotation(p, ref falling, ref prevRotY, ref LeftStickMagnitude);
                 GameData.Player[p].avatar.collided = false;
             }
         }
