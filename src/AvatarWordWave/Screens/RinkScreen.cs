@@ -1607,29 +1607,29 @@ namespace AvatarWordWave.Screens
                 }
                 for (int a = 0; a < sorted.Count; a++)
                 {
-                    int math = 3 - a;
+                    int points = 3 - a;
                     switch (a)
                     {
                         case 1:
                             if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Score == GameData.Player[sorted[0]].avatar.GameStat.Period[round].Score)
-                                math = 3;
+                                points = 3;
                             break;
                         case 2:
                             if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Score == GameData.Player[sorted[0]].avatar.GameStat.Period[round].Score)
-                                math = 3;
+                                points = 3;
                             else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Score == GameData.Player[sorted[1]].avatar.GameStat.Period[round].Score)
-                                math = 2;
+                                points = 2;
                             break;
                         case 3:
                             if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Score == GameData.Player[sorted[0]].avatar.GameStat.Period[round].Score)
-                                math = 3;
+                                points = 3;
                             else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Score == GameData.Player[sorted[1]].avatar.GameStat.Period[round].Score)
-                                math = 2;
+                                points = 2;
                             else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Score == GameData.Player[sorted[2]].avatar.GameStat.Period[round].Score)
-                                math = 1;
+                                points = 1;
                             break;
                     }
-                    GameData.Player[sorted[a]].avatar.GameStat.Period[GameData.curRound - 1].Rank = math;
+                    GameData.Player[sorted[a]].avatar.GameStat.Period[GameData.curRound - 1].Rank = points;
                 }
                 sorted.Clear();
 
@@ -1639,30 +1639,30 @@ namespace AvatarWordWave.Screens
                 {
                     if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].BestWordScore > 0)
                     {
-                        int math = 3 - a;
+                        int points = 3 - a;
                         switch (a)
                         {
                             case 1:
                                 if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].BestWordScore == GameData.Player[sorted[0]].avatar.GameStat.Period[round].BestWordScore)
-                                    math = 3;
+                                    points = 3;
                                 break;
                             case 2:
                                 if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].BestWordScore == GameData.Player[sorted[0]].avatar.GameStat.Period[round].BestWordScore)
-                                    math = 3;
+                                    points = 3;
                                 else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].BestWordScore == GameData.Player[sorted[1]].avatar.GameStat.Period[round].BestWordScore)
-                                    math = 2;
+                                    points = 2;
                                 break;
                             case 3:
                                 if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].BestWordScore == GameData.Player[sorted[0]].avatar.GameStat.Period[round].BestWordScore)
-                                    math = 3;
+                                    points = 3;
                                 else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].BestWordScore == GameData.Player[sorted[1]].avatar.GameStat.Period[round].BestWordScore)
-                                    math = 2;
+                                    points = 2;
                                 else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].BestWordScore == GameData.Player[sorted[2]].avatar.GameStat.Period[round].BestWordScore)
-                                    math = 1;
+                                    points = 1;
                                 break;
                         }
-                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].RibbonsEarned.BestWordScore = math;
-                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].Experience += math;
+                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].RibbonsEarned.BestWordScore = points;
+                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].Experience += points;
                     }
                 }
                 sorted.Clear();
@@ -1673,30 +1673,30 @@ namespace AvatarWordWave.Screens
                 {
                     if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Defense > 0)
                     {
-                        int math = 3 - a;
+                        int points = 3 - a;
                         switch (a)
                         {
                             case 1:
                                 if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Defense == GameData.Player[sorted[0]].avatar.GameStat.Period[round].Defense)
-                                    math = 3;
+                                    points = 3;
                                 break;
                             case 2:
                                 if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Defense == GameData.Player[sorted[0]].avatar.GameStat.Period[round].Defense)
-                                    math = 3;
+                                    points = 3;
                                 else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Defense == GameData.Player[sorted[1]].avatar.GameStat.Period[round].Defense)
-                                    math = 2;
+                                    points = 2;
                                 break;
                             case 3:
                                 if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Defense == GameData.Player[sorted[0]].avatar.GameStat.Period[round].Defense)
-                                    math = 3;
+                                    points = 3;
                                 else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Defense == GameData.Player[sorted[1]].avatar.GameStat.Period[round].Defense)
-                                    math = 2;
+                                    points = 2;
                                 else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Defense == GameData.Player[sorted[2]].avatar.GameStat.Period[round].Defense)
-                                    math = 1;
+                                    points = 1;
                                 break;
                         }
-                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].RibbonsEarned.Defense = math;
-                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].Experience += math;
+                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].RibbonsEarned.Defense = points;
+                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].Experience += points;
                     }
                 }
                 sorted.Clear();
@@ -1707,30 +1707,30 @@ namespace AvatarWordWave.Screens
                 {
                     if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Knockouts > 0)
                     {
-                        int math = 3 - a;
+                        int points = 3 - a;
                         switch (a)
                         {
                             case 1:
                                 if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Knockouts == GameData.Player[sorted[0]].avatar.GameStat.Period[round].Knockouts)
-                                    math = 3;
+                                    points = 3;
                                 break;
                             case 2:
                                 if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Knockouts == GameData.Player[sorted[0]].avatar.GameStat.Period[round].Knockouts)
-                                    math = 3;
+                                    points = 3;
                                 else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Knockouts == GameData.Player[sorted[1]].avatar.GameStat.Period[round].Knockouts)
-                                    math = 2;
+                                    points = 2;
                                 break;
                             case 3:
                                 if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Knockouts == GameData.Player[sorted[0]].avatar.GameStat.Period[round].Knockouts)
-                                    math = 3;
+                                    points = 3;
                                 else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Knockouts == GameData.Player[sorted[1]].avatar.GameStat.Period[round].Knockouts)
-                                    math = 2;
+                                    points = 2;
                                 else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Knockouts == GameData.Player[sorted[2]].avatar.GameStat.Period[round].Knockouts)
-                                    math = 1;
+                                    points = 1;
                                 break;
                         }
-                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].RibbonsEarned.Knockouts = math;
-                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].Experience += math;
+                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].RibbonsEarned.Knockouts = points;
+                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].Experience += points;
                     }
                 }
                 sorted.Clear();
@@ -1741,30 +1741,30 @@ namespace AvatarWordWave.Screens
                 {
                     if (GameData.Player[sorted[a]].avatar.LongestWord[round] > 0)
                     {
-                        int math = 3 - a;
+                        int points = 3 - a;
                         switch (a)
                         {
                             case 1:
                                 if (GameData.Player[sorted[a]].avatar.LongestWord[round] == GameData.Player[sorted[0]].avatar.LongestWord[round])
-                                    math = 3;
+                                    points = 3;
                                 break;
                             case 2:
                                 if (GameData.Player[sorted[a]].avatar.LongestWord[round] == GameData.Player[sorted[0]].avatar.LongestWord[round])
-                                    math = 3;
+                                    points = 3;
                                 else if (GameData.Player[sorted[a]].avatar.LongestWord[round] == GameData.Player[sorted[1]].avatar.LongestWord[round])
-                                    math = 2;
+                                    points = 2;
                                 break;
                             case 3:
                                 if (GameData.Player[sorted[a]].avatar.LongestWord[round] == GameData.Player[sorted[0]].avatar.LongestWord[round])
-                                    math = 3;
+                                    points = 3;
                                 else if (GameData.Player[sorted[a]].avatar.LongestWord[round] == GameData.Player[sorted[1]].avatar.LongestWord[round])
-                                    math = 2;
+                                    points = 2;
                                 else if (GameData.Player[sorted[a]].avatar.LongestWord[round] == GameData.Player[sorted[2]].avatar.LongestWord[round])
-                                    math = 1;
+                                    points = 1;
                                 break;
                         }
-                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].RibbonsEarned.LongestWord = math;
-                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].Experience += math;
+                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].RibbonsEarned.LongestWord = points;
+                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].Experience += points;
                     }
                 }
                 sorted.Clear();
@@ -1775,30 +1775,30 @@ namespace AvatarWordWave.Screens
                 {
                     if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Letters > 0)
                     {
-                        int math = 3 - a;
+                        int points = 3 - a;
                         switch (a)
                         {
                             case 1:
                                 if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Letters == GameData.Player[sorted[0]].avatar.GameStat.Period[round].Letters)
-                                    math = 3;
+                                    points = 3;
                                 break;
                             case 2:
                                 if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Letters == GameData.Player[sorted[0]].avatar.GameStat.Period[round].Letters)
-                                    math = 3;
+                                    points = 3;
                                 else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Letters == GameData.Player[sorted[1]].avatar.GameStat.Period[round].Letters)
-                                    math = 2;
+                                    points = 2;
                                 break;
                             case 3:
                                 if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Letters == GameData.Player[sorted[0]].avatar.GameStat.Period[round].Letters)
-                                    math = 3;
+                                    points = 3;
                                 else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Letters == GameData.Player[sorted[1]].avatar.GameStat.Period[round].Letters)
-                                    math = 2;
+                                    points = 2;
                                 else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Letters == GameData.Player[sorted[2]].avatar.GameStat.Period[round].Letters)
-                                    math = 1;
+                                    points = 1;
                                 break;
                         }
-                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].RibbonsEarned.MostLetters = math;
-                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].Experience += math;
+                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].RibbonsEarned.MostLetters = points;
+                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].Experience += points;
                     }
                 }
                 sorted.Clear();
@@ -1809,30 +1809,30 @@ namespace AvatarWordWave.Screens
                 {
                     if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Words > 0)
                     {
-                        int math = 3 - a;
+                        int points = 3 - a;
                         switch (a)
                         {
                             case 1:
                                 if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Words == GameData.Player[sorted[0]].avatar.GameStat.Period[round].Words)
-                                    math = 3;
+                                    points = 3;
                                 break;
                             case 2:
                                 if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Words == GameData.Player[sorted[0]].avatar.GameStat.Period[round].Words)
-                                    math = 3;
+                                    points = 3;
                                 else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Words == GameData.Player[sorted[1]].avatar.GameStat.Period[round].Words)
-                                    math = 2;
+                                    points = 2;
                                 break;
                             case 3:
                                 if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Words == GameData.Player[sorted[0]].avatar.GameStat.Period[round].Words)
-                                    math = 3;
+                                    points = 3;
                                 else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Words == GameData.Player[sorted[1]].avatar.GameStat.Period[round].Words)
-                                    math = 2;
+                                    points = 2;
                                 else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Words == GameData.Player[sorted[2]].avatar.GameStat.Period[round].Words)
-                                    math = 1;
+                                    points = 1;
                                 break;
                         }
-                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].RibbonsEarned.MostWords = math;
-                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].Experience += math;
+                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].RibbonsEarned.MostWords = points;
+                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].Experience += points;
                     }
                 }
                 sorted.Clear();
@@ -1843,30 +1843,30 @@ namespace AvatarWordWave.Screens
                 {
                     if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Score > 0)
                     {
-                        int math = 3 - a;
+                        int points = 3 - a;
                         switch (a)
                         {
                             case 1:
                                 if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Score == GameData.Player[sorted[0]].avatar.GameStat.Period[round].Score)
-                                    math = 3;
+                                    points = 3;
                                 break;
                             case 2:
                                 if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Score == GameData.Player[sorted[0]].avatar.GameStat.Period[round].Score)
-                                    math = 3;
+                                    points = 3;
                                 else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Score == GameData.Player[sorted[1]].avatar.GameStat.Period[round].Score)
-                                    math = 2;
+                                    points = 2;
                                 break;
                             case 3:
                                 if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Score == GameData.Player[sorted[0]].avatar.GameStat.Period[round].Score)
-                                    math = 3;
+                                    points = 3;
                                 else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Score == GameData.Player[sorted[1]].avatar.GameStat.Period[round].Score)
-                                    math = 2;
+                                    points = 2;
                                 else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Score == GameData.Player[sorted[2]].avatar.GameStat.Period[round].Score)
-                                    math = 1;
+                                    points = 1;
                                 break;
                         }
-                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].RibbonsEarned.Score = math;
-                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].Experience += math;
+                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].RibbonsEarned.Score = points;
+                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].Experience += points;
                     }
                 }
                 sorted.Clear();
@@ -1877,30 +1877,30 @@ namespace AvatarWordWave.Screens
                 {
                     if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].TotalWordLength > 0)
                     {
-                        int math = 3 - a;
+                        int points = 3 - a;
                         switch (a)
                         {
                             case 1:
                                 if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].TotalWordLength == GameData.Player[sorted[0]].avatar.GameStat.Period[round].TotalWordLength)
-                                    math = 3;
+                                    points = 3;
                                 break;
                             case 2:
                                 if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].TotalWordLength == GameData.Player[sorted[0]].avatar.GameStat.Period[round].TotalWordLength)
-                                    math = 3;
+                                    points = 3;
                                 else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].TotalWordLength == GameData.Player[sorted[1]].avatar.GameStat.Period[round].TotalWordLength)
-                                    math = 2;
+                                    points = 2;
                                 break;
                             case 3:
                                 if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].TotalWordLength == GameData.Player[sorted[0]].avatar.GameStat.Period[round].TotalWordLength)
-                                    math = 3;
+                                    points = 3;
                                 else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].TotalWordLength == GameData.Player[sorted[1]].avatar.GameStat.Period[round].TotalWordLength)
-                                    math = 2;
+                                    points = 2;
                                 else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].TotalWordLength == GameData.Player[sorted[2]].avatar.GameStat.Period[round].TotalWordLength)
-                                    math = 1;
+                                    points = 1;
                                 break;
                         }
-                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].RibbonsEarned.TotalWordLength = math;
-                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].Experience += math;
+                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].RibbonsEarned.TotalWordLength = points;
+                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].Experience += points;
                     }
                 }
                 sorted.Clear();
@@ -1911,30 +1911,30 @@ namespace AvatarWordWave.Screens
                 {
                     if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Twirls > 0)
                     {
-                        int math = 3 - a;
+                        int points = 3 - a;
                         switch (a)
                         {
                             case 1:
                                 if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Twirls == GameData.Player[sorted[0]].avatar.GameStat.Period[round].Twirls)
-                                    math = 3;
+                                    points = 3;
                                 break;
                             case 2:
                                 if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Twirls == GameData.Player[sorted[0]].avatar.GameStat.Period[round].Twirls)
-                                    math = 3;
+                                    points = 3;
                                 else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Twirls == GameData.Player[sorted[1]].avatar.GameStat.Period[round].Twirls)
-                                    math = 2;
+                                    points = 2;
                                 break;
                             case 3:
                                 if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Twirls == GameData.Player[sorted[0]].avatar.GameStat.Period[round].Twirls)
-                                    math = 3;
+                                    points = 3;
                                 else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Twirls == GameData.Player[sorted[1]].avatar.GameStat.Period[round].Twirls)
-                                    math = 2;
+                                    points = 2;
                                 else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Twirls == GameData.Player[sorted[2]].avatar.GameStat.Period[round].Twirls)
-                                    math = 1;
+                                    points = 1;
                                 break;
                         }
-                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].RibbonsEarned.Twirls = math;
-                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].Experience += math;
+                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].RibbonsEarned.Twirls = points;
+                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].Experience += points;
                     }
                 }
                 if (GameData.curRound == 3)
