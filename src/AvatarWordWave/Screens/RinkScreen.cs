@@ -625,17 +625,17 @@ namespace AvatarWordWave.Screens
                 {
                     if (!GameData.Player[p].avatar.isSprinting)
                     {
-                        bool tSwitch = false;
+                        bool buttonHeld = false;
                         if (GameData.Player[p].playerType != PlayerType.AI)
                         {
                             if (InputManager.Xbox360GamePads[(int)GameData.Player[p].pIndex].ButtonDown(Xbox360GamePad.Button.RightShoulder) ||
                                 InputManager.Xbox360GamePads[(int)GameData.Player[p].pIndex].ButtonDown(Xbox360GamePad.Button.B))
-                                tSwitch = true;
+                                buttonHeld = true;
                         }
                         else
-                            tSwitch = false;
+                            buttonHeld = false;
 
-                        if (tSwitch)
+                        if (buttonHeld)
                         {
                             enduranceRun = true;
                             GameData.Player[p].avatar.StartSprintAt = 999999;
