@@ -877,7 +877,7 @@ namespace AvatarWrapper
                             LORDELIO.GameData.Player[i].avatar.GameStat.Period[LORDELIO.GameData.curRound - 1].Experience += 1;
                             if (LORDELIO.GameData.Player[i].avatar.Awarded.SetAward(LORDELIO.Award.RideAWave, true))
                             {
-                                LORDELIO.HUD.individual[i].AddToAwardQue(LORDELIO.Award.RideAWave);
+                                LORDELIO.HUD.individual[i].AddToAwardQueue(LORDELIO.Award.RideAWave);
                                 LORDELIO.GameData.Player[i].avatar.GameStat.AddToExperienceForAward(LORDELIO.GameData.Player[i].Level
                                     , LORDELIO.GameData.Player[i].Experience, LORDELIO.GameData.curRound - 1);
                             }
@@ -885,7 +885,7 @@ namespace AvatarWrapper
                             {
                                 if (LORDELIO.GameData.Player[i].avatar.Awarded.SetAward(LORDELIO.Award.RideTheWaves, true))
                                 {
-                                    LORDELIO.HUD.individual[i].AddToAwardQue(LORDELIO.Award.RideTheWaves);
+                                    LORDELIO.HUD.individual[i].AddToAwardQueue(LORDELIO.Award.RideTheWaves);
                                     LORDELIO.GameData.Player[i].avatar.GameStat.AddToExperienceForAward(LORDELIO.GameData.Player[i].Level
                                         , LORDELIO.GameData.Player[i].Experience, LORDELIO.GameData.curRound - 1);
                                 }

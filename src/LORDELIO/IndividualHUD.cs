@@ -17,7 +17,7 @@ namespace LORDELIO
         Sprite awardB;
         Sprite awardBack;
         Text awardT;
-        List<int> awardQue = new List<int>();
+        List<int> awardQueue = new List<int>();
         string awardTrial = "Buy Now for Award";
 
         int pNum = -1;
@@ -412,9 +412,9 @@ namespace LORDELIO
 
         private void AwardUpdates()
         {
-            if (lastAwardFinish > lastAwardStart && lastAwardFinish < TimeManager.CurrentTime - 2 && awardQue.Count > 0)
+            if (lastAwardFinish > lastAwardStart && lastAwardFinish < TimeManager.CurrentTime - 2 && awardQueue.Count > 0)
             {
-                awardT.DisplayText = Awards.awardName[awardQue[0]];
+                awardT.DisplayText = Awards.awardName[awardQueue[0]];
                 if (GameData.IsTrialMode)
                 { awardT.DisplayText = awardTrial; }
                 awardT.Visible = true;
@@ -425,7 +425,7 @@ namespace LORDELIO
                 awardBack.Alpha = 0;
                 awardBack.AlphaRate = 20;
 
-                switch (Awards.awardType[awardQue[0]])
+                switch (Awards.awardType[awardQueue[0]])
                 {
                     case (int)AwardType.Bronze:       
                         awardB.Visible = true;
@@ -448,7 +448,7 @@ namespace LORDELIO
 
                 }
                 lastAwardStart = TimeManager.CurrentTime;
-                awardQue.RemoveAt(0);
+                awardQueue.RemoveAt(0);
                 if (GameData.SoundVolume > 0)
                 {
                     GameData.Player[pNum].avatar.MySounds.Play(PlayerSounds.BestLap);
@@ -484,9 +484,9 @@ namespace LORDELIO
             }
         }
 
-        public void AddToAwardQue(Award awardEarned)
+        public void AddToAwardQueue(Award awardEarned)
         {
-            awardQue.Add((int)awardEarned);
+            awardQueue.Add((int)awardEarned);
         }
 
         private void SubmittedWord()
@@ -561,27 +561,27 @@ namespace LORDELIO
                 }
                 if (Letters.LastWordLength == 4 && GameData.Player[pNum].avatar.Awarded.SetAward(Award.FourLetterWord, true))
                 {
-                    AddToAwardQue(Award.FourLetterWord);
+                    AddToAwardQueue(Award.FourLetterWord);
                     GameData.Player[pNum].avatar.GameStat.AddToExperienceForAward(GameData.Player[pNum].Level, GameData.Player[pNum].Experience, GameData.curRound-1);
                 }
                 if (Letters.LastWordLength == 5 && GameData.Player[pNum].avatar.Awarded.SetAward(Award.FiveLetterWord, true))
                 {
-                    AddToAwardQue(Award.FiveLetterWord);
+                    AddToAwardQueue(Award.FiveLetterWord);
                     GameData.Player[pNum].avatar.GameStat.AddToExperienceForAward(GameData.Player[pNum].Level, GameData.Player[pNum].Experience, GameData.curRound - 1);
                 }
                 if (Letters.LastWordLength == 6 && GameData.Player[pNum].avatar.Awarded.SetAward(Award.SixLetterWord, true))
                 {
-                    AddToAwardQue(Award.SixLetterWord);
+                    AddToAwardQueue(Award.SixLetterWord);
                     GameData.Player[pNum].avatar.GameStat.AddToExperienceForAward(GameData.Player[pNum].Level, GameData.Player[pNum].Experience, GameData.curRound - 1);
                 }
                 if (Letters.LastWordLength == 7 && GameData.Player[pNum].avatar.Awarded.SetAward(Award.SevenLetterWord, true))
                 {
-                    AddToAwardQue(Award.SevenLetterWord);
+                    AddToAwardQueue(Award.SevenLetterWord);
                     GameData.Player[pNum].avatar.GameStat.AddToExperienceForAward(GameData.Player[pNum].Level, GameData.Player[pNum].Experience, GameData.curRound - 1);
                 }
                 if (GameData.Player[pNum].avatar.GameStat.Period[GameData.curRound-1].Words == 7 && GameData.Player[pNum].avatar.Awarded.SetAward(Award.WaveMaker, true))
                 {
-                    AddToAwardQue(Award.WaveMaker);
+                    AddToAwardQueue(Award.WaveMaker);
                     GameData.Player[pNum].avatar.GameStat.AddToExperienceForAward(GameData.Player[pNum].Level, GameData.Player[pNum].Experience, GameData.curRound - 1);
                 }
                 if (tsunami)
@@ -589,7 +589,7 @@ namespace LORDELIO
                     GameData.Player[pNum].avatar.tsunami[GameData.curRound - 1] = true;
                     if (GameData.Player[pNum].avatar.Awarded.SetAward(Award.WaveWhirlwind, true))
                     {
-                        AddToAwardQue(Award.WaveWhirlwind);
+                        AddToAwardQueue(Award.WaveWhirlwind);
                         GameData.Player[pNum].avatar.GameStat.AddToExperienceForAward(GameData.Player[pNum].Level, GameData.Player[pNum].Experience, GameData.curRound - 1);
                     }
                     if (GameData.curRound == 3 && 
@@ -598,7 +598,7 @@ namespace LORDELIO
                         GameData.Player[pNum].avatar.tsunami[2] && 
                         GameData.Player[pNum].avatar.Awarded.SetAward(Award.TsunamiMaker, true))
                     {
-                        AddToAwardQue(Award.TsunamiMaker);
+                        AddToAwardQueue(Award.TsunamiMaker);
                         GameData.Player[pNum].avatar.GameStat.AddToExperienceForAward(GameData.Player[pNum].Level, GameData.Player[pNum].Experience, GameData.curRound - 1);
                     }
                 }
@@ -609,7 +609,7 @@ namespace LORDELIO
                     GameData.Player[pNum].avatar.GameStat.Period[2].LongWords > 0 &&
                     GameData.Player[pNum].avatar.Awarded.SetAward(Award.WordlyWise, true))
                 {
-                    AddToAwardQue(Award.WordlyWise);
+                    AddToAwardQueue(Award.WordlyWise);
                     GameData.Player[pNum].avatar.GameStat.AddToExperienceForAward(GameData.Player[pNum].Level, GameData.Player[pNum].Experience, GameData.curRound - 1);
                 }
                 primaryAmmo[4].AlphaRate = -.04f;

@@ -115,7 +115,7 @@ namespace LORDELIO
         {
             if (GameData.Player[p].avatar.Awarded.SetAward(award, true))
             {
-                HUD.individual[p].AddToAwardQue(award);
+                HUD.individual[p].AddToAwardQueue(award);
                 GameData.Player[p].avatar.GameStat.AddToExperienceForAward(GameData.Player[p].Level,
                     GameData.Player[p].Experience, GameData.curRound - 1);
             }

@@ -978,22 +978,22 @@ namespace AvatarWordWave.Screens
                                 GameData.Player[p].avatar.MySounds.Play(PlayerSounds.CrowdClapCheer);
                             if (fullRotations == 1 && GameData.Player[p].avatar.Awarded.SetAward(Award.PerfectTwirl, true))
                             {
-                                HUD.individual[p].AddToAwardQue(Award.PerfectTwirl);
+                                HUD.individual[p].AddToAwardQueue(Award.PerfectTwirl);
                                 GameData.Player[p].avatar.GameStat.AddToExperienceForAward(GameData.Player[p].Level, GameData.Player[p].Experience, GameData.curRound - 1);
                             }
                             if (fullRotations == 2 && GameData.Player[p].avatar.Awarded.SetAward(Award.Perfect2XTwirl, true))
                             {
-                                HUD.individual[p].AddToAwardQue(Award.Perfect2XTwirl);
+                                HUD.individual[p].AddToAwardQueue(Award.Perfect2XTwirl);
                                 GameData.Player[p].avatar.GameStat.AddToExperienceForAward(GameData.Player[p].Level, GameData.Player[p].Experience, GameData.curRound - 1);
                             }
                             if (fullRotations == 3 && GameData.Player[p].avatar.Awarded.SetAward(Award.Perfect3XTwirl, true))
                             {
-                                HUD.individual[p].AddToAwardQue(Award.Perfect3XTwirl);
+                                HUD.individual[p].AddToAwardQueue(Award.Perfect3XTwirl);
                                 GameData.Player[p].avatar.GameStat.AddToExperienceForAward(GameData.Player[p].Level, GameData.Player[p].Experience, GameData.curRound - 1);
                             }
                             if (fullRotations > 3 && GameData.Player[p].avatar.Awarded.SetAward(Award.PerfectMultiTwirl, true))
                             {
-                                HUD.individual[p].AddToAwardQue(Award.PerfectMultiTwirl);
+                                HUD.individual[p].AddToAwardQueue(Award.PerfectMultiTwirl);
                                 GameData.Player[p].avatar.GameStat.AddToExperienceForAward(GameData.Player[p].Level, GameData.Player[p].Experience, GameData.curRound - 1);
                             }
                         }
@@ -1557,24 +1557,24 @@ namespace AvatarWordWave.Screens
                     GameData.Player[a].avatar.RideAll[GameData.curRound - 1] = false;
                 if (GameData.Player[a].avatar.No3[GameData.curRound - 1] && GameData.Player[a].avatar.Awarded.SetAward(Award.SpellingSensation, true))
                 {
-                    HUD.individual[a].AddToAwardQue(Award.SpellingSensation);
+                    HUD.individual[a].AddToAwardQueue(Award.SpellingSensation);
                     GameData.Player[a].avatar.GameStat.AddToExperienceForAward(GameData.Player[a].Level, GameData.Player[a].Experience, GameData.curRound - 1);
                 }
                 if (GameData.Player[a].avatar.RideAll[GameData.curRound - 1] && GameData.Player[a].avatar.Awarded.SetAward(Award.RideEmAll, true))
                 {
-                    HUD.individual[a].AddToAwardQue(Award.RideEmAll);
+                    HUD.individual[a].AddToAwardQueue(Award.RideEmAll);
                     GameData.Player[a].avatar.GameStat.AddToExperienceForAward(GameData.Player[a].Level, GameData.Player[a].Experience, GameData.curRound - 1);
                 }
                 if (GameData.curRound == 3)
                 {
                     if (GameData.Player[a].avatar.No3[0] && GameData.Player[a].avatar.No3[1] && GameData.Player[a].avatar.No3[2] && GameData.Player[a].avatar.Awarded.SetAward(Award.VocabularyCommander, true))
                     {
-                        HUD.individual[a].AddToAwardQue(Award.VocabularyCommander);
+                        HUD.individual[a].AddToAwardQueue(Award.VocabularyCommander);
                         GameData.Player[a].avatar.GameStat.AddToExperienceForAward(GameData.Player[a].Level, GameData.Player[a].Experience, GameData.curRound - 1);
                     }
                     if (GameData.Player[a].avatar.RideAll[0] && GameData.Player[a].avatar.RideAll[1] && GameData.Player[a].avatar.RideAll[2] && GameData.Player[a].avatar.Awarded.SetAward(Award.RiptideRider, true))
                     {
-                        HUD.individual[a].AddToAwardQue(Award.RiptideRider);
+                        HUD.individual[a].AddToAwardQueue(Award.RiptideRider);
                         GameData.Player[a].avatar.GameStat.AddToExperienceForAward(GameData.Player[a].Level, GameData.Player[a].Experience, GameData.curRound - 1);
                     }
                 }
@@ -1964,12 +1964,12 @@ namespace AvatarWordWave.Screens
                         }
                         if (awardMaster && GameData.Player[a].avatar.Awarded.SetAward(Award.RibbonMaster, true))
                         {
-                            HUD.individual[a].AddToAwardQue(Award.RibbonMaster);
+                            HUD.individual[a].AddToAwardQueue(Award.RibbonMaster);
                             GameData.Player[a].avatar.GameStat.AddToExperienceForAward(GameData.Player[a].Level, GameData.Player[a].Experience, GameData.curRound - 1);
                         }
                         if (awardDominator && GameData.Player[a].avatar.Awarded.SetAward(Award.RibbonDominator, true))
                         {
-                            HUD.individual[a].AddToAwardQue(Award.RibbonDominator);
+                            HUD.individual[a].AddToAwardQueue(Award.RibbonDominator);
                             GameData.Player[a].avatar.GameStat.AddToExperienceForAward(GameData.Player[a].Level, GameData.Player[a].Experience, GameData.curRound - 1);
                         }
                     }
