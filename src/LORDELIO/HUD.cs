@@ -40,7 +40,7 @@ namespace LORDELIO
 
         public static bool showTime = false;
 
-        static Text drawFPS;
+        static Text memoryUsed;
         static Text updateFPS;
 
         public static float scale;
@@ -77,11 +77,11 @@ namespace LORDELIO
             TextManager.AddText(timePeriod, cam.Layer);
             timePeriod.AttachTo(timeSec, true);
 
-            drawFPS = timeSec.Clone();
-            drawFPS.Red = 0; drawFPS.Blue = 0;
-            drawFPS.Position += Vector3.Right*scale*3;
-            TextManager.AddText(drawFPS, cam.Layer);
-            drawFPS.AttachTo(timeSec, true);
+            memoryUsed = timeSec.Clone();
+            memoryUsed.Red = 0; memoryUsed.Blue = 0;
+            memoryUsed.Position += Vector3.Right*scale*3;
+            TextManager.AddText(memoryUsed, cam.Layer);
+            memoryUsed.AttachTo(timeSec, true);
             updateFPS = timeSec.Clone();
             updateFPS.Red = 0; updateFPS.Blue = 0;
             updateFPS.Position += Vector3.Left*scale*7f;
@@ -89,7 +89,7 @@ namespace LORDELIO
             updateFPS.AttachTo(timeSec, true);
             if (!AvatarWordWaveGame.showFPS)
             {
-                drawFPS.Visible = false;
+                memoryUsed.Visible = false;
                 updateFPS.Visible = false;
             }
 
@@ -157,7 +157,7 @@ namespace LORDELIO
             }
             if (AvatarWordWaveGame.showFPS)
             {
-                drawFPS.DisplayText = Strings.doubleDigits[(int)(GC.GetTotalMemory(false) / 1024)];
+                memoryUsed.DisplayText = Strings.doubleDigits[(int)(GC.GetTotalMemory(false) / 1024)];
                 
                 
                 if(AvatarWordWaveGame.UpdateFPS>200)
