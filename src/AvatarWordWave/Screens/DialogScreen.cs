@@ -227,22 +227,22 @@ namespace AvatarWordWave.Screens
             
             if (DialogScreen.dlgType == DialogType.Ribbon || DialogScreen.dlgType == DialogType.Stats)
             {
-                Sprite[] but = new Sprite[] {
+                Sprite[] gamerPics = new Sprite[] {
                     this.mSprites.FindByName("gamerS0"),
                     this.mSprites.FindByName("gamerS1"),
                     this.mSprites.FindByName("gamerS2"),
                     this.mSprites.FindByName("gamerS3") };
-                float sx = but[0].ScaleX;
-                float sy = but[0].ScaleY;
-                for (int i = 0; i < but.Length; i++)
+                float sx = gamerPics[0].ScaleX;
+                float sy = gamerPics[0].ScaleY;
+                for (int i = 0; i < gamerPics.Length; i++)
                 {
-                    but[i].Texture = LORDELIO.HUD.individual[i].gamerPic.Texture;
-                    but[i].Red = LORDELIO.HUD.individual[i].gamerPic.Red;
-                    but[i].Green = LORDELIO.HUD.individual[i].gamerPic.Green;
-                    but[i].Blue = LORDELIO.HUD.individual[i].gamerPic.Blue;
-                    but[i].ColorOperation = LORDELIO.HUD.individual[i].gamerPic.ColorOperation;
-                    but[i].ScaleX = sx;
-                    but[i].ScaleY = sy;
+                    gamerPics[i].Texture = LORDELIO.HUD.individual[i].gamerPic.Texture;
+                    gamerPics[i].Red = LORDELIO.HUD.individual[i].gamerPic.Red;
+                    gamerPics[i].Green = LORDELIO.HUD.individual[i].gamerPic.Green;
+                    gamerPics[i].Blue = LORDELIO.HUD.individual[i].gamerPic.Blue;
+                    gamerPics[i].ColorOperation = LORDELIO.HUD.individual[i].gamerPic.ColorOperation;
+                    gamerPics[i].ScaleX = sx;
+                    gamerPics[i].ScaleY = sy;
                 }
             }
 
@@ -519,34 +519,34 @@ namespace AvatarWordWave.Screens
                         switch (numPointsforRibbon)
                         {
                             case 3:
-                                Sprite newRibbon = SpriteManager.AddSprite(ribbonB.Texture, popupLayer);
-                                this.mSprites.Add(newRibbon);
-                                ribbonB.CopyFieldsTo(newRibbon);
-                                newRibbon.RotationZ = ribbonB.RotationZ;
-                                newRibbon.ScaleX = ribbonB.ScaleX;
-                                newRibbon.ScaleY = ribbonB.ScaleY;
-                                newRibbon.X = STARTX[p] + PERX[a] + b * PERRIBBON;
-                                newRibbon.Y = STARTY[p];
+                                Sprite newBlue = SpriteManager.AddSprite(ribbonB.Texture, popupLayer);
+                                this.mSprites.Add(newBlue);
+                                ribbonB.CopyFieldsTo(newBlue);
+                                newBlue.RotationZ = ribbonB.RotationZ;
+                                newBlue.ScaleX = ribbonB.ScaleX;
+                                newBlue.ScaleY = ribbonB.ScaleY;
+                                newBlue.X = STARTX[p] + PERX[a] + b * PERRIBBON;
+                                newBlue.Y = STARTY[p];
                                 break;
                             case 2:
-                                Sprite newRibbon1 = SpriteManager.AddSprite(ribbonR.Texture, popupLayer);
-                                this.mSprites.Add(newRibbon1);
-                                ribbonR.CopyFieldsTo(newRibbon1);
-                                newRibbon1.RotationZ = ribbonR.RotationZ;
-                                newRibbon1.ScaleX = ribbonR.ScaleX;
-                                newRibbon1.ScaleY = ribbonR.ScaleY;
-                                newRibbon1.X = STARTX[p] + PERX[a] + b * PERRIBBON;
-                                newRibbon1.Y = STARTY[p];
+                                Sprite newRed = SpriteManager.AddSprite(ribbonR.Texture, popupLayer);
+                                this.mSprites.Add(newRed);
+                                ribbonR.CopyFieldsTo(newRed);
+                                newRed.RotationZ = ribbonR.RotationZ;
+                                newRed.ScaleX = ribbonR.ScaleX;
+                                newRed.ScaleY = ribbonR.ScaleY;
+                                newRed.X = STARTX[p] + PERX[a] + b * PERRIBBON;
+                                newRed.Y = STARTY[p];
                                 break;
                             case 1:
-                                Sprite newRibbon2 = SpriteManager.AddSprite(ribbonW.Texture, popupLayer);
-                                this.mSprites.Add(newRibbon2);
-                                ribbonW.CopyFieldsTo(newRibbon2);
-                                newRibbon2.RotationZ = ribbonW.RotationZ;
-                                newRibbon2.ScaleX = ribbonW.ScaleX;
-                                newRibbon2.ScaleY = ribbonW.ScaleY;
-                                newRibbon2.X = STARTX[p] + PERX[a] + b * PERRIBBON;
-                                newRibbon2.Y = STARTY[p];
+                                Sprite newWhite = SpriteManager.AddSprite(ribbonW.Texture, popupLayer);
+                                this.mSprites.Add(newWhite);
+                                ribbonW.CopyFieldsTo(newWhite);
+                                newWhite.RotationZ = ribbonW.RotationZ;
+                                newWhite.ScaleX = ribbonW.ScaleX;
+                                newWhite.ScaleY = ribbonW.ScaleY;
+                                newWhite.X = STARTX[p] + PERX[a] + b * PERRIBBON;
+                                newWhite.Y = STARTY[p];
                                 break;
                             default:
                                 break;
