@@ -6,10 +6,7 @@ using AvatarWordWave;
 using FlatRedBall.Graphics;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.GamerServices;
-using Microsoft.Xna.Framework.Input;
 
-using FlatRedBall.Math;
 
 
 #endregion
@@ -43,7 +40,7 @@ namespace LORDELIO
 
         public static bool showTime = false;
 
-        static Text drawFPS;
+        static Text memoryUsed;
         static Text updateFPS;
 
         public static float scale;
@@ -80,11 +77,11 @@ namespace LORDELIO
             TextManager.AddText(timePeriod, cam.Layer);
             timePeriod.AttachTo(timeSec, true);
 
-            drawFPS = timeSec.Clone();
-            drawFPS.Red = 0; drawFPS.Blue = 0;
-            drawFPS.Position += Vector3.Right*scale*3;
-            TextManager.AddText(drawFPS, cam.Layer);
-            drawFPS.AttachTo(timeSec, true);
+            memoryUsed = timeSec.Clone();
+            memoryUsed.Red = 0; memoryUsed.Blue = 0;
+            memoryUsed.Position += Vector3.Right*scale*3;
+            TextManager.AddText(memoryUsed, cam.Layer);
+            memoryUsed.AttachTo(timeSec, true);
             updateFPS = timeSec.Clone();
             updateFPS.Red = 0; updateFPS.Blue = 0;
             updateFPS.Position += Vector3.Left*scale*7f;
@@ -92,7 +89,7 @@ namespace LORDELIO
             updateFPS.AttachTo(timeSec, true);
             if (!AvatarWordWaveGame.showFPS)
             {
-                drawFPS.Visible = false;
+                memoryUsed.Visible = false;
                 updateFPS.Visible = false;
             }
 
@@ -160,7 +157,7 @@ namespace LORDELIO
             }
             if (AvatarWordWaveGame.showFPS)
             {
-                drawFPS.DisplayText = Strings.doubleDigits[(int)(GC.GetTotalMemory(false) / 1024)];
+                memoryUsed.DisplayText = Strings.doubleDigits[(int)(GC.GetTotalMemory(false) / 1024)];
                 
                 
                 if(AvatarWordWaveGame.UpdateFPS>200)
@@ -254,26 +251,26 @@ namespace LORDELIO
                     titles.DisplayText = Strings.ready;
                     titles.Red = 1; titles.Green = 0; titles.Blue = 0;
                     if (GameData.SoundVolume > 0)
-                        GameSounds.Sounds[8].Play();
+                        GameSounds.Sounds[(int)MenuSounds.Three].Play();
                     break;
                 case -2:
                     titles.DisplayText = Strings.getSet;
                     titles.Red = 1; titles.Green = 0; titles.Blue = 0;
 
                     if (GameData.SoundVolume > 0)
-                        GameSounds.Sounds[9].Play();
+                        GameSounds.Sounds[(int)MenuSounds.Two].Play();
                     break;
                 case -1:
                     titles.DisplayText = Strings.and;
                     titles.Red = 1; titles.Green = 1; titles.Blue = 0;
                     if (GameData.SoundVolume > 0)
-                        GameSounds.Sounds[10].Play();
+                        GameSounds.Sounds[(int)MenuSounds.One].Play();
                     break;
                 case 0:
                     titles.DisplayText = Strings.go;
                     titles.Red = 0; titles.Green = 1; titles.Blue = 0;
                     if (GameData.SoundVolume > 0)
-                        GameSounds.Sounds[7].Play();
+                        GameSounds.Sounds[(int)MenuSounds.Start].Play();
                     break;
                 default:
                     break;

@@ -1,19 +1,13 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using LORDELIO;
 using AvatarWrapper;
 using FlatRedBall;
 using FlatRedBall.Graphics;
 using FlatRedBall.Math;
-using SynapseGaming.LightingSystem;
 using SynapseGaming.LightingSystem.Lights;
 using SynapseGaming.LightingSystem.Rendering;
-using SynapseGaming.LightingSystem.Core;
-using SynapseGaming.LightingSystem.Editor;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Graphics;
-using LORDELIO;
 using FlatRedBall.Math.Geometry;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
@@ -440,26 +434,26 @@ namespace AvatarWordWave.Screens
                 if (Race.startedRace)
                     Rink.OrbitCamera(false);
 
-                Boolean outOfCamInnerFrust = true; //Using cameraInnerFrust to move faster
-                Boolean outOfCamFrust = true;
+                Boolean inCamInnerFrust = true; //Using cameraInnerFrust to move faster
+                Boolean inCamFrust = true;
                 for (int p = 0; p < GameData.Player.Count; p++)
                 {
                     boundTest.Center = GameData.Player[p].avatar.boundingSphere.Center;
                     boundTest.Radius = (GameData.Player[p].avatar.boundingSphere.Radius * 1.5f) + (GameData.Player[p].avatar.curSpeed * 5) * TimeManager.SecondDifference;
                     if (FlatRedBall.SpriteManager.Camera.BoundingFrustum.Contains(boundTest) != ContainmentType.Contains)
                     {
-                        outOfCamInnerFrust = false;
+                        inCamInnerFrust = false;
                         break;
                     }
 
                     boundTest.Radius *= 2;
                     if (FlatRedBall.SpriteManager.Camera.BoundingFrustum.Contains(boundTest) != ContainmentType.Contains)
                     {
-                        outOfCamFrust = false;
+                        inCamFrust = false;
                         break;
                     }
                 }
-                if (!outOfCamInnerFrust)
+                if (!inCamInnerFrust)
                 {
                     camAcc.X = 0;
                     camAcc.Y = 30f;
@@ -479,7 +473,7 @@ namespace AvatarWordWave.Screens
                     camAcc = Vector3.Zero;
                     camVel = Vector3.Zero;
                 }
-                else if (outOfCamFrust)
+                else if (inCamFrust)
                 {
                     camAcc.X = 0;
                     camAcc.Y = -5f;
@@ -631,17 +625,17 @@ namespace AvatarWordWave.Screens
                 {
                     if (!GameData.Player[p].avatar.isSprinting)
                     {
-                        bool tSwitch = false;
+                        bool buttonHeld = false;
                         if (GameData.Player[p].playerType != PlayerType.AI)
                         {
                             if (InputManager.Xbox360GamePads[(int)GameData.Player[p].pIndex].ButtonDown(Xbox360GamePad.Button.RightShoulder) ||
                                 InputManager.Xbox360GamePads[(int)GameData.Player[p].pIndex].ButtonDown(Xbox360GamePad.Button.B))
-                                tSwitch = true;
+                                buttonHeld = true;
                         }
                         else
-                            tSwitch = false;
+                            buttonHeld = false;
 
-                        if (tSwitch)
+                        if (buttonHeld)
                         {
                             enduranceRun = true;
                             GameData.Player[p].avatar.StartSprintAt = 999999;
@@ -984,22 +978,22 @@ namespace AvatarWordWave.Screens
                                 GameData.Player[p].avatar.MySounds.Play(PlayerSounds.CrowdClapCheer);
                             if (fullRotations == 1 && GameData.Player[p].avatar.Awarded.SetAward(Award.PerfectTwirl, true))
                             {
-                                HUD.individual[p].AddToAwardQue(Award.PerfectTwirl);
+                                HUD.individual[p].AddToAwardQueue(Award.PerfectTwirl);
                                 GameData.Player[p].avatar.GameStat.AddToExperienceForAward(GameData.Player[p].Level, GameData.Player[p].Experience, GameData.curRound - 1);
                             }
                             if (fullRotations == 2 && GameData.Player[p].avatar.Awarded.SetAward(Award.Perfect2XTwirl, true))
                             {
-                                HUD.individual[p].AddToAwardQue(Award.Perfect2XTwirl);
+                                HUD.individual[p].AddToAwardQueue(Award.Perfect2XTwirl);
                                 GameData.Player[p].avatar.GameStat.AddToExperienceForAward(GameData.Player[p].Level, GameData.Player[p].Experience, GameData.curRound - 1);
                             }
                             if (fullRotations == 3 && GameData.Player[p].avatar.Awarded.SetAward(Award.Perfect3XTwirl, true))
                             {
-                                HUD.individual[p].AddToAwardQue(Award.Perfect3XTwirl);
+                                HUD.individual[p].AddToAwardQueue(Award.Perfect3XTwirl);
                                 GameData.Player[p].avatar.GameStat.AddToExperienceForAward(GameData.Player[p].Level, GameData.Player[p].Experience, GameData.curRound - 1);
                             }
                             if (fullRotations > 3 && GameData.Player[p].avatar.Awarded.SetAward(Award.PerfectMultiTwirl, true))
                             {
-                                HUD.individual[p].AddToAwardQue(Award.PerfectMultiTwirl);
+                                HUD.individual[p].AddToAwardQueue(Award.PerfectMultiTwirl);
                                 GameData.Player[p].avatar.GameStat.AddToExperienceForAward(GameData.Player[p].Level, GameData.Player[p].Experience, GameData.curRound - 1);
                             }
                         }
@@ -1312,7 +1306,6 @@ namespace AvatarWordWave.Screens
             trackPos.Y = 0;
             int trackLast = GameData.Player[p].avatar.lastTrackPos;
             int trackChange = 0;
-            int trackPos2 = Race.trackNumber;
 
             if (inBounds == 0)
                 GameData.Player[p].avatar.inBounds = false;
@@ -1469,12 +1462,12 @@ namespace AvatarWordWave.Screens
                 bool sprint = false, enduranceRun = false;
                 bool accel = true;
                 bool jump = false, falling = false;
-                float prevRotY = -9999, rotY = GameData.Player[p].avatar.targetRot.Y;
+                float rotY = -9999, prevRotY = GameData.Player[p].avatar.targetRot.Y;
 
                 CheckPlayerSprint(p, ref sprint, ref enduranceRun);
                 float LeftStickMagnitude = CheckLeftStickMagnitude(p);
                 accel = CheckPlayerBraking(p, ref sprint, ref enduranceRun, LeftStickMagnitude);
-                CheckLeftStickRotation(p,  ref prevRotY);
+                CheckLeftStickRotation(p,  ref rotY);
                 if (CheckPlayerJumping(p, ref jump, ref falling))
                 {
                     sprint = false;
@@ -1483,7 +1476,7 @@ namespace AvatarWordWave.Screens
 
                 Vector3 posChange = GetPlayerPositionChange(p, ref changeFromCollide);
                 UpdatePlayerPosition(p, posChange, ref LeftStickMagnitude, ref sprint, ref enduranceRun, ref accel, ref jump);
-                UpdatePlayerRotation(p, ref falling, ref rotY, ref LeftStickMagnitude);
+                UpdatePlayerRotation(p, ref falling, ref prevRotY, ref LeftStickMagnitude);
                 GameData.Player[p].avatar.collided = false;
             }
         }
@@ -1564,24 +1557,24 @@ namespace AvatarWordWave.Screens
                     GameData.Player[a].avatar.RideAll[GameData.curRound - 1] = false;
                 if (GameData.Player[a].avatar.No3[GameData.curRound - 1] && GameData.Player[a].avatar.Awarded.SetAward(Award.SpellingSensation, true))
                 {
-                    HUD.individual[a].AddToAwardQue(Award.SpellingSensation);
+                    HUD.individual[a].AddToAwardQueue(Award.SpellingSensation);
                     GameData.Player[a].avatar.GameStat.AddToExperienceForAward(GameData.Player[a].Level, GameData.Player[a].Experience, GameData.curRound - 1);
                 }
                 if (GameData.Player[a].avatar.RideAll[GameData.curRound - 1] && GameData.Player[a].avatar.Awarded.SetAward(Award.RideEmAll, true))
                 {
-                    HUD.individual[a].AddToAwardQue(Award.RideEmAll);
+                    HUD.individual[a].AddToAwardQueue(Award.RideEmAll);
                     GameData.Player[a].avatar.GameStat.AddToExperienceForAward(GameData.Player[a].Level, GameData.Player[a].Experience, GameData.curRound - 1);
                 }
                 if (GameData.curRound == 3)
                 {
                     if (GameData.Player[a].avatar.No3[0] && GameData.Player[a].avatar.No3[1] && GameData.Player[a].avatar.No3[2] && GameData.Player[a].avatar.Awarded.SetAward(Award.VocabularyCommander, true))
                     {
-                        HUD.individual[a].AddToAwardQue(Award.VocabularyCommander);
+                        HUD.individual[a].AddToAwardQueue(Award.VocabularyCommander);
                         GameData.Player[a].avatar.GameStat.AddToExperienceForAward(GameData.Player[a].Level, GameData.Player[a].Experience, GameData.curRound - 1);
                     }
                     if (GameData.Player[a].avatar.RideAll[0] && GameData.Player[a].avatar.RideAll[1] && GameData.Player[a].avatar.RideAll[2] && GameData.Player[a].avatar.Awarded.SetAward(Award.RiptideRider, true))
                     {
-                        HUD.individual[a].AddToAwardQue(Award.RiptideRider);
+                        HUD.individual[a].AddToAwardQueue(Award.RiptideRider);
                         GameData.Player[a].avatar.GameStat.AddToExperienceForAward(GameData.Player[a].Level, GameData.Player[a].Experience, GameData.curRound - 1);
                     }
                 }
@@ -1614,29 +1607,29 @@ namespace AvatarWordWave.Screens
                 }
                 for (int a = 0; a < sorted.Count; a++)
                 {
-                    int math = 3 - a;
+                    int points = 3 - a;
                     switch (a)
                     {
                         case 1:
                             if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Score == GameData.Player[sorted[0]].avatar.GameStat.Period[round].Score)
-                                math = 3;
+                                points = 3;
                             break;
                         case 2:
                             if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Score == GameData.Player[sorted[0]].avatar.GameStat.Period[round].Score)
-                                math = 3;
+                                points = 3;
                             else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Score == GameData.Player[sorted[1]].avatar.GameStat.Period[round].Score)
-                                math = 2;
+                                points = 2;
                             break;
                         case 3:
                             if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Score == GameData.Player[sorted[0]].avatar.GameStat.Period[round].Score)
-                                math = 3;
+                                points = 3;
                             else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Score == GameData.Player[sorted[1]].avatar.GameStat.Period[round].Score)
-                                math = 2;
+                                points = 2;
                             else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Score == GameData.Player[sorted[2]].avatar.GameStat.Period[round].Score)
-                                math = 1;
+                                points = 1;
                             break;
                     }
-                    GameData.Player[sorted[a]].avatar.GameStat.Period[GameData.curRound - 1].Rank = math;
+                    GameData.Player[sorted[a]].avatar.GameStat.Period[GameData.curRound - 1].Rank = points;
                 }
                 sorted.Clear();
 
@@ -1646,30 +1639,30 @@ namespace AvatarWordWave.Screens
                 {
                     if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].BestWordScore > 0)
                     {
-                        int math = 3 - a;
+                        int points = 3 - a;
                         switch (a)
                         {
                             case 1:
                                 if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].BestWordScore == GameData.Player[sorted[0]].avatar.GameStat.Period[round].BestWordScore)
-                                    math = 3;
+                                    points = 3;
                                 break;
                             case 2:
                                 if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].BestWordScore == GameData.Player[sorted[0]].avatar.GameStat.Period[round].BestWordScore)
-                                    math = 3;
+                                    points = 3;
                                 else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].BestWordScore == GameData.Player[sorted[1]].avatar.GameStat.Period[round].BestWordScore)
-                                    math = 2;
+                                    points = 2;
                                 break;
                             case 3:
                                 if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].BestWordScore == GameData.Player[sorted[0]].avatar.GameStat.Period[round].BestWordScore)
-                                    math = 3;
+                                    points = 3;
                                 else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].BestWordScore == GameData.Player[sorted[1]].avatar.GameStat.Period[round].BestWordScore)
-                                    math = 2;
+                                    points = 2;
                                 else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].BestWordScore == GameData.Player[sorted[2]].avatar.GameStat.Period[round].BestWordScore)
-                                    math = 1;
+                                    points = 1;
                                 break;
                         }
-                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].RibbonsEarned.BestWordScore = math;
-                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].Experience += math;
+                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].RibbonsEarned.BestWordScore = points;
+                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].Experience += points;
                     }
                 }
                 sorted.Clear();
@@ -1680,30 +1673,30 @@ namespace AvatarWordWave.Screens
                 {
                     if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Defense > 0)
                     {
-                        int math = 3 - a;
+                        int points = 3 - a;
                         switch (a)
                         {
                             case 1:
                                 if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Defense == GameData.Player[sorted[0]].avatar.GameStat.Period[round].Defense)
-                                    math = 3;
+                                    points = 3;
                                 break;
                             case 2:
                                 if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Defense == GameData.Player[sorted[0]].avatar.GameStat.Period[round].Defense)
-                                    math = 3;
+                                    points = 3;
                                 else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Defense == GameData.Player[sorted[1]].avatar.GameStat.Period[round].Defense)
-                                    math = 2;
+                                    points = 2;
                                 break;
                             case 3:
                                 if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Defense == GameData.Player[sorted[0]].avatar.GameStat.Period[round].Defense)
-                                    math = 3;
+                                    points = 3;
                                 else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Defense == GameData.Player[sorted[1]].avatar.GameStat.Period[round].Defense)
-                                    math = 2;
+                                    points = 2;
                                 else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Defense == GameData.Player[sorted[2]].avatar.GameStat.Period[round].Defense)
-                                    math = 1;
+                                    points = 1;
                                 break;
                         }
-                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].RibbonsEarned.Defense = math;
-                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].Experience += math;
+                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].RibbonsEarned.Defense = points;
+                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].Experience += points;
                     }
                 }
                 sorted.Clear();
@@ -1714,30 +1707,30 @@ namespace AvatarWordWave.Screens
                 {
                     if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Knockouts > 0)
                     {
-                        int math = 3 - a;
+                        int points = 3 - a;
                         switch (a)
                         {
                             case 1:
                                 if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Knockouts == GameData.Player[sorted[0]].avatar.GameStat.Period[round].Knockouts)
-                                    math = 3;
+                                    points = 3;
                                 break;
                             case 2:
                                 if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Knockouts == GameData.Player[sorted[0]].avatar.GameStat.Period[round].Knockouts)
-                                    math = 3;
+                                    points = 3;
                                 else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Knockouts == GameData.Player[sorted[1]].avatar.GameStat.Period[round].Knockouts)
-                                    math = 2;
+                                    points = 2;
                                 break;
                             case 3:
                                 if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Knockouts == GameData.Player[sorted[0]].avatar.GameStat.Period[round].Knockouts)
-                                    math = 3;
+                                    points = 3;
                                 else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Knockouts == GameData.Player[sorted[1]].avatar.GameStat.Period[round].Knockouts)
-                                    math = 2;
+                                    points = 2;
                                 else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Knockouts == GameData.Player[sorted[2]].avatar.GameStat.Period[round].Knockouts)
-                                    math = 1;
+                                    points = 1;
                                 break;
                         }
-                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].RibbonsEarned.Knockouts = math;
-                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].Experience += math;
+                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].RibbonsEarned.Knockouts = points;
+                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].Experience += points;
                     }
                 }
                 sorted.Clear();
@@ -1748,30 +1741,30 @@ namespace AvatarWordWave.Screens
                 {
                     if (GameData.Player[sorted[a]].avatar.LongestWord[round] > 0)
                     {
-                        int math = 3 - a;
+                        int points = 3 - a;
                         switch (a)
                         {
                             case 1:
                                 if (GameData.Player[sorted[a]].avatar.LongestWord[round] == GameData.Player[sorted[0]].avatar.LongestWord[round])
-                                    math = 3;
+                                    points = 3;
                                 break;
                             case 2:
                                 if (GameData.Player[sorted[a]].avatar.LongestWord[round] == GameData.Player[sorted[0]].avatar.LongestWord[round])
-                                    math = 3;
+                                    points = 3;
                                 else if (GameData.Player[sorted[a]].avatar.LongestWord[round] == GameData.Player[sorted[1]].avatar.LongestWord[round])
-                                    math = 2;
+                                    points = 2;
                                 break;
                             case 3:
                                 if (GameData.Player[sorted[a]].avatar.LongestWord[round] == GameData.Player[sorted[0]].avatar.LongestWord[round])
-                                    math = 3;
+                                    points = 3;
                                 else if (GameData.Player[sorted[a]].avatar.LongestWord[round] == GameData.Player[sorted[1]].avatar.LongestWord[round])
-                                    math = 2;
+                                    points = 2;
                                 else if (GameData.Player[sorted[a]].avatar.LongestWord[round] == GameData.Player[sorted[2]].avatar.LongestWord[round])
-                                    math = 1;
+                                    points = 1;
                                 break;
                         }
-                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].RibbonsEarned.LongestWord = math;
-                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].Experience += math;
+                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].RibbonsEarned.LongestWord = points;
+                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].Experience += points;
                     }
                 }
                 sorted.Clear();
@@ -1782,30 +1775,30 @@ namespace AvatarWordWave.Screens
                 {
                     if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Letters > 0)
                     {
-                        int math = 3 - a;
+                        int points = 3 - a;
                         switch (a)
                         {
                             case 1:
                                 if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Letters == GameData.Player[sorted[0]].avatar.GameStat.Period[round].Letters)
-                                    math = 3;
+                                    points = 3;
                                 break;
                             case 2:
                                 if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Letters == GameData.Player[sorted[0]].avatar.GameStat.Period[round].Letters)
-                                    math = 3;
+                                    points = 3;
                                 else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Letters == GameData.Player[sorted[1]].avatar.GameStat.Period[round].Letters)
-                                    math = 2;
+                                    points = 2;
                                 break;
                             case 3:
                                 if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Letters == GameData.Player[sorted[0]].avatar.GameStat.Period[round].Letters)
-                                    math = 3;
+                                    points = 3;
                                 else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Letters == GameData.Player[sorted[1]].avatar.GameStat.Period[round].Letters)
-                                    math = 2;
+                                    points = 2;
                                 else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Letters == GameData.Player[sorted[2]].avatar.GameStat.Period[round].Letters)
-                                    math = 1;
+                                    points = 1;
                                 break;
                         }
-                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].RibbonsEarned.MostLetters = math;
-                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].Experience += math;
+                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].RibbonsEarned.MostLetters = points;
+                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].Experience += points;
                     }
                 }
                 sorted.Clear();
@@ -1816,30 +1809,30 @@ namespace AvatarWordWave.Screens
                 {
                     if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Words > 0)
                     {
-                        int math = 3 - a;
+                        int points = 3 - a;
                         switch (a)
                         {
                             case 1:
                                 if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Words == GameData.Player[sorted[0]].avatar.GameStat.Period[round].Words)
-                                    math = 3;
+                                    points = 3;
                                 break;
                             case 2:
                                 if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Words == GameData.Player[sorted[0]].avatar.GameStat.Period[round].Words)
-                                    math = 3;
+                                    points = 3;
                                 else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Words == GameData.Player[sorted[1]].avatar.GameStat.Period[round].Words)
-                                    math = 2;
+                                    points = 2;
                                 break;
                             case 3:
                                 if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Words == GameData.Player[sorted[0]].avatar.GameStat.Period[round].Words)
-                                    math = 3;
+                                    points = 3;
                                 else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Words == GameData.Player[sorted[1]].avatar.GameStat.Period[round].Words)
-                                    math = 2;
+                                    points = 2;
                                 else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Words == GameData.Player[sorted[2]].avatar.GameStat.Period[round].Words)
-                                    math = 1;
+                                    points = 1;
                                 break;
                         }
-                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].RibbonsEarned.MostWords = math;
-                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].Experience += math;
+                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].RibbonsEarned.MostWords = points;
+                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].Experience += points;
                     }
                 }
                 sorted.Clear();
@@ -1850,30 +1843,30 @@ namespace AvatarWordWave.Screens
                 {
                     if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Score > 0)
                     {
-                        int math = 3 - a;
+                        int points = 3 - a;
                         switch (a)
                         {
                             case 1:
                                 if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Score == GameData.Player[sorted[0]].avatar.GameStat.Period[round].Score)
-                                    math = 3;
+                                    points = 3;
                                 break;
                             case 2:
                                 if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Score == GameData.Player[sorted[0]].avatar.GameStat.Period[round].Score)
-                                    math = 3;
+                                    points = 3;
                                 else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Score == GameData.Player[sorted[1]].avatar.GameStat.Period[round].Score)
-                                    math = 2;
+                                    points = 2;
                                 break;
                             case 3:
                                 if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Score == GameData.Player[sorted[0]].avatar.GameStat.Period[round].Score)
-                                    math = 3;
+                                    points = 3;
                                 else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Score == GameData.Player[sorted[1]].avatar.GameStat.Period[round].Score)
-                                    math = 2;
+                                    points = 2;
                                 else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Score == GameData.Player[sorted[2]].avatar.GameStat.Period[round].Score)
-                                    math = 1;
+                                    points = 1;
                                 break;
                         }
-                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].RibbonsEarned.Score = math;
-                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].Experience += math;
+                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].RibbonsEarned.Score = points;
+                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].Experience += points;
                     }
                 }
                 sorted.Clear();
@@ -1884,30 +1877,30 @@ namespace AvatarWordWave.Screens
                 {
                     if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].TotalWordLength > 0)
                     {
-                        int math = 3 - a;
+                        int points = 3 - a;
                         switch (a)
                         {
                             case 1:
                                 if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].TotalWordLength == GameData.Player[sorted[0]].avatar.GameStat.Period[round].TotalWordLength)
-                                    math = 3;
+                                    points = 3;
                                 break;
                             case 2:
                                 if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].TotalWordLength == GameData.Player[sorted[0]].avatar.GameStat.Period[round].TotalWordLength)
-                                    math = 3;
+                                    points = 3;
                                 else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].TotalWordLength == GameData.Player[sorted[1]].avatar.GameStat.Period[round].TotalWordLength)
-                                    math = 2;
+                                    points = 2;
                                 break;
                             case 3:
                                 if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].TotalWordLength == GameData.Player[sorted[0]].avatar.GameStat.Period[round].TotalWordLength)
-                                    math = 3;
+                                    points = 3;
                                 else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].TotalWordLength == GameData.Player[sorted[1]].avatar.GameStat.Period[round].TotalWordLength)
-                                    math = 2;
+                                    points = 2;
                                 else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].TotalWordLength == GameData.Player[sorted[2]].avatar.GameStat.Period[round].TotalWordLength)
-                                    math = 1;
+                                    points = 1;
                                 break;
                         }
-                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].RibbonsEarned.TotalWordLength = math;
-                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].Experience += math;
+                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].RibbonsEarned.TotalWordLength = points;
+                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].Experience += points;
                     }
                 }
                 sorted.Clear();
@@ -1918,30 +1911,30 @@ namespace AvatarWordWave.Screens
                 {
                     if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Twirls > 0)
                     {
-                        int math = 3 - a;
+                        int points = 3 - a;
                         switch (a)
                         {
                             case 1:
                                 if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Twirls == GameData.Player[sorted[0]].avatar.GameStat.Period[round].Twirls)
-                                    math = 3;
+                                    points = 3;
                                 break;
                             case 2:
                                 if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Twirls == GameData.Player[sorted[0]].avatar.GameStat.Period[round].Twirls)
-                                    math = 3;
+                                    points = 3;
                                 else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Twirls == GameData.Player[sorted[1]].avatar.GameStat.Period[round].Twirls)
-                                    math = 2;
+                                    points = 2;
                                 break;
                             case 3:
                                 if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Twirls == GameData.Player[sorted[0]].avatar.GameStat.Period[round].Twirls)
-                                    math = 3;
+                                    points = 3;
                                 else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Twirls == GameData.Player[sorted[1]].avatar.GameStat.Period[round].Twirls)
-                                    math = 2;
+                                    points = 2;
                                 else if (GameData.Player[sorted[a]].avatar.GameStat.Period[round].Twirls == GameData.Player[sorted[2]].avatar.GameStat.Period[round].Twirls)
-                                    math = 1;
+                                    points = 1;
                                 break;
                         }
-                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].RibbonsEarned.Twirls = math;
-                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].Experience += math;
+                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].RibbonsEarned.Twirls = points;
+                        GameData.Player[sorted[a]].avatar.GameStat.Period[round].Experience += points;
                     }
                 }
                 if (GameData.curRound == 3)
@@ -1971,12 +1964,12 @@ namespace AvatarWordWave.Screens
                         }
                         if (awardMaster && GameData.Player[a].avatar.Awarded.SetAward(Award.RibbonMaster, true))
                         {
-                            HUD.individual[a].AddToAwardQue(Award.RibbonMaster);
+                            HUD.individual[a].AddToAwardQueue(Award.RibbonMaster);
                             GameData.Player[a].avatar.GameStat.AddToExperienceForAward(GameData.Player[a].Level, GameData.Player[a].Experience, GameData.curRound - 1);
                         }
                         if (awardDominator && GameData.Player[a].avatar.Awarded.SetAward(Award.RibbonDominator, true))
                         {
-                            HUD.individual[a].AddToAwardQue(Award.RibbonDominator);
+                            HUD.individual[a].AddToAwardQueue(Award.RibbonDominator);
                             GameData.Player[a].avatar.GameStat.AddToExperienceForAward(GameData.Player[a].Level, GameData.Player[a].Experience, GameData.curRound - 1);
                         }
                     }
@@ -2259,8 +2252,7 @@ namespace AvatarWordWave.Screens
                                     GameData.Player[p].avatar.AutoMove = true;
                                     GameData.Player[p].avatar.lastInBounds = GameData.Player[p].avatar.Position;
                                     GameData.Player[p].avatar.RotationY = 0f;
-                                    Vector3 temp = Vector3.One;
-                                    GameData.Player[p].avatar.SetCurrentRotation(temp);
+                                    GameData.Player[p].avatar.SetCurrentRotation(Vector3.One);
                                     GameData.Player[p].avatar.health = 100f;
                                     HUD.individual[p].LoseLetter(true);
                                 }
