@@ -1,9 +1,5 @@
-using System;
 using System.Collections.Generic;
-using System.Linq;
-using FlatRedBall;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Graphics;
 using FlatRedBall.Math.Splines;
 
 namespace LORDELIO

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using FlatRedBall;
-using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Graphics;
 using FlatRedBall.Math.Splines;
-using System.Xml.Serialization;
 
 namespace LORDELIO
 {

@@ -1,14 +1,8 @@
 using System;
-#if XNA || WINDOWS_PHONE
-using Microsoft.Xna.Framework.GamerServices;
-#endif
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Input;
 using FlatRedBall;
-using FlatRedBall.Input;
-using FlatRedBall.Instructions;
 using FlatRedBall.Math;
 using FlatRedBall.Graphics;
 
