@@ -191,7 +191,7 @@ namespace LORDELIO
             float radius = 1;
             for (int i = 0; i < points.Count; i++)
             {
-                points[i].Radius = spline1.GetPositionAtTime((double)i).Y;
+                points[i].Radius = spline1.GetPositionAtTime(i).Y;
                 radius = points[i].Radius / 2;
 
                 Vector3 forward = Vector3.Zero;

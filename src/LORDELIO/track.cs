@@ -454,8 +454,7 @@ namespace LORDELIO
             points.Add(points[0]);
             points.Add(points[1]);
             //////////////////////
-            VertexPositionNormalTexture[] pointrs = points.ToArray();
-            return pointrs;
+            return points.ToArray();
         }
         private VertexPositionNormalTexture[] GeneratePointsFromCustomTrack(List<TrackExtendedPoint> extPoints)
         {
@@ -779,8 +778,7 @@ namespace LORDELIO
             points.Add(points[0]);
             points.Add(points[1]);
             //////////////////////
-            VertexPositionNormalTexture[] pointrs = points.ToArray();
-            return pointrs;
+            return points.ToArray();
         }
         #endregion
         public void GenerateSideLines(Camera cam, ref List<Sprite> template, ref SpriteList sList, bool billboard, bool innerTrackSprites, bool outerTrackSprites)
@@ -1080,7 +1078,7 @@ namespace LORDELIO
             int bestFinish = -1;
             int bestSize = 0;
             int current = 0;
-            float turningDegreeLeniency = (float)(MathHelper.ToRadians(5f));
+            float turningDegreeLeniency = MathHelper.ToRadians(5f);
             for (int i = (int)(trackOuterPoint.Count * 0.01); i < (int)(trackOuterPoint.Count * 0.99); i++)
             {
                 int pullback = i - 5;
