@@ -101,7 +101,7 @@ namespace LORDELIO
             PlayerAvatar.Remove(pNum);
         }
 
-        public void RemovedTeammateFromSector(int pNum)
+        public void RemoveTeammateFromSector(int pNum)
         {
             PlayerTeammate.Remove(pNum);
         }

@@ -1659,9 +1659,9 @@ namespace LORDELIO
             sectors[Sector].RemoveAvatarFromSector(pNum);
         }
 
-        public void RemovedTeammateFromSector(int pNum, int Sector)
+        public void RemoveTeammateFromSector(int pNum, int Sector)
         {
-            sectors[Sector].RemovedTeammateFromSector(pNum);
+            sectors[Sector].RemoveTeammateFromSector(pNum);
         }
         public void RemovePowerUpFromSector(PowerUp pUp)
         {
