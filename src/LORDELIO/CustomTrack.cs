@@ -143,26 +143,26 @@ namespace LORDELIO
             sp.Position = Vector3.Zero;
             sp.Time = 0;
             sp.Position.Y = basePoints[0].Radius;
-            Spline spline1 = new Spline();
+            Spline radiusSpline = new Spline();
             
-            spline1.Add(sp);
+            radiusSpline.Add(sp);
             List<TrackExtendedPoint> points = new List<TrackExtendedPoint>();
 
             for(int i = 0; i < basePoints.Count; i++)
             {
                 if ((i == 0) || (i != 0 && basePoints[i].Position != basePoints[0].Position))
                 {
-                    int inner = i - 1;
-                    int outer = i + 1;
-                    int outerOuter = i + 2;
-                    if (outer >= basePoints.Count)
-                        outer -= basePoints.Count;
-                    if (outerOuter >= basePoints.Count)
-                        outerOuter -= basePoints.Count;
-                    if (inner < 0)
-                        inner += basePoints.Count;
-                    List<Vector3> newPoints = InterpolateCR(basePoints[inner].Position,
-                        basePoints[i].Position, basePoints[outer].Position, basePoints[outerOuter].Position, basePoints[i].Radius / 2);
+                    int previous = i - 1;
+                    int next = i + 1;
+                    int afterNext = i + 2;
+                    if (next >= basePoints.Count)
+                        next -= basePoints.Count;
+                    if (afterNext >= basePoints.Count)
+                        afterNext -= basePoints.Count;
+                    if (previous < 0)
+                        previous += basePoints.Count;
+                    List<Vector3> newPoints = InterpolateCR(basePoints[previous].Position,
+                        basePoints[i].Position, basePoints[next].Position, basePoints[afterNext].Position, basePoints[i].Radius / 2);
 
                     for (int x = 0; x < newPoints.Count; x++)
                     {
@@ -171,27 +171,27 @@ namespace LORDELIO
                     if (basePoints[i].ChangeRatio != 1) {
 
                         sp = new SplinePoint();
-                        sp.Position = new Vector3(points.Count - (newPoints.Count - (newPoints.Count * basePoints[i].ChangeRatio)), basePoints[outer].Radius, 0);
+                        sp.Position = new Vector3(points.Count - (newPoints.Count - (newPoints.Count * basePoints[i].ChangeRatio)), basePoints[next].Radius, 0);
                         sp.Time = points.Count - (newPoints.Count - (newPoints.Count * basePoints[i].ChangeRatio));
-                        spline1.Add(sp);
+                        radiusSpline.Add(sp);
                     }
 
                     sp = new SplinePoint();
-                    sp.Position = new Vector3(points.Count, basePoints[outer].Radius, 0);
+                    sp.Position = new Vector3(points.Count, basePoints[next].Radius, 0);
                     sp.Time = points.Count;
-                    spline1.Add(sp);
+                    radiusSpline.Add(sp);
 
 
                 }
 
             }
-            spline1.CalculateAccelerations();
-            spline1.CalculateVelocities();
+            radiusSpline.CalculateAccelerations();
+            radiusSpline.CalculateVelocities();
 
             float radius = 1;
             for (int i = 0; i < points.Count; i++)
             {
-                points[i].Radius = spline1.GetPositionAtTime(i).Y;
+                points[i].Radius = radiusSpline.GetPositionAtTime(i).Y;
                 radius = points[i].Radius / 2;
 
                 Vector3 forward = Vector3.Zero;
