@@ -1351,16 +1351,16 @@ namespace LORDELIO
             Vector3 returnVector = trackCenterPoint[a];
             returnVector.Z += distBetween * 0.75f;
 
-            float var;
+            float variation;
             if (degreeVariation != 0 && degreeVariation > 0)
             {
-                var = MathHelper.ToRadians(FlatRedBallServices.Random.Next(-degreeVariation, degreeVariation + 1));
+                variation = MathHelper.ToRadians(FlatRedBallServices.Random.Next(-degreeVariation, degreeVariation + 1));
             }
             else
             {
-                var = 0f;
+                variation = 0f;
             }
-            MathFunctions.RotatePointAroundPoint(trackCenterPoint[a].X, trackCenterPoint[a].Z, ref returnVector.X, ref returnVector.Z, pastAngles + comparisonAngle + var);
+            MathFunctions.RotatePointAroundPoint(trackCenterPoint[a].X, trackCenterPoint[a].Z, ref returnVector.X, ref returnVector.Z, pastAngles + comparisonAngle + variation);
             return returnVector;
         }
 
@@ -1368,7 +1368,7 @@ namespace LORDELIO
         // Only points within 10 * multiply of the position are considered.
         public bool ClosestTrackPoint(Vector3 pos, ref int num)
         {
-            int sp = -1;
+            int closest = -1;
             float Dist = 10f * multiply; // if the point being tested is not within this distance, then it will not be considered...
             float testDist = (10f * multiply);
 
@@ -1377,13 +1377,13 @@ namespace LORDELIO
                 testDist = (Vector3.Distance(pos, trackCenterPoint[i]));
                 if (testDist < Dist)
                 {
-                    sp = i;
+                    closest = i;
                     Dist = testDist;
                 }
             }
-            if (sp != -1)
+            if (closest != -1)
             {
-                num = sp;
+                num = closest;
                 return true;
             }
             else
@@ -1486,19 +1486,19 @@ namespace LORDELIO
         {
             for (int i = num + (int)(collideCount * percent); i > num - (int)(collideCount * percent); i--)
             {
-                int numenator = i;
-                if (numenator >= collideSphere.Count)
+                int index = i;
+                if (index >= collideSphere.Count)
                 {
-                    numenator -= collideSphere.Count;
+                    index -= collideSphere.Count;
                 }
-                if (numenator < 0)
+                if (index < 0)
                 {
-                    numenator += collideSphere.Count;
+                    index += collideSphere.Count;
                 }
-                ContainmentType ct = collideSphere[numenator].Contains(pos + heading);
+                ContainmentType ct = collideSphere[index].Contains(pos + heading);
                 if (ct == ContainmentType.Contains)
                 {
-                    num = numenator;
+                    num = index;
                     return 1;
                 }
             }
@@ -1755,7 +1755,7 @@ namespace LORDELIO
         void IDrawableBatch.Draw(Camera camera)
         {
             RasterizerState prv = FlatRedBallServices.GraphicsDevice.RasterizerState;
-            DepthStencilState ent = FlatRedBallServices.GraphicsDevice.DepthStencilState;
+            DepthStencilState previousDepthStencil = FlatRedBallServices.GraphicsDevice.DepthStencilState;
             FlatRedBallServices.GraphicsDevice.RasterizerState = RasterizerState.CullNone;
             FlatRedBallServices.GraphicsDevice.DepthStencilState = DepthStencilState.Default;
 
@@ -1775,7 +1775,7 @@ namespace LORDELIO
 
 
             FlatRedBallServices.GraphicsDevice.RasterizerState = prv;
-            FlatRedBallServices.GraphicsDevice.DepthStencilState = ent;
+            FlatRedBallServices.GraphicsDevice.DepthStencilState = previousDepthStencil;
         }
 
         void IDrawableBatch.Update() { }
