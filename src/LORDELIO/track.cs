@@ -181,8 +181,8 @@ namespace LORDELIO
 
             int start = 0;
             int last = extPoints.Count - 1;
-            int previous = 1;
-            for (int i = start; i < last; i += previous)
+            int step = 1;
+            for (int i = start; i < last; i += step)
             {
                 offset = extPoints[i].Radius / 2f;
                 if (largestHeight < offset)
@@ -195,7 +195,7 @@ namespace LORDELIO
                 //tangent = the previous point- next point
                 if (banking)
                 {
-                    tangent = extPoints[i + previous].Position - extPoints[i].Position;
+                    tangent = extPoints[i + step].Position - extPoints[i].Position;
                     if (swapYZ)
                     {
                         tangent.X = -tangent.X;
@@ -223,7 +223,7 @@ namespace LORDELIO
                         tangent.Normalize();
                     }
                     //lastTang is the tangent of the point previous
-                    int prevPoint = i - previous;
+                    int prevPoint = i - step;
                     if (prevPoint < 0)
                     {
                         prevPoint += extPoints.Count;
@@ -301,7 +301,7 @@ namespace LORDELIO
                 }
                 else
                 {
-                    tangent = extPoints[i + previous].Position - extPoints[i].Position;
+                    tangent = extPoints[i + step].Position - extPoints[i].Position;
                     if (swapYZ)
                     {
                         tangent.X = -tangent.X;
@@ -490,8 +490,8 @@ namespace LORDELIO
 
             int start = 0;
             int last = extPoints.Count - 1;
-            int previous = 1;
-            for (int i = start; i < last; i += previous)
+            int step = 1;
+            for (int i = start; i < last; i += step)
             {
                 offset = extPoints[i].Radius / 2f;
                 if (extPoints[i].Radius > largestHeight)
@@ -504,7 +504,7 @@ namespace LORDELIO
                 //tangent = the previous point- next point
                 if (banking)
                 {
-                    tangent = extPoints[i + previous].Position - extPoints[i].Position;
+                    tangent = extPoints[i + step].Position - extPoints[i].Position;
                     if (swapYZ)
                     {
                         tangent.X = -tangent.X;
@@ -532,7 +532,7 @@ namespace LORDELIO
                         tangent.Normalize();
                     }
                     //lastTang is the tangent of the point previous
-                    int prevPoint = i - previous;
+                    int prevPoint = i - step;
                     if (prevPoint < 0)
                     {
                         prevPoint += extPoints.Count;
@@ -581,7 +581,7 @@ namespace LORDELIO
                 }
                 else
                 {
-                    tangent = extPoints[i + previous].Position - extPoints[i].Position;
+                    tangent = extPoints[i + step].Position - extPoints[i].Position;
                     if (swapYZ)
                     {
                         tangent.X = -tangent.X;
