@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using FlatRedBall;
-using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
 
 namespace LORDELIO
@@ -103,7 +101,7 @@ namespace LORDELIO
             PlayerAvatar.Remove(pNum);
         }
 
-        public void RemovedTeammateFromSector(int pNum)
+        public void RemoveTeammateFromSector(int pNum)
         {
             PlayerTeammate.Remove(pNum);
         }

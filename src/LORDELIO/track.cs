@@ -1,14 +1,8 @@
 using System;
-#if XNA || WINDOWS_PHONE
-using Microsoft.Xna.Framework.GamerServices;
-#endif
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Input;
 using FlatRedBall;
-using FlatRedBall.Input;
-using FlatRedBall.Instructions;
 using FlatRedBall.Math;
 using FlatRedBall.Graphics;
 
@@ -187,8 +181,8 @@ namespace LORDELIO
 
             int start = 0;
             int last = extPoints.Count - 1;
-            int previous = 1;
-            for (int i = start; i < last; i += previous)
+            int step = 1;
+            for (int i = start; i < last; i += step)
             {
                 offset = extPoints[i].Radius / 2f;
                 if (largestHeight < offset)
@@ -201,7 +195,7 @@ namespace LORDELIO
                 //tangent = the previous point- next point
                 if (banking)
                 {
-                    tangent = extPoints[i + previous].Position - extPoints[i].Position;
+                    tangent = extPoints[i + step].Position - extPoints[i].Position;
                     if (swapYZ)
                     {
                         tangent.X = -tangent.X;
@@ -229,7 +223,7 @@ namespace LORDELIO
                         tangent.Normalize();
                     }
                     //lastTang is the tangent of the point previous
-                    int prevPoint = i - previous;
+                    int prevPoint = i - step;
                     if (prevPoint < 0)
                     {
                         prevPoint += extPoints.Count;
@@ -307,7 +301,7 @@ namespace LORDELIO
                 }
                 else
                 {
-                    tangent = extPoints[i + previous].Position - extPoints[i].Position;
+                    tangent = extPoints[i + step].Position - extPoints[i].Position;
                     if (swapYZ)
                     {
                         tangent.X = -tangent.X;
@@ -460,8 +454,7 @@ namespace LORDELIO
             points.Add(points[0]);
             points.Add(points[1]);
             //////////////////////
-            VertexPositionNormalTexture[] pointrs = points.ToArray();
-            return pointrs;
+            return points.ToArray();
         }
         private VertexPositionNormalTexture[] GeneratePointsFromCustomTrack(List<TrackExtendedPoint> extPoints)
         {
@@ -497,8 +490,8 @@ namespace LORDELIO
 
             int start = 0;
             int last = extPoints.Count - 1;
-            int previous = 1;
-            for (int i = start; i < last; i += previous)
+            int step = 1;
+            for (int i = start; i < last; i += step)
             {
                 offset = extPoints[i].Radius / 2f;
                 if (extPoints[i].Radius > largestHeight)
@@ -511,7 +504,7 @@ namespace LORDELIO
                 //tangent = the previous point- next point
                 if (banking)
                 {
-                    tangent = extPoints[i + previous].Position - extPoints[i].Position;
+                    tangent = extPoints[i + step].Position - extPoints[i].Position;
                     if (swapYZ)
                     {
                         tangent.X = -tangent.X;
@@ -539,7 +532,7 @@ namespace LORDELIO
                         tangent.Normalize();
                     }
                     //lastTang is the tangent of the point previous
-                    int prevPoint = i - previous;
+                    int prevPoint = i - step;
                     if (prevPoint < 0)
                     {
                         prevPoint += extPoints.Count;
@@ -588,7 +581,7 @@ namespace LORDELIO
                 }
                 else
                 {
-                    tangent = extPoints[i + previous].Position - extPoints[i].Position;
+                    tangent = extPoints[i + step].Position - extPoints[i].Position;
                     if (swapYZ)
                     {
                         tangent.X = -tangent.X;
@@ -785,8 +778,7 @@ namespace LORDELIO
             points.Add(points[0]);
             points.Add(points[1]);
             //////////////////////
-            VertexPositionNormalTexture[] pointrs = points.ToArray();
-            return pointrs;
+            return points.ToArray();
         }
         #endregion
         public void GenerateSideLines(Camera cam, ref List<Sprite> template, ref SpriteList sList, bool billboard, bool innerTrackSprites, bool outerTrackSprites)
@@ -1086,7 +1078,7 @@ namespace LORDELIO
             int bestFinish = -1;
             int bestSize = 0;
             int current = 0;
-            float turningDegreeLeniency = (float)(MathHelper.ToRadians(5f));
+            float turningDegreeLeniency = MathHelper.ToRadians(5f);
             for (int i = (int)(trackOuterPoint.Count * 0.01); i < (int)(trackOuterPoint.Count * 0.99); i++)
             {
                 int pullback = i - 5;
@@ -1359,16 +1351,16 @@ namespace LORDELIO
             Vector3 returnVector = trackCenterPoint[a];
             returnVector.Z += distBetween * 0.75f;
 
-            float var;
+            float variation;
             if (degreeVariation != 0 && degreeVariation > 0)
             {
-                var = MathHelper.ToRadians(FlatRedBallServices.Random.Next(-degreeVariation, degreeVariation + 1));
+                variation = MathHelper.ToRadians(FlatRedBallServices.Random.Next(-degreeVariation, degreeVariation + 1));
             }
             else
             {
-                var = 0f;
+                variation = 0f;
             }
-            MathFunctions.RotatePointAroundPoint(trackCenterPoint[a].X, trackCenterPoint[a].Z, ref returnVector.X, ref returnVector.Z, pastAngles + comparisonAngle + var);
+            MathFunctions.RotatePointAroundPoint(trackCenterPoint[a].X, trackCenterPoint[a].Z, ref returnVector.X, ref returnVector.Z, pastAngles + comparisonAngle + variation);
             return returnVector;
         }
 
@@ -1376,7 +1368,7 @@ namespace LORDELIO
         // Only points within 10 * multiply of the position are considered.
         public bool ClosestTrackPoint(Vector3 pos, ref int num)
         {
-            int sp = -1;
+            int closest = -1;
             float Dist = 10f * multiply; // if the point being tested is not within this distance, then it will not be considered...
             float testDist = (10f * multiply);
 
@@ -1385,13 +1377,13 @@ namespace LORDELIO
                 testDist = (Vector3.Distance(pos, trackCenterPoint[i]));
                 if (testDist < Dist)
                 {
-                    sp = i;
+                    closest = i;
                     Dist = testDist;
                 }
             }
-            if (sp != -1)
+            if (closest != -1)
             {
-                num = sp;
+                num = closest;
                 return true;
             }
             else
@@ -1494,19 +1486,19 @@ namespace LORDELIO
         {
             for (int i = num + (int)(collideCount * percent); i > num - (int)(collideCount * percent); i--)
             {
-                int numenator = i;
-                if (numenator >= collideSphere.Count)
+                int index = i;
+                if (index >= collideSphere.Count)
                 {
-                    numenator -= collideSphere.Count;
+                    index -= collideSphere.Count;
                 }
-                if (numenator < 0)
+                if (index < 0)
                 {
-                    numenator += collideSphere.Count;
+                    index += collideSphere.Count;
                 }
-                ContainmentType ct = collideSphere[numenator].Contains(pos + heading);
+                ContainmentType ct = collideSphere[index].Contains(pos + heading);
                 if (ct == ContainmentType.Contains)
                 {
-                    num = numenator;
+                    num = index;
                     return 1;
                 }
             }
@@ -1667,9 +1659,9 @@ namespace LORDELIO
             sectors[Sector].RemoveAvatarFromSector(pNum);
         }
 
-        public void RemovedTeammateFromSector(int pNum, int Sector)
+        public void RemoveTeammateFromSector(int pNum, int Sector)
         {
-            sectors[Sector].RemovedTeammateFromSector(pNum);
+            sectors[Sector].RemoveTeammateFromSector(pNum);
         }
         public void RemovePowerUpFromSector(PowerUp pUp)
         {
@@ -1763,7 +1755,7 @@ namespace LORDELIO
         void IDrawableBatch.Draw(Camera camera)
         {
             RasterizerState prv = FlatRedBallServices.GraphicsDevice.RasterizerState;
-            DepthStencilState ent = FlatRedBallServices.GraphicsDevice.DepthStencilState;
+            DepthStencilState previousDepthStencil = FlatRedBallServices.GraphicsDevice.DepthStencilState;
             FlatRedBallServices.GraphicsDevice.RasterizerState = RasterizerState.CullNone;
             FlatRedBallServices.GraphicsDevice.DepthStencilState = DepthStencilState.Default;
 
@@ -1783,7 +1775,7 @@ namespace LORDELIO
 
 
             FlatRedBallServices.GraphicsDevice.RasterizerState = prv;
-            FlatRedBallServices.GraphicsDevice.DepthStencilState = ent;
+            FlatRedBallServices.GraphicsDevice.DepthStencilState = previousDepthStencil;
         }
 
         void IDrawableBatch.Update() { }
