@@ -9,14 +9,11 @@ namespace AvatarWrapper
     using Microsoft.Xna.Framework;
     using Microsoft.Xna.Framework.Graphics;
     using Microsoft.Xna.Framework.GamerServices;
-    using Microsoft.Xna.Framework.Input;
     using FlatRedBall;
-    using FlatRedBall.Graphics;
     using FlatRedBall.Graphics.Model;
     using FlatRedBall.Math.Geometry;
     using FlatRedBall.Instructions;
     using FlatRedBall.Math;
-    using FlatRedBall.Input;
     #endregion
 
     internal class AvatarCrowd

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using Microsoft.Xna.Framework.GamerServices;
 using CustomAvatarAnimation;
 using FlatRedBall;
-using AvatarWrapper;
 
 namespace AvatarWrapper
 {

@@ -1,4 +1,3 @@
-using Microsoft.Xna.Framework.GamerServices;
 using CustomAvatarAnimation;
 
 namespace AvatarWrapper
