@@ -211,7 +211,7 @@ namespace AvatarWrapper
         {
             if (m.Type == AnimationType.Custom)
                 return m.customAvatarPlayer;
-            return IsPC ? (IAvatarAnimation)m.AnimationPC : m.Animation;
+            return IsPC ? m.AnimationPC : m.Animation;
         }
 
         static Matrix Blend(Matrix from, Matrix to, float amount)

@@ -500,7 +500,7 @@ namespace AvatarWrapper
                 p = AvatarCrowd.GetRandomUnusedPosition();
                 pCol = p % 100;
 
-                float temp1 = (float)Math.Floor((float)p * 0.01f);
+                float temp1 = (float)Math.Floor(p * 0.01f);
                 pRow = (int)temp1;
 
                 pos = AvatarCrowd.AddAtPosition(pCol, pRow);

@@ -117,19 +117,19 @@ namespace AvatarWrapper
             switch (ability)
             {
                 case ABILITY.Accelerate:
-                    return 9 + (int)System.Math.Round((float)(15f * (6 * ((Accelerate - MIN_ACCELERATE) / (MAX_ACCELERATE - MIN_ACCELERATE)))));
+                    return 9 + (int)System.Math.Round(15f * (6 * ((Accelerate - MIN_ACCELERATE) / (MAX_ACCELERATE - MIN_ACCELERATE))));
                 case ABILITY.Cornering:
-                    return 9 + (int)System.Math.Round((float)(15f * (6 * ((Turning - MIN_TURNING) / (MAX_TURNING - MIN_TURNING)))));
+                    return 9 + (int)System.Math.Round(15f * (6 * ((Turning - MIN_TURNING) / (MAX_TURNING - MIN_TURNING))));
                 case ABILITY.Endurance:
-                    return 9 + (int)System.Math.Round((float)(15f * (6 * ((Endurance - MIN_ENDURANCE) / (MAX_ENDURANCE - MIN_ENDURANCE)))));
+                    return 9 + (int)System.Math.Round(15f * (6 * ((Endurance - MIN_ENDURANCE) / (MAX_ENDURANCE - MIN_ENDURANCE))));
                 case ABILITY.Jump:
-                    return 9 + (int)System.Math.Round((float)(15f * (6 * ((Jump - MIN_JUMP) / (MAX_JUMP - MIN_JUMP)))));
+                    return 9 + (int)System.Math.Round(15f * (6 * ((Jump - MIN_JUMP) / (MAX_JUMP - MIN_JUMP))));
                 case ABILITY.Sprint:
-                    return 9 + (int)System.Math.Round((float)(15f * (6 * ((Sprint - MIN_SPRINT) / (MAX_SPRINT - MIN_SPRINT)))));
+                    return 9 + (int)System.Math.Round(15f * (6 * ((Sprint - MIN_SPRINT) / (MAX_SPRINT - MIN_SPRINT))));
                 case ABILITY.Throw:
-                    return 9 + (int)System.Math.Round((float)(15f * (6 * ((Throw - MIN_THROW) / (MAX_THROW - MIN_THROW)))));
+                    return 9 + (int)System.Math.Round(15f * (6 * ((Throw - MIN_THROW) / (MAX_THROW - MIN_THROW))));
                 case ABILITY.TopSpeed:
-                    return 9 + (int)System.Math.Round((float)(15f * (6 * ((MaxSpeed - MIN_MAXSPEED) / (MAX_MAXSPEED - MIN_MAXSPEED)))));
+                    return 9 + (int)System.Math.Round(15f * (6 * ((MaxSpeed - MIN_MAXSPEED) / (MAX_MAXSPEED - MIN_MAXSPEED))));
                 default:
                     return 0;
             }
@@ -467,13 +467,13 @@ namespace AvatarWrapper
                 }
                 else
                 {
-                    MaxSpeed = GetAttributePercent(LORDELIO.PlayerAttribute.MaxSpeed, ((float)(15 + (int)difficulty)) * 0.01f);
-                    Turning = GetAttributePercent(LORDELIO.PlayerAttribute.Turning, ((float)(15 + (int)difficulty)) * 0.01f);
-                    Accelerate = GetAttributePercent(LORDELIO.PlayerAttribute.Accelerate, ((float)(15 + (int)difficulty)) * 0.01f);
-                    Jump = GetAttributePercent(LORDELIO.PlayerAttribute.Jump, ((float)(15 + (int)difficulty)) * 0.01f);
-                    Endurance = GetAttributePercent(LORDELIO.PlayerAttribute.Endurance, ((float)(15 + (int)difficulty)) * 0.01f);
-                    Sprint = GetAttributePercent(LORDELIO.PlayerAttribute.Sprint, ((float)(15 + (int)difficulty)) * 0.01f);
-                    Throw = GetAttributePercent(LORDELIO.PlayerAttribute.Throw, ((float)(15 + (int)difficulty)) * 0.01f);
+                    MaxSpeed = GetAttributePercent(LORDELIO.PlayerAttribute.MaxSpeed, (15 + (int)difficulty) * 0.01f);
+                    Turning = GetAttributePercent(LORDELIO.PlayerAttribute.Turning, (15 + (int)difficulty) * 0.01f);
+                    Accelerate = GetAttributePercent(LORDELIO.PlayerAttribute.Accelerate, (15 + (int)difficulty) * 0.01f);
+                    Jump = GetAttributePercent(LORDELIO.PlayerAttribute.Jump, (15 + (int)difficulty) * 0.01f);
+                    Endurance = GetAttributePercent(LORDELIO.PlayerAttribute.Endurance, (15 + (int)difficulty) * 0.01f);
+                    Sprint = GetAttributePercent(LORDELIO.PlayerAttribute.Sprint, (15 + (int)difficulty) * 0.01f);
+                    Throw = GetAttributePercent(LORDELIO.PlayerAttribute.Throw, (15 + (int)difficulty) * 0.01f);
 
                     AvailableAttributes = level + (int)difficulty * 7;
 
@@ -528,7 +528,7 @@ namespace AvatarWrapper
             else
                 if (scores > 0)
             {
-                float avg = ((float)scores / avgPlayers) / (float)score;
+                float avg = ((float)scores / avgPlayers) / score;
 
                 Throw = MIN_THROW - .1f + (diff * avg);
             }
@@ -1015,7 +1015,7 @@ namespace AvatarWrapper
                     {
                         //within 1/3 pi radians = 60 degrees +/- each side
                         float degreeTarget = (float)((Math.PI * 1.5f) - Math.Atan2(LORDELIO.GameData.Player[i].avatar.Position.Z - Position.Z, LORDELIO.GameData.Player[i].avatar.Position.X - Position.X));
-                        float degreeMe = (float)((Math.PI * 1.5f) - Math.Atan2((double)RotationMatrix.Forward.Z, (double)RotationMatrix.Forward.X));
+                        float degreeMe = (float)((Math.PI * 1.5f) - Math.Atan2(RotationMatrix.Forward.Z, RotationMatrix.Forward.X));
                         if (Math.Abs(FlatRedBall.Math.MathFunctions.AngleToAngle(degreeMe, degreeTarget)) < (Math.PI / 3.0f))
                         {//set aim position (only happens outside the time check for new target - which is what we want)
                             aim.Position.X = LORDELIO.GameData.Player[i].avatar.Position.X;
@@ -1126,7 +1126,7 @@ namespace AvatarWrapper
                                 {
                                     //within 1/3 pi radians = 60 degrees +/- each side
                                     float degreeTarget = (float)((Math.PI * 1.5f) - Math.Atan2(LORDELIO.GameData.Player[i].avatar.Position.Z - Position.Z, LORDELIO.GameData.Player[i].avatar.Position.X - Position.X));
-                                    float degreeMe = (float)((Math.PI * 1.5f) - Math.Atan2((double)RotationMatrix.Forward.Z, (double)RotationMatrix.Forward.X));
+                                    float degreeMe = (float)((Math.PI * 1.5f) - Math.Atan2(RotationMatrix.Forward.Z, RotationMatrix.Forward.X));
                                     if (Math.Abs(FlatRedBall.Math.MathFunctions.AngleToAngle(degreeMe, degreeTarget)) < (Math.PI / 3.0f))
                                     {
                                         //set aim position (only happens outside the time check for new target - which is what we want)
@@ -1170,33 +1170,33 @@ namespace AvatarWrapper
                 if (primary.Velocity.Length() == 0 && aim.Visible)
                 {
                     //calculate aiming
-                    ((FlatRedBall.PositionedObject)aim).Position.Y = RightHandPos.Y;
-                    float accuracy = (AimingBar.Accuracy / ((float)Throw / (float)MIN_THROW)) + 1;
+                    aim.Position.Y = RightHandPos.Y;
+                    float accuracy = (AimingBar.Accuracy / (Throw / MIN_THROW)) + 1;
                     float throwSpeed = Throw * Throw / 2;
                     if (MaxSpeed > curSpeed)
                         throwSpeed += MaxSpeed;
                     else
                         throwSpeed += curSpeed;
-                    float yVelocity = Vector3.Distance(((FlatRedBall.PositionedObject)aim).Position, ((FlatRedBall.PositionedObject)primary).Position) / throwSpeed;
-                    double quadraticFormulaPart = (2.0f * Math.Sqrt((2.0f) * (Math.Pow(yVelocity, 2.0) + Math.Pow(Vector3.Distance(((FlatRedBall.PositionedObject)aim).Position, ((FlatRedBall.PositionedObject)primary).Position) / 2.0f, 2.0))));
+                    float yVelocity = Vector3.Distance(aim.Position, primary.Position) / throwSpeed;
+                    double quadraticFormulaPart = (2.0f * Math.Sqrt((2.0f) * (Math.Pow(yVelocity, 2.0) + Math.Pow(Vector3.Distance(aim.Position, primary.Position) / 2.0f, 2.0))));
                     double finalCalc = quadraticFormulaPart / throwSpeed;
                     //lead the target
                     if (primaryTarget != -1)
                     {
                         Vector3 newAim = aim.Position + (LORDELIO.GameData.Player[primaryTarget].avatar.World.Forward * LORDELIO.GameData.Player[primaryTarget].avatar.curSpeed * (float)(finalCalc * finalCalc));
                         aim.Position = newAim;
-                        yVelocity = Vector3.Distance(((FlatRedBall.PositionedObject)aim).Position, ((FlatRedBall.PositionedObject)primary).Position) / throwSpeed;
-                        quadraticFormulaPart = (2.0f * Math.Sqrt((2.0f) * (Math.Pow(yVelocity, 2.0) + Math.Pow(Vector3.Distance(((FlatRedBall.PositionedObject)aim).Position, ((FlatRedBall.PositionedObject)primary).Position) / 2.0f, 2.0))));
+                        yVelocity = Vector3.Distance(aim.Position, primary.Position) / throwSpeed;
+                        quadraticFormulaPart = (2.0f * Math.Sqrt((2.0f) * (Math.Pow(yVelocity, 2.0) + Math.Pow(Vector3.Distance(aim.Position, primary.Position) / 2.0f, 2.0))));
                         finalCalc = quadraticFormulaPart / throwSpeed;
                     }
                     //final middle
-                    aim.Position = Vector3.Lerp(((FlatRedBall.PositionedObject)aim).Position, ((FlatRedBall.PositionedObject)primary).Position, 0.5f);
-                    aim.Position.Y += (float)yVelocity;
+                    aim.Position = Vector3.Lerp(aim.Position, primary.Position, 0.5f);
+                    aim.Position.Y += yVelocity;
 
                     //end calc
-                    finalCalc = Vector3.Distance(((FlatRedBall.PositionedObject)aim).Position, ((FlatRedBall.PositionedObject)primary).Position) / throwSpeed;
-                    ((FlatRedBall.PositionedObject)primary).Velocity = ((float)accuracy) * (((FlatRedBall.PositionedObject)aim).Position - ((FlatRedBall.PositionedObject)primary).Position) / (float)finalCalc;
-                    ((FlatRedBall.PositionedObject)primary).Acceleration.Y = -9.80f;//gravity
+                    finalCalc = Vector3.Distance(aim.Position, primary.Position) / throwSpeed;
+                    primary.Velocity = accuracy * (aim.Position - primary.Position) / (float)finalCalc;
+                    primary.Acceleration.Y = -9.80f;//gravity
                     primary.ScaleXVelocity = Throw / (MAX_THROW * 2.0f);
                     primary.ScaleYVelocity = Throw / (MAX_THROW * 2.0f);
 
@@ -1219,7 +1219,7 @@ namespace AvatarWrapper
                 if (aim.Visible)
                 {
                     float degreeTarget = (float)((Math.PI * 1.5f) - Math.Atan2(aim.Position.Z - Position.Z, aim.Position.X - Position.X));
-                    float degreeMe = (float)((Math.PI * 1.5f) - Math.Atan2((double)RotationMatrix.Forward.Z, (double)RotationMatrix.Forward.X));
+                    float degreeMe = (float)((Math.PI * 1.5f) - Math.Atan2(RotationMatrix.Forward.Z, RotationMatrix.Forward.X));
                     if (Math.Abs(FlatRedBall.Math.MathFunctions.AngleToAngle(degreeMe, degreeTarget)) >= (Math.PI / 3.0f))
                     {//new target
                         GetTarget(p, false, false);
@@ -1238,7 +1238,7 @@ namespace AvatarWrapper
                 }
                 if (InputManager.Xbox360GamePads[(int)LORDELIO.GameData.Player[p].pIndex].RightStick.Magnitude > 0)
                 {
-                    float RotationToMove = -(float)(Math.PI / 2) + (float)InputManager.Xbox360GamePads[(int)LORDELIO.GameData.Player[p].pIndex].RightStick.Angle;
+                    float RotationToMove = -(float)(Math.PI / 2) + InputManager.Xbox360GamePads[(int)LORDELIO.GameData.Player[p].pIndex].RightStick.Angle;
                     Matrix viewRotations = Matrix.CreateRotationY(RotationToMove);
                     Vector3 zDir = SpriteManager.Camera.RotationMatrix.Forward;
                     zDir.Y = 0.0f;
@@ -1249,7 +1249,7 @@ namespace AvatarWrapper
                         rotatedZDir.Normalize();
                     rotatedZDir = LORDELIO.GameData.Player[p].avatar.aim.Position + (rotatedZDir * FlatRedBall.TimeManager.SecondDifference * LORDELIO.GameData.Player[p].avatar.Throw);
                     float degreeTarget = (float)((Math.PI * 1.5f) - Math.Atan2(rotatedZDir.Z - LORDELIO.GameData.Player[p].avatar.Position.Z, rotatedZDir.X - LORDELIO.GameData.Player[p].avatar.Position.X));
-                    float degreeMe = (float)((Math.PI * 1.5f) - Math.Atan2((double)LORDELIO.GameData.Player[p].avatar.RotationMatrix.Forward.Z, (double)LORDELIO.GameData.Player[p].avatar.RotationMatrix.Forward.X));
+                    float degreeMe = (float)((Math.PI * 1.5f) - Math.Atan2(LORDELIO.GameData.Player[p].avatar.RotationMatrix.Forward.Z, LORDELIO.GameData.Player[p].avatar.RotationMatrix.Forward.X));
                     if (Math.Abs(FlatRedBall.Math.MathFunctions.AngleToAngle(degreeMe, degreeTarget)) < (Math.PI / 3.0f))
                     {
                         LORDELIO.GameData.Player[p].avatar.aim.Position.X = rotatedZDir.X;
@@ -1323,7 +1323,7 @@ namespace AvatarWrapper
                             secondary.Position.Y = .33f;
                         }
 
-                        ((FlatRedBall.PositionedObject)secondary).Velocity = Vector3.Normalize(direction) * speed;
+                        secondary.Velocity = Vector3.Normalize(direction) * speed;
 
                         if (secondary.ScaleX >= 0.3)
                         {
