@@ -259,7 +259,6 @@ namespace AvatarWrapper
             float camDist = Vector3.Distance(center, SpriteManager.Camera.Position);
 
             float CameraRotation = (float)System.Math.Atan2(SpriteManager.Camera.RotationMatrix.Forward.Z, SpriteManager.Camera.RotationMatrix.Forward.X);
-            Vector3 cameraFacing = SpriteManager.Camera.RotationMatrix.Forward;
 
             Vector3 facingPos = position - center;
             if (facingPos != Vector3.Zero)
@@ -493,17 +492,16 @@ namespace AvatarWrapper
             for (int c = 0; c < copies; c++)
             {
                 Vector3 pos = Vector3.Zero;
-                int pRow = 0;
                 int pCol = 0;
+                int pRow = 0;
                 int p = 0;
 
                 p = AvatarCrowd.GetRandomUnusedPosition();
-                pCol = p % 100;
+                pRow = p % 100;
 
-                float temp1 = (float)Math.Floor(p * 0.01f);
-                pRow = (int)temp1;
+                pCol = (int)Math.Floor(p * 0.01f);
 
-                pos = AvatarCrowd.AddAtPosition(pCol, pRow);
+                pos = AvatarCrowd.AddAtPosition(pRow, pCol);
                 copyPos.Add(pos);
                 
             }
