@@ -40,16 +40,16 @@ namespace AvatarWrapper
 			if (imposters)
 			{
 				useImposters = true;
-				InitializeI(numUnique, numCopies);
+				InitializeImposters(numUnique, numCopies);
 			}
 			else
 			{
 				useImposters = false;
-				InitializeU(numUnique, numCopies);
+				InitializeUnique(numUnique, numCopies);
 			}
 		}
 
-		public void InitializeI(int numUnique, int numCopies)
+		public void InitializeImposters(int numUnique, int numCopies)
         {
 			Imposter = new List<AvatarCrowdImposter>();
 
@@ -70,7 +70,7 @@ namespace AvatarWrapper
             }
         }
 
-		public void InitializeU(int numUnique, int numCopies)
+		public void InitializeUnique(int numUnique, int numCopies)
 		{
 			Unique = new List<AvatarCrowdUnique>();
 
@@ -238,8 +238,7 @@ namespace AvatarWrapper
 					AvatarCrowd.locationView[1] = AvatarCrowd.DetermineFacing(AvatarCrowd.midLocation[1], Vector3.Zero);
 					AvatarCrowd.locationView[2] = AvatarCrowd.DetermineFacing(AvatarCrowd.midLocation[2], Vector3.Zero);
 					AvatarCrowd.locationView[3] = AvatarCrowd.DetermineFacing(AvatarCrowd.midLocation[3], Vector3.Zero);
-					int totalLength = 0;
-					for (int i = 0, c = totalLength, length = Imposter.Count; i < length; i++, c++)
+					for (int i = 0, length = Imposter.Count; i < length; i++)
 					{
 						Imposter[i].Activity();
 					}
