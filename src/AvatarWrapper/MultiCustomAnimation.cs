@@ -186,41 +186,41 @@ namespace AvatarWrapper
 
         public double SecondsLeftInAnimation(bool adjustForSpeedFactor)
         {
-            double theDecimal = 0;
+            double secondsLeft = 0;
             switch (this.Type)
             {
                 case AvatarAW.AnimationType.BuiltIn:
                     if (!AvatarAW.IsPC)
-                        theDecimal = this.Animation.Length.TotalSeconds - this.Animation.CurrentPosition.TotalSeconds;
+                        secondsLeft = this.Animation.Length.TotalSeconds - this.Animation.CurrentPosition.TotalSeconds;
                     else
-                        theDecimal = AvatarAW.GetLengthOfCurrentAnimation(this.AnimationPC.AnimationPreset).TotalSeconds - this.AnimationPC.CurrentPosition.TotalSeconds;
+                        secondsLeft = AvatarAW.GetLengthOfCurrentAnimation(this.AnimationPC.AnimationPreset).TotalSeconds - this.AnimationPC.CurrentPosition.TotalSeconds;
                     break;
                 case AvatarAW.AnimationType.Custom:
-                    theDecimal = this.customAvatarPlayer.Length.TotalSeconds - this.customAvatarPlayer.CurrentPosition.TotalSeconds;
+                    secondsLeft = this.customAvatarPlayer.Length.TotalSeconds - this.customAvatarPlayer.CurrentPosition.TotalSeconds;
                     break;
             }
-            if (adjustForSpeedFactor) theDecimal /= speedFactor;
+            if (adjustForSpeedFactor) secondsLeft /= speedFactor;
 
-            return theDecimal;
+            return secondsLeft;
         }
         public double SecondsLeftToPercentage(double percent, bool adjustForSpeedFactor = true)
         {
-            double theDecimal = 0;
+            double secondsLeft = 0;
             switch (this.Type)
             {
                 case AvatarAW.AnimationType.BuiltIn:
                     if (!AvatarAW.IsPC)
-                        theDecimal = this.Animation.Length.TotalSeconds * percent - this.Animation.CurrentPosition.TotalSeconds;
+                        secondsLeft = this.Animation.Length.TotalSeconds * percent - this.Animation.CurrentPosition.TotalSeconds;
                     else
-                        theDecimal = AvatarAW.GetLengthOfCurrentAnimation(this.AnimationPC.AnimationPreset).TotalSeconds * percent - this.AnimationPC.CurrentPosition.TotalSeconds;
+                        secondsLeft = AvatarAW.GetLengthOfCurrentAnimation(this.AnimationPC.AnimationPreset).TotalSeconds * percent - this.AnimationPC.CurrentPosition.TotalSeconds;
                     break;
                 case AvatarAW.AnimationType.Custom:
-                    theDecimal = this.customAvatarPlayer.Length.TotalSeconds * percent - this.customAvatarPlayer.CurrentPosition.TotalSeconds;
+                    secondsLeft = this.customAvatarPlayer.Length.TotalSeconds * percent - this.customAvatarPlayer.CurrentPosition.TotalSeconds;
                     break;
             }
-            if (adjustForSpeedFactor) theDecimal /= speedFactor;
+            if (adjustForSpeedFactor) secondsLeft /= speedFactor;
 
-            return theDecimal;
+            return secondsLeft;
         }
         public TimeSpan CurrentPosition()
         {
