@@ -47,8 +47,7 @@ namespace AvatarWrapper
                 }
             }
 
-            AvatarColladaAnimation anim = new AvatarColladaAnimation(frames, FrameCount);
-            return anim;
+            return new AvatarColladaAnimation(frames, FrameCount);
         }
     }
 }

@@ -136,8 +136,7 @@ namespace AvatarWrapper
             }
             else
             {
-                float maxAccuracy = (FlatRedBall.FlatRedBallServices.Random.Next(-10, 11) * (box.ScaleY - aim.ScaleY) * (0.1f));
-                aim.RelativePosition.Y = maxAccuracy;
+                aim.RelativePosition.Y = (FlatRedBall.FlatRedBallServices.Random.Next(-10, 11) * (box.ScaleY - aim.ScaleY) * (0.1f));
                 aim.RelativeVelocity.Y = (MyAvatar.MAX_THROW - parent.Throw)*0.5f + 2;
                 if (aim.RelativePosition.Y < 0) aim.RelativePosition.Y = -aim.RelativePosition.Y;
             }
