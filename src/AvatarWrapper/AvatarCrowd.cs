@@ -10,9 +10,6 @@ namespace AvatarWrapper
     using Microsoft.Xna.Framework.Graphics;
     using Microsoft.Xna.Framework.GamerServices;
     using FlatRedBall;
-    using FlatRedBall.Graphics.Model;
-    using FlatRedBall.Math.Geometry;
-    using FlatRedBall.Instructions;
     using FlatRedBall.Math;
     #endregion
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework.GamerServices;
 using CustomAvatarAnimation;
-using FlatRedBall;
 
 namespace AvatarWrapper
 {
