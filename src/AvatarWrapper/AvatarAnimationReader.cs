@@ -1,6 +1,5 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 
 namespace AvatarWrapper
 {
@@ -48,8 +47,7 @@ namespace AvatarWrapper
                 }
             }
 
-            AvatarColladaAnimation anim = new AvatarColladaAnimation(frames, FrameCount);
-            return anim;
+            return new AvatarColladaAnimation(frames, FrameCount);
         }
     }
 }
