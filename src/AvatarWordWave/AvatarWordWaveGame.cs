@@ -63,7 +63,7 @@ namespace AvatarWordWave
         {
             Content.RootDirectory = "Content";
 
-			GDM.SynchronizeWithVerticalRetrace = false;
+			GraphicsDeviceManager.SynchronizeWithVerticalRetrace = false;
 
             base.IsFixedTimeStep = false;
 
@@ -74,7 +74,7 @@ namespace AvatarWordWave
         {
             Renderer.UseRenderTargets = false;
 
-            FlatRedBallServices.InitializeFlatRedBall(this, GDM);
+            FlatRedBallServices.InitializeFlatRedBall(this, GraphicsDeviceManager);
             
 
 			FlatRedBallServices.GraphicsOptions.SetResolution(1280, 720);
@@ -357,7 +357,7 @@ namespace AvatarWordWave
                 FlatRedBallServices.Draw();
 
             // revert back to flat red ball's main viewport
-            GDM.GraphicsDevice.Viewport = SpriteManager.Camera.GetViewport();
+            GraphicsDeviceManager.GraphicsDevice.Viewport = SpriteManager.Camera.GetViewport();
         }
     }
 }

@@ -34,15 +34,13 @@ namespace Indiefreaks.Xna.Core
         protected Application(string name, string contentFolder)
         {
             instance = this;
-            GDM = new GraphicsDeviceManager(this);
+            GraphicsDeviceManager = new GraphicsDeviceManager(this);
             Content = new Stubs.PlaceholderContentManager(Services, contentFolder);
             Stubs.VirtualGamePads.Attach();
             Window.Title = name;
         }
 
-        public GraphicsDeviceManager GDM { get; }
-
-        public GraphicsDeviceManager GraphicsDeviceManager { get { return GDM; } }
+        public GraphicsDeviceManager GraphicsDeviceManager { get; }
 
         /// <summary>The SunBurn scene shared by every GameState; InitializeSunBurn runs on the first use.</summary>
         public static SceneInterface SunBurn
