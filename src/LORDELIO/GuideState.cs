@@ -29,9 +29,7 @@ namespace LORDELIO
             _callingIndex = Controller.None;
             _recipients = new List<Gamer>(); ;
 
-            GamerServicesComponent GSC = new GamerServicesComponent(_game);
-
-            return GSC;
+            return new GamerServicesComponent(_game);
         }
 
         public static void ClearGuideScreen(GuideScreen screen)
@@ -53,7 +51,7 @@ namespace LORDELIO
             {
                 FlatRedBall.Instructions.InstructionManager.PauseEngine();
             }
-            catch (Exception E) { }
+            catch (Exception) { }
 
             _wasVisible = true;
             _curGuide = screen;
@@ -110,7 +108,7 @@ namespace LORDELIO
                     {
                         Guide.ShowSignIn(4, false);
                     }
-                    catch (Exception E) { }
+                    catch (Exception) { }
                     break;
                 case GuideScreen.Unknown:
                     break;
