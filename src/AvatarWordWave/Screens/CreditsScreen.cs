@@ -59,8 +59,8 @@ namespace AvatarWordWave.Screens
 			
          	isUp = true;
 
-         	Header = mTexts.FindByName("Header") as FlatRedBall.Graphics.Text;
-         	Detail = mTexts.FindByName("Text") as FlatRedBall.Graphics.Text;
+         	Header = mTexts.FindByName("Header");
+         	Detail = mTexts.FindByName("Text");
 
          	
          	

@@ -1302,7 +1302,7 @@ namespace AvatarWordWave.Screens
                     {
                         for (int j = 0; j < LORDELIO.GameData.Player.Count; j++)
                         {
-                            if (LORDELIO.GameData.Player[j].assignedIndex && (int)i == (int)LORDELIO.GameData.Player[j].pIndex)
+                            if (LORDELIO.GameData.Player[j].assignedIndex && i == (int)LORDELIO.GameData.Player[j].pIndex)
                             {
                                 LORDELIO.GameData.Player[j].playerType = LORDELIO.PlayerType.AI;
                                 LORDELIO.GameData.Player[j].assignedIndex = false;
@@ -1710,7 +1710,7 @@ namespace AvatarWordWave.Screens
             {
                 if (displayPanel == Panels.None && rightpanel.Visible)
                 {
-                    RightPanelLeftCam.LeftDestination = 640 + ((PositionedObject)rightpanel).Position.X - (rCamW1 + rCamW2) / 2;
+                    RightPanelLeftCam.LeftDestination = 640 + rightpanel.Position.X - (rCamW1 + rCamW2) / 2;
                     if (RightPanelLeftCam.LeftDestination > 1280 - 3)
                     {
                         RightPanelLeftCam.LeftDestination = 1280 - 3;
@@ -1754,15 +1754,15 @@ namespace AvatarWordWave.Screens
                 switch (displayPanel)
                 {
                     case Panels.None:
-                        if (rightpanel.Position.X >= rightpanelX + 740 && ((PositionedObject)rightpanel).Children.Count > 0)
+                        if (rightpanel.Position.X >= rightpanelX + 740 && rightpanel.Children.Count > 0)
                         {
-                            ((PositionedObject)rightpanel).ClearRelationships();
+                            rightpanel.ClearRelationships();
                         }
                         break;
                     case Panels.Career:
                     case Panels.Awards:
                     case Panels.HallOfFame:
-                        RightPanelLeftCam.LeftDestination = 640 + ((PositionedObject)rightpanel).Position.X - (rCamW1 + rCamW2) / 2;
+                        RightPanelLeftCam.LeftDestination = 640 + rightpanel.Position.X - (rCamW1 + rCamW2) / 2;
                         if (RightPanelLeftCam.LeftDestination > 1280 - 3)
                         {
                             RightPanelLeftCam.LeftDestination = 1280 - 3;

@@ -249,7 +249,7 @@ namespace AvatarWordWave.Screens
                     }else{
                         GameData.Player[0].Name = "Player1";
                         GameData.Player[0].gamer = null;
-                        GameData.Player[0].pIndex = (PlayerIndex)GameData.controllingPlayer;
+                        GameData.Player[0].pIndex = GameData.controllingPlayer;
                         GameData.Player[0].playerType = PlayerType.Local;
                     }
                 }
