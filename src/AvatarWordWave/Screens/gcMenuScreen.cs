@@ -2247,11 +2247,11 @@ namespace AvatarWordWave.Screens
                         if (tempSprite == null)
                         {
                             string spriteName = "awardG";
-                            if (LORDELIO.Awards.awardType[i] == 1)
+                            if (LORDELIO.Awards.awardType[i] == (int)LORDELIO.AwardType.Bronze)
                             {
                                 spriteName = "awardB";
                             }
-                            if (LORDELIO.Awards.awardType[i] == 2)
+                            if (LORDELIO.Awards.awardType[i] == (int)LORDELIO.AwardType.Silver)
                             {
                                 spriteName = "awardS";
                             }
@@ -2752,14 +2752,14 @@ namespace AvatarWordWave.Screens
                         mTexts.FindByName(LORDELIO.Strings.defense + 0).DisplayText += LORDELIO.Statistics.HighScores[i].Defense + "\n";
                     }
                     //Best Word Score
-                    int highestScore = -1;
+                    int bestWordHolder = -1;
                     int holderscore = 0;
                     mTexts.FindByName(LORDELIO.Strings.bestwordscore + 0).DisplayText = "";
                     for (int i = 0; i < LORDELIO.Statistics.HighScores.Count; i++)
                     {
                         if (LORDELIO.Statistics.HighScores[i].BestWordScore > holderscore)
                         {
-                            highestScore = i;
+                            bestWordHolder = i;
                             holderscore = LORDELIO.Statistics.HighScores[i].BestWordScore;
                         }
                         mTexts.FindByName(LORDELIO.Strings.bestwordscore + 0).DisplayText += LORDELIO.Statistics.HighScores[i].BestWordScore + "\n";
@@ -2777,7 +2777,7 @@ namespace AvatarWordWave.Screens
                                 word += LORDELIO.Strings.Ascii[(int)LORDELIO.Statistics.HighScores[i].BestWord[j]];
                             }
                             mTexts.FindByName(LORDELIO.Strings.bestword + 0).DisplayText += word + "\n";
-                            if (highestScore == i)
+                            if (bestWordHolder == i)
                             {
                                 rBottom.DisplayText = "Best Word: " + word + " -" + LORDELIO.Statistics.HighScores[i].BestWordScore + "- " + LORDELIO.Statistics.HighScores[i].gamertag;
                             }
