@@ -448,7 +448,7 @@ namespace AvatarWordWave.Screens
             LORDELIO.LetterPool.RemoveFromVisibility();
             LORDELIO.GuideState.ClearGuideScreen(LORDELIO.GuideState.curGuide);
             LORDELIO.Statistics.ReloadHighScoresIfNeeded();
-            string temp = GetMenuItemAtY(mSprites.FindByName(LORDELIO.Strings.selector).Y);
+            GetMenuItemAtY(mSprites.FindByName(LORDELIO.Strings.selector).Y);
 
             System.GC.Collect();
             System.GC.WaitForPendingFinalizers();
