@@ -136,7 +136,7 @@ namespace AvatarWordWave.Screens
 			SpriteManager.Camera.RelativeRotationYVelocity = 0;
 			SpriteManager.Camera.RelativeRotationZVelocity = 0;
             
-            SpriteManager.Camera.FieldOfView = 0.78539816339744827f;            
+            SpriteManager.Camera.FieldOfView = MathHelper.PiOver4;            
             SpriteManager.Camera.UsePixelCoordinates(false);
             SpriteManager.Camera.ClearsDepthBuffer = false;
             SpriteManager.Camera.BackgroundColor = Color.Transparent;
