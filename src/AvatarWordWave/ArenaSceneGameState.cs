@@ -1,15 +1,7 @@
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
-using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Input;
 using SynapseGaming.LightingSystem.Core;
-using SynapseGaming.LightingSystem.Rendering;
-using Indiefreaks.Xna;
 using Indiefreaks.Xna.Core;
 using Indiefreaks.Xna.Rendering.Camera;
-using FlatRedBall.Graphics;
-using AvatarWordWave;
 
 namespace AvatarWordWave
 {

@@ -3,30 +3,9 @@ using Indiefreaks.Xna.Rendering;
 using FlatRedBall;
 
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Audio;
-using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.GamerServices;
-using Microsoft.Xna.Framework.Media;
-using Microsoft.Xna.Framework.Content;
-
-using System.Xml.Serialization;
-
-using Indiefreaks.Xna.Core;
-using Indiefreaks.Xna.Input;
-using FlatRedBall;
-using FlatRedBall.Instructions;
-using FlatRedBall.Input;
-using Microsoft.Xna.Framework.GamerServices;
-
-using Highscores2;
-using LORDELIO;
 
 #if USE_SUNBURN
 using SynapseGaming.LightingSystem.Core;
-using SynapseGaming.LightingSystem.Effects;
-using SynapseGaming.LightingSystem.Editor;
-using SynapseGaming.LightingSystem.Lights;
-using SynapseGaming.LightingSystem.Rendering;
 #endif
 
 namespace AvatarWordWave

@@ -1,6 +1,5 @@
 using AvatarWordWave.Layers;
 using Indiefreaks.Xna.Core;
-using Indiefreaks.Xna.Rendering;
 using Microsoft.Xna.Framework;
 
 namespace AvatarWordWave

@@ -3,7 +3,6 @@ namespace AvatarWordWave
     #region Using Statements
 
     using System;
-    using Indiefreaks.Xna.Core;
 
     #endregion
 

@@ -2,7 +2,6 @@ using Indiefreaks.Xna.Core;
 using Indiefreaks.Xna.Rendering;
 using Indiefreaks.Xna.Rendering.Camera;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.Media;
 
 namespace AvatarWordWave.Layers
 {

@@ -1,20 +1,10 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 using FlatRedBall;
-using FlatRedBall.Math.Geometry;
-using FlatRedBall.Graphics.Model;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using LORDELIO;
-using SynapseGaming.LightingSystem.Core;
-using SynapseGaming.LightingSystem.Rendering;
-
-using FlatRedBall.Graphics;
-
-using FlatRedBall.Instructions;
 
 namespace AvatarWordWave.Screens
 {

@@ -1,28 +1,20 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
-using System.Text;
-
-using AvatarWordWave;
 
 using FlatRedBall;
 using FlatRedBall.Graphics;
 using FlatRedBall.Input;
-using FlatRedBall.Math;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 
-using SynapseGaming.LightingSystem.Core;
 using SynapseGaming.LightingSystem.Rendering;
 using SynapseGaming.LightingSystem.Lights;
 
 using Highscores2;
 
 using Microsoft.Xna.Framework.GamerServices;
-
-using Indiefreaks.Xna.Core;
 
 namespace AvatarWordWave.Screens
 {

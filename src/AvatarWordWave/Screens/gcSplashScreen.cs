@@ -1,10 +1,6 @@
 using System;
 using FlatRedBall;
 using FlatRedBall.Math;
-using Microsoft.Xna.Framework.Graphics;
-using FlatRedBall.Graphics;
-using Microsoft.Xna.Framework.Audio;
-using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;

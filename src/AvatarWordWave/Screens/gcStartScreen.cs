@@ -1,13 +1,10 @@
 using System;
-using System.Collections.Generic;
 using FlatRedBall.Input;
-using FlatRedBall.Graphics;
 using FlatRedBall.Math;
 using LORDELIO;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
-using FlatRedBall.Graphics.Model;
 using Microsoft.Xna.Framework.GamerServices;
 using FlatRedBall;
 
