@@ -1,28 +1,15 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.Xml.Serialization;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Audio;
-using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
-using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Media;
 using FlatRedBall;
 using FlatRedBall.Graphics;
-using FlatRedBall.Math.Geometry;
-using FlatRedBall.Input;
-using FlatRedBall.Instructions;
 using FlatRedBall.Audio;
-using FlatRedBall.Graphics.Model;
 using Highscores2;
 using LORDELIO;
 using AvatarWrapper;
-using AvatarWordWave;
 using AvatarWordWave.Screens;
-using Indiefreaks.Xna.Core;
-using Microsoft.Xna.Framework.GamerServices;
 using Indiefreaks.Xna.Rendering;
 using SynapseGaming.LightingSystem.Core;
 using SynapseGaming.LightingSystem.Editor;
@@ -63,7 +50,7 @@ namespace AvatarWordWave
         {
             Content.RootDirectory = "Content";
 
-			GDM.SynchronizeWithVerticalRetrace = false;
+			GraphicsDeviceManager.SynchronizeWithVerticalRetrace = false;
 
             base.IsFixedTimeStep = false;
 
@@ -74,7 +61,7 @@ namespace AvatarWordWave
         {
             Renderer.UseRenderTargets = false;
 
-            FlatRedBallServices.InitializeFlatRedBall(this, GDM);
+            FlatRedBallServices.InitializeFlatRedBall(this, GraphicsDeviceManager);
             
 
 			FlatRedBallServices.GraphicsOptions.SetResolution(1280, 720);
@@ -357,7 +344,7 @@ namespace AvatarWordWave
                 FlatRedBallServices.Draw();
 
             // revert back to flat red ball's main viewport
-            GDM.GraphicsDevice.Viewport = SpriteManager.Camera.GetViewport();
+            GraphicsDeviceManager.GraphicsDevice.Viewport = SpriteManager.Camera.GetViewport();
         }
     }
 }

@@ -1,28 +1,20 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
-using System.Text;
-
-using AvatarWordWave;
 
 using FlatRedBall;
 using FlatRedBall.Graphics;
 using FlatRedBall.Input;
-using FlatRedBall.Math;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 
-using SynapseGaming.LightingSystem.Core;
 using SynapseGaming.LightingSystem.Rendering;
 using SynapseGaming.LightingSystem.Lights;
 
 using Highscores2;
 
 using Microsoft.Xna.Framework.GamerServices;
-
-using Indiefreaks.Xna.Core;
 
 namespace AvatarWordWave.Screens
 {
@@ -448,7 +440,7 @@ namespace AvatarWordWave.Screens
             LORDELIO.LetterPool.RemoveFromVisibility();
             LORDELIO.GuideState.ClearGuideScreen(LORDELIO.GuideState.curGuide);
             LORDELIO.Statistics.ReloadHighScoresIfNeeded();
-            string temp = GetMenuItemAtY(mSprites.FindByName(LORDELIO.Strings.selector).Y);
+            GetMenuItemAtY(mSprites.FindByName(LORDELIO.Strings.selector).Y);
 
             System.GC.Collect();
             System.GC.WaitForPendingFinalizers();
@@ -1302,7 +1294,7 @@ namespace AvatarWordWave.Screens
                     {
                         for (int j = 0; j < LORDELIO.GameData.Player.Count; j++)
                         {
-                            if (LORDELIO.GameData.Player[j].assignedIndex && (int)i == (int)LORDELIO.GameData.Player[j].pIndex)
+                            if (LORDELIO.GameData.Player[j].assignedIndex && i == (int)LORDELIO.GameData.Player[j].pIndex)
                             {
                                 LORDELIO.GameData.Player[j].playerType = LORDELIO.PlayerType.AI;
                                 LORDELIO.GameData.Player[j].assignedIndex = false;
@@ -1710,7 +1702,7 @@ namespace AvatarWordWave.Screens
             {
                 if (displayPanel == Panels.None && rightpanel.Visible)
                 {
-                    RightPanelLeftCam.LeftDestination = 640 + ((PositionedObject)rightpanel).Position.X - (rCamW1 + rCamW2) / 2;
+                    RightPanelLeftCam.LeftDestination = 640 + rightpanel.Position.X - (rCamW1 + rCamW2) / 2;
                     if (RightPanelLeftCam.LeftDestination > 1280 - 3)
                     {
                         RightPanelLeftCam.LeftDestination = 1280 - 3;
@@ -1754,15 +1746,15 @@ namespace AvatarWordWave.Screens
                 switch (displayPanel)
                 {
                     case Panels.None:
-                        if (rightpanel.Position.X >= rightpanelX + 740 && ((PositionedObject)rightpanel).Children.Count > 0)
+                        if (rightpanel.Position.X >= rightpanelX + 740 && rightpanel.Children.Count > 0)
                         {
-                            ((PositionedObject)rightpanel).ClearRelationships();
+                            rightpanel.ClearRelationships();
                         }
                         break;
                     case Panels.Career:
                     case Panels.Awards:
                     case Panels.HallOfFame:
-                        RightPanelLeftCam.LeftDestination = 640 + ((PositionedObject)rightpanel).Position.X - (rCamW1 + rCamW2) / 2;
+                        RightPanelLeftCam.LeftDestination = 640 + rightpanel.Position.X - (rCamW1 + rCamW2) / 2;
                         if (RightPanelLeftCam.LeftDestination > 1280 - 3)
                         {
                             RightPanelLeftCam.LeftDestination = 1280 - 3;
@@ -2247,11 +2239,11 @@ namespace AvatarWordWave.Screens
                         if (tempSprite == null)
                         {
                             string spriteName = "awardG";
-                            if (LORDELIO.Awards.awardType[i] == 1)
+                            if (LORDELIO.Awards.awardType[i] == (int)LORDELIO.AwardType.Bronze)
                             {
                                 spriteName = "awardB";
                             }
-                            if (LORDELIO.Awards.awardType[i] == 2)
+                            if (LORDELIO.Awards.awardType[i] == (int)LORDELIO.AwardType.Silver)
                             {
                                 spriteName = "awardS";
                             }
@@ -2752,14 +2744,14 @@ namespace AvatarWordWave.Screens
                         mTexts.FindByName(LORDELIO.Strings.defense + 0).DisplayText += LORDELIO.Statistics.HighScores[i].Defense + "\n";
                     }
                     //Best Word Score
-                    int highestScore = -1;
+                    int bestWordHolder = -1;
                     int holderscore = 0;
                     mTexts.FindByName(LORDELIO.Strings.bestwordscore + 0).DisplayText = "";
                     for (int i = 0; i < LORDELIO.Statistics.HighScores.Count; i++)
                     {
                         if (LORDELIO.Statistics.HighScores[i].BestWordScore > holderscore)
                         {
-                            highestScore = i;
+                            bestWordHolder = i;
                             holderscore = LORDELIO.Statistics.HighScores[i].BestWordScore;
                         }
                         mTexts.FindByName(LORDELIO.Strings.bestwordscore + 0).DisplayText += LORDELIO.Statistics.HighScores[i].BestWordScore + "\n";
@@ -2777,7 +2769,7 @@ namespace AvatarWordWave.Screens
                                 word += LORDELIO.Strings.Ascii[(int)LORDELIO.Statistics.HighScores[i].BestWord[j]];
                             }
                             mTexts.FindByName(LORDELIO.Strings.bestword + 0).DisplayText += word + "\n";
-                            if (highestScore == i)
+                            if (bestWordHolder == i)
                             {
                                 rBottom.DisplayText = "Best Word: " + word + " -" + LORDELIO.Statistics.HighScores[i].BestWordScore + "- " + LORDELIO.Statistics.HighScores[i].gamertag;
                             }

@@ -1,10 +1,6 @@
 using System;
 using FlatRedBall;
 using FlatRedBall.Math;
-using Microsoft.Xna.Framework.Graphics;
-using FlatRedBall.Graphics;
-using Microsoft.Xna.Framework.Audio;
-using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework;
 using FlatRedBall.Input;
 using FlatRedBall.Instructions;
@@ -136,7 +132,7 @@ namespace AvatarWordWave.Screens
 			SpriteManager.Camera.RelativeRotationYVelocity = 0;
 			SpriteManager.Camera.RelativeRotationZVelocity = 0;
             
-            SpriteManager.Camera.FieldOfView = 0.78539816339744827f;            
+            SpriteManager.Camera.FieldOfView = MathHelper.PiOver4;            
             SpriteManager.Camera.UsePixelCoordinates(false);
             SpriteManager.Camera.ClearsDepthBuffer = false;
             SpriteManager.Camera.BackgroundColor = Color.Transparent;

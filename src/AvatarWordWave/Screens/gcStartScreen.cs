@@ -1,13 +1,10 @@
 using System;
-using System.Collections.Generic;
 using FlatRedBall.Input;
-using FlatRedBall.Graphics;
 using FlatRedBall.Math;
 using LORDELIO;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
-using FlatRedBall.Graphics.Model;
 using Microsoft.Xna.Framework.GamerServices;
 using FlatRedBall;
 
@@ -249,7 +246,7 @@ namespace AvatarWordWave.Screens
                     }else{
                         GameData.Player[0].Name = "Player1";
                         GameData.Player[0].gamer = null;
-                        GameData.Player[0].pIndex = (PlayerIndex)GameData.controllingPlayer;
+                        GameData.Player[0].pIndex = GameData.controllingPlayer;
                         GameData.Player[0].playerType = PlayerType.Local;
                     }
                 }
